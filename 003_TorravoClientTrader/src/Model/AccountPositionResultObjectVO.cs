@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Util;
+
+namespace Torravo.Client.Trader.Model
+{
+    public class AccountPositionResultObjectVO
+    {
+        /// <summary>
+        /// Rows accumulate on this instance, so a second DataProcess call on the same object
+        /// returns the earlier rows as well.
+        /// </summary>
+        private List<AccountPositionResultObjectVO> lResult = new List<AccountPositionResultObjectVO>();
+
+        public int AccountId { get; set; }
+        public string Product { get; set; }
+
+        /// <summary>
+        /// 产品名称
+        /// </summary>
+        public string Name { get; set; }
+        public string Direction { get; set; }
+        public int TotalHoldings { get; set; }
+        public int PositionNumber { get; set; }
+        public int NumberPositions { get; set; }
+        public int CanLiquidated { get; set; }
+        public object PresentPrice { get; set; }
+        public object AvgPrice { get; set; }
+        public object FloatingProfit { get; set; }
+
+        /// <summary>
+        /// Each source row yields a short row before a long row when both sides are held; AccountId
+        /// numbers the output rows 1, 2, 3 in that order and is not taken from the source. Returns
+        /// null for null or empty input.
+        /// </summary>
+        public List<AccountPositionResultObjectVO> DataProcess(List<AccountPositionResultObject> lstModel)
+        {
+            int accountId = 0;
+            AccountPositionResultObjectVO obj = null;
+            SubPriceResultObject spModel = null;
+            float presentPrice;
+
+            if (lstModel == null || lstModel.Count <= 0)
+            {
+                return null;
+            }
+
+            presentPrice = 0;
+            for (int i = 0; i < lstModel.Count; i++)
+            {
+                if (lstModel[i].ShortPosition > 0)
+                {
+                    //持仓总量
+                    accountId++;
+                    obj = new AccountPositionResultObjectVO();
+                    obj.AccountId = accountId;
+                    obj.Product = lstModel[i].Symbol;
+                    obj.Direction = "卖出";
+                    obj.TotalHoldings = lstModel[i].ShortPosition;
+                    obj.PositionNumber = lstModel[i].TodayOpenShortQty;
+
+                    // Example: BOD short 10, current short 6, opened today 3 gives 10 - 6 + 3 = 7.
+                    obj.NumberPositions = lstModel[i].BODShortPosition - lstModel[i].ShortPosition + lstModel[i].TodayOpenShortQty;
+                    obj.CanLiquidated = lstModel[i].ShortPosition;
+                    spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
+                    // Shorts are shown at the Buy quote and longs at the Sell quote, the side each
+                    // would close against; without a quote the price shows as "0".
+                    obj.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Buy, spModel.DecimalNum);
+                    obj.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].ShortAvgPrice, 2);
+                    // AvgPrice is parsed back from its two-decimal string, so the profit uses the
+                    // rounded average, e.g. 12.345 becomes 12.35 or 12.34 depending on
+                    // FormatToPrice.
+                    presentPrice = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+
+                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(presentPrice);
+
+                    obj.Name = spModel == null ? null : spModel.NameCN;
+                    lResult.Add(obj);
+                }
+
+                if (lstModel[i].LongPosition > 0)
+                {
+                    //持仓总量
+                    accountId++;
+                    obj = new AccountPositionResultObjectVO();
+                    obj.AccountId = accountId;
+                    obj.Product = lstModel[i].Symbol;
+                    obj.Direction = "买入";
+                    obj.TotalHoldings = lstModel[i].LongPosition;
+                    obj.PositionNumber = lstModel[i].TodayOpenLongQty;
+
+                    obj.NumberPositions = lstModel[i].BODLongPosition - lstModel[i].LongPosition + lstModel[i].TodayOpenLongQty;
+                    obj.CanLiquidated = lstModel[i].LongPosition;
+                    spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
+                    obj.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
+                    obj.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
+                    presentPrice = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+
+                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(presentPrice);
+
+                    obj.Name = spModel == null ? null : spModel.NameCN;
+                    lResult.Add(obj);
+                }
+            }
+
+            return lResult;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Util;
+
+namespace Torravo.Client.Trader.Model
+{
+    /// <summary>
+    /// Display pairing of a product's Chinese name with its symbol.
+    /// </summary>
+    public class ProductObjectVO
+    {
+        public string NameCN { get; set; }
+        public string StockSymbol { get; set; }
+    }
+}

@@ -1,0 +1,712 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Effects;
+using System.Windows.Threading;
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Service;
+using Torravo.Client.Common.Util;
+using Torravo.Client.Trader.Model;
+using Torravo.Client.Trader.Util;
+using Torravo.Client.Trader.Views.Home;
+using Torravo.Client.Trader.Views.Login;
+using log4net;
+using System.Linq;
+using CommonUtil = Torravo.Client.Common.Util;
+
+namespace Torravo.Client.Trader.Views.Home
+{
+    /// <summary>
+    /// HomeUI.xaml 的交互逻辑
+    /// </summary>
+    public partial class HomeUI : Window
+    {
+        /// <summary>
+        /// 持仓数据绑定
+        /// </summary>
+        private void PositionRefreshBind()
+        {
+            if (!_isHoldDetailMode)
+            {
+                AccountPositionResultObjectVO vo = new AccountPositionResultObjectVO();
+                List<AccountPositionResultObject> up = CommonUtil.HoldPosition.Instance().GetList();
+                if (up != null)
+                {
+                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up);
+                    lock (_positionLock)
+                    {
+                        var oldResult = _positionList.ToList();
+
+                        // When the position count shrinks, the grid is cleared and every row is
+                        // re-added through PositionRefresh, since matching by Unique cannot tell
+                        // which old rows have gone.
+                        if (oldResult.Count > lstPositions.Count)
+                        {
+                            dg_Position.Dispatcher.Invoke(new Action(() => dg_Position.Items.Clear()));
+                            oldResult = new List<AccountPositionResultObjectVO>();
+                        }
+
+                        foreach (var item in lstPositions)
+                        {
+                            // Rows are matched on Unique; a match is updated in place so the row
+                            // object stays the same, and only unmatched positions are added.
+                            var itemupd = oldResult.Where(x => x.Unique == item.Unique).FirstOrDefault();
+                            if (itemupd == null)
+                            {
+                                // Each UI call is a blocking Invoke made while _positionLock is
+                                // held, so the UI thread must not wait on _positionLock itself or
+                                // the two will deadlock.
+                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => PositionRefresh(item))));
+                            }
+                            else
+                            {
+                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => PositionRefreshStop(itemupd, item))));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the position to the shared HoldPosition store and then rebinds the whole list, so
+        /// the grid is filled from the store and not from the item passed in.
+        /// </summary>
+        private void PositionRefresh(AccountPositionResultObject up)
+        {
+            if (up != null)
+            {
+                CommonUtil.HoldPosition.Instance().AddPosition(up);
+                PositionRefreshBind();
+            }
+        }
+
+        private void dgPosition_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (this.dg_Position.SelectedItem == null)
+            {
+                return;
+            }
+            AccountPositionResultObjectVO vo = this.dg_Position.SelectedItem as AccountPositionResultObjectVO;
+            if (vo != null)
+            {
+                ClearButtonStyle();
+                this.pc_Products.SelectedValue = vo.Product;
+                this.pc_BuyRadionBtn.IsEnabled = true;
+                this.pc_SellRadionBtn.IsEnabled = true;
+                switch (vo.Direction)
+                {
+                    // A long position can only be closed by selling and a short one only by
+                    // buying, so the opposite side is checked and the same side is disabled. Any
+                    // other direction text leaves both sides enabled.
+                    case "买入":
+                        this.pc_SellRadionBtn.IsChecked = true;
+                        this.pc_BuyRadionBtn.IsEnabled = false;
+                        break;
+                    case "卖出":
+                        this.pc_BuyRadionBtn.IsChecked = true;
+                        this.pc_SellRadionBtn.IsEnabled = false;
+                        break;
+                }
+                // The quantity box is capped at the full holding and starts at it, so by default
+                // the whole position is closed.
+                this.pc_Count.MaxNumber = vo.TotalHoldings;
+                this.pc_Count.Number = vo.TotalHoldings.ToString();
+            }
+        }
+
+        /// <summary>
+        /// 持仓数据更新
+        /// </summary>
+        private void PositionRefreshStop(AccountPositionResultObjectVO oldt, AccountPositionResultObjectVO newt)
+        {
+            // Fields are copied onto the existing bound object instead of replacing it, which
+            // keeps the row instance and its grid selection; Items.Refresh then redraws the row.
+            oldt.Code = newt.Code;
+            oldt.Unique = newt.Unique;
+            oldt.AccountId = newt.AccountId;
+            oldt.Product = newt.Product;
+            oldt.AccountType = newt.AccountType;
+            oldt.Direction = newt.Direction;
+            oldt.HoldingAmount = newt.HoldingAmount;
+            oldt.TotalHoldings = newt.TotalHoldings;
+            oldt.AbleOpenQty = newt.AbleOpenQty;
+            oldt.ProfitLoss = newt.ProfitLoss;
+            oldt.AvgPrice = newt.AvgPrice;
+            oldt.MarketValue = newt.MarketValue;
+            oldt.ProfitLossRate = newt.ProfitLossRate;
+            oldt.ProfitLossRates = newt.ProfitLossRates;
+            oldt.CurrentPrice = newt.CurrentPrice;
+            oldt.Error = newt.Error;
+            oldt.TotalHoldingsFlight = newt.TotalHoldingsFlight;
+
+            dg_Position.Items.Refresh();
+        }
+
+        private void PositionShow()
+        {
+            dg_Holding.ItemsSource = _holdDetailList;
+        }
+
+        /// <summary>
+        /// 持仓明细绑定
+        /// </summary>
+        private void HoldPopulate()
+        {
+            List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
+            HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
+
+            List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
+            Logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+            if (lstHold != null)
+            {
+                foreach (var item in lstHold)
+                {
+                    dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => HoldDetailRefreshBind(item))));
+                }
+            }
+        }
+
+        /// <summary>
+        /// 持仓明细绑定
+        /// </summary>
+        private void HoldRefreshBind()
+        {
+            if (_isHoldDetailMode)
+            {
+                // Runs only in hold-detail mode; PositionRefreshBind runs only outside it, so each
+                // price tick rebuilds only one of the two views.
+                List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
+                HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
+                List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
+                Logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+
+                if (lstHold != null)
+                {
+                    // StopRefreshPopulate is called before the detail rows are rebound.
+                    StopRefreshPopulate();
+
+                    foreach (var row in lstHold)
+                    {
+                        dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => HoldDetailRefreshBind(row))));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 持仓明细数据处理
+        /// </summary>
+        /// <param name="vo"></param>
+        /// <returns></returns>
+        private bool HoldPopulate(HoldDetailGroupObjectVO vo)
+        {
+            // An AvgPrice that does not parse as a float leaves avgPrice at 0, which counts as an
+            // empty row.
+            float avgPrice = 0f;
+            try
+            {
+                avgPrice = float.Parse(vo.AvgPrice.ToString());
+            }
+            catch
+            {
+
+            }
+            // True marks a detail row as having nothing to show: zero or negative quantity, or a
+            // zero average price.
+            return vo.HoldQty <= 0 || avgPrice == 0f;
+        }
+
+        private void dgHolding_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (this.dg_Holding.SelectedItem == null)
+            {
+                return;
+            }
+            var holdDetail = this.dg_Holding.SelectedItem as HoldDetailGroupObjectVO;
+
+            if (holdDetail != null)
+            {
+                ClearButtonStyle();
+                this.pc_Products.SelectedValue = holdDetail.Product;
+                this.pc_BuyRadionBtn.IsEnabled = true;
+                this.pc_SellRadionBtn.IsEnabled = true;
+                switch (holdDetail.BuySell)
+                {
+                    case "买入":
+                        this.pc_SellRadionBtn.IsChecked = true;
+                        this.pc_BuyRadionBtn.IsEnabled = false;
+                        break;
+                    case "卖出":
+                        this.pc_BuyRadionBtn.IsChecked = true;
+                        this.pc_SellRadionBtn.IsEnabled = false;
+                        break;
+                }
+                // Same close-side rule as the position grid, but here the quantity comes from the
+                // detail row's HoldQty, and the count box is also re-enabled and its tooltip
+                // cleared.
+                this.pc_Count.MaxNumber = holdDetail.HoldQty;
+                this.pc_Count.Number = holdDetail.HoldQty.ToString();
+                this.pc_Count.IsEnabled = true;
+                this.pc_Count.ToolTip = null;
+            }
+        }
+
+        #region 委托数据绑定
+        /// <summary>
+        /// 委托回报处理
+        /// </summary>
+        /// <param name="o"></param>
+        private void OrderInfo_EL(OrderBookObject o)
+        {
+            if (o == null) return;
+
+            lock (_orderLock)
+            {
+                lstOrder.Enqueue(o);
+                // Each queued report is handled in arrival order under _orderLock; while
+                // isProcessorRunning is true, reports only pile up in lstOrder and are drained by
+                // a later call that finds it false.
+                if (!isProcessorRunning)
+                {
+                    while (lstOrder.Count > 0) BackOrderInfo(lstOrder.Dequeue());
+                }
+            }
+        }
+
+        /// <summary>
+        /// 委托回报处理
+        /// </summary>
+        /// <param name="o"></param>
+        private void BackOrderInfo(OrderBookObject o)
+        {
+            // The order book and the hold details are both updated before the grids are rebound,
+            // so the rebinds read the report just received.
+            Common.Util.OrderBooks.Instance().AddOrderBook(o);
+            Common.Util.HoldDetail.Instance().AddOrderBook(o);
+            EntrustRefreshBind();
+
+            HoldRefreshBind();
+
+            ////委托结果成功后提示会话框弹出
+            if (_showOrderTips)
+            {
+                string tipDetailInfo;
+                if (!string.IsNullOrEmpty(tipDetailInfo = GetOrderInfoText(o)))
+                {
+                    this.Dispatcher.Invoke(new Action(() =>
+                    {
+                        Common.UI.LayerConfirmCancel.ShowMessage(tipDetailInfo);
+                    }));
+                }
+            }
+        }
+
+        /// <summary>
+        /// 获取委托信息文本
+        /// </summary>
+        /// <returns></returns>
+        private string GetOrderInfoText(OrderBookObject o)
+        {
+            string productName = o.StockSymbol;
+            float dealPrice = o.LimitedPrice;
+            float entrustPrice = o.Price;
+            int qty = o.Qty;
+            string ordernumber = o.OrderNumber;
+            string transactionNumber = o.TranscationNumber;
+            EBuySell buySell = o.BuySell;
+            EOpenClose openClose = o.OpenClose;
+            string creationTime = o.CreationTime;
+            EDealType dealType = o.DealType;
+            float zsPrice = o.StopGainPrice;
+            float zsPrice2 = o.StopLossPrice;
+            string buysellString = string.Empty;
+            switch (buySell)
+            {
+                case EBuySell.BUY:
+                    buysellString = "买入";
+                    break;
+                case EBuySell.SELL:
+                    buysellString = "卖出";
+                    break;
+            }
+
+            string closeString = string.Empty;
+            switch (openClose)
+            {
+                case EOpenClose.OPEN:
+                    closeString = "建仓";
+                    break;
+                case EOpenClose.CLOSE:
+                    closeString = "平仓";
+                    break;
+            }
+
+            #region 勿动文字显示不全问题
+            string dealTypeString = string.Empty;
+            switch (dealType)
+            {
+                case EDealType.LimitedDeal:
+                    dealTypeString = "限价单";
+                    break;
+                case EDealType.MarketDeal:
+                    dealTypeString = "市价单";
+                    break;
+                case EDealType.StopBoth:
+                    dealTypeString = "止盈/止损单";
+                    break;
+                case EDealType.StopGain:
+                    dealTypeString = "止盈单";
+                    break;
+                case EDealType.StopLoss:
+                    dealTypeString = "止损单";
+                    break;
+                case EDealType.StopTransfer:
+                    dealTypeString = "破位单";
+                    break;
+            }
+            #endregion
+
+            // Cancel and accept notices fire once per OrderId: the id is recorded in
+            // _cancelledOrders or _confirmedOrders on first sight, so repeated reports for the
+            // same order yield no text and no popup.
+            if (o.Status == EOrderStatus.CANCELED && !_cancelledOrders.Contains(o.OrderId))
+            {
+                _cancelledOrders.Add(o.OrderId);
+                return string.Format("订单取消：{0} {1}{2}{3}手",
+                    productName,
+                    closeString,
+                    buysellString, qty);
+            }
+
+            if (o.Status == EOrderStatus.CONNFIRM)
+            {
+                //// 出入金类型的处理
+                if (o.StockSymbol == "CNY")
+                {
+                    string tipInfo = null;
+                    if (o.BuySell == EBuySell.SELL)
+                    {
+                        tipInfo = string.Format("接受委托：入金{0}元", o.LimitedPrice);
+                    }
+                    else
+                    {
+                        tipInfo = string.Format("接受委托：出金{0}元", o.LimitedPrice);
+                    }
+                    return tipInfo;
+                }
+                else if (!_confirmedOrders.Contains(o.OrderId) && o.StatusText != "change")
+                {
+                    _confirmedOrders.Add(o.OrderId);
+                    return string.Format("接受委托：{0}{1}{2}{3}手",
+                           productName,
+                           closeString,
+                           buysellString, qty);
+                }
+            }
+
+            // Success notices are not de-duplicated by OrderId, so every SUCCESS report for an
+            // order produces its own popup.
+            if (o.Status == EOrderStatus.SUCCESS)
+            {
+                //// 出入金类型的处理
+                if (o.StockSymbol == "CNY")
+                {
+                    string tipInfo = null;
+                    if (o.BuySell == EBuySell.SELL)
+                    {
+                        tipInfo = string.Format("出入金成功：入金{0}元", o.Price);
+                    }
+                    else
+                    {
+                        tipInfo = string.Format("出入金成功：出金{0}元", o.Price);
+                    }
+                    return tipInfo;
+                }
+                else
+                {
+                    // Format arguments are reordered: {3}{4} give open/close then buy/sell, {2} is
+                    // the quantity and {1} the price, so "交易成功：X 建仓买入5手 成交价格：12.5" comes from qty
+                    // 5 and Price 12.5.
+                    return string.Format("交易成功：{0} {3}{4}{2}手 成交价格：{1}",
+                    productName, entrustPrice, qty, closeString, buysellString);
+                }
+            }
+
+            // Null means no popup; BackOrderInfo skips the dialog for null or empty text.
+            return null;
+        }
+
+        #endregion
+
+        #region 委托信息
+        /// <summary>
+        /// 委托数据绑定
+        /// </summary>
+        private void EntrustRefreshBind()
+        {
+            // All three grids are rebuilt from fresh OrderBooks lists on every call: working
+            // orders, fills and cash movements. Each ItemsSource gets its own list, so the reuse
+            // of lstResult does not affect grids already bound.
+            OrderBooksResultObjectVO vo = new OrderBooksResultObjectVO();
+            //正在交易
+            lstBook = Common.Util.OrderBooks.Instance().GetList(Common.Util.OrderBooks.SearchType.Doing);
+            List<OrderBooksResultObjectVO> lstResult = vo.DataProcess(lstBook);
+            this.dg_EntrustTrading.Dispatcher.Invoke(new Action(() =>
+            {
+                this.dg_EntrustTrading.ItemsSource = lstResult;
+            }));
+
+            //成交明细
+            lstBook = Common.Util.OrderBooks.Instance().GetList(Common.Util.OrderBooks.SearchType.Success);
+            lstResult = vo.DataProcess(lstBook);
+            this.dg_ClinchDetail.Dispatcher.Invoke(new Action(() =>
+            {
+                this.dg_ClinchDetail.ItemsSource = lstResult;
+            }));
+
+            //资金明细
+            lstBook = Common.Util.OrderBooks.Instance().GetList(Common.Util.OrderBooks.SearchType.Cash);
+            lstResult = vo.DataProcess(lstBook);
+            this.dg_CashDetail.Dispatcher.Invoke(new Action(() =>
+            {
+                this.dg_CashDetail.ItemsSource = lstResult;
+            }));
+        }
+
+        /// <summary>
+        /// 更改按钮
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btn_Update_Click(object sender, RoutedEventArgs e)
+        {
+            Button bt = sender as Button;
+            if (bt == null || bt.DataContext == null) return;
+            var item = bt.DataContext as OrderBooksResultObjectVO;
+            if (item == null) return;
+            UpdOrderUI UpdOrderUI = new UpdOrderUI();
+            UpdOrderUI.OrderBook = item;
+            UpdOrderUI.Show();
+        }
+
+        ////人工撤单
+        private void btn_Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            Logger.Info("Manual Cancel Order");
+            Button bt = sender as Button;
+            if (bt == null || bt.DataContext == null) return;
+            var item = bt.DataContext as OrderBooksResultObjectVO;
+            if (item == null) return;
+            CancelOrder(item.DelegateNumber, item.CancelIds, "Manual Cancelled");
+        }
+
+        /// <summary>
+        /// 撤单
+        /// </summary>
+        private void CancelOrder(string delegateNumber, List<string> cancelIds, string reason)
+        {
+            // The order is taken out of the local book before the cancel request is sent, so it
+            // leaves the working-orders grid at once, whatever the server answers.
+            Common.Util.OrderBooks.Instance().RemoveOrderBook(delegateNumber);
+            string username = AppInfo.Instance().Login.Username;
+            string password = AppInfo.Instance().Login.Password;
+            Common.Util.OrderBooks.Instance().CancelOrder(username, password, cancelIds, reason);
+
+            EntrustRefreshBind();
+        }
+        #endregion
+
+        /// <summary>
+        /// 生生行情
+        /// </summary>
+        public void GetSubPriceList()
+        {
+            this.QuotationList.ItemsSource = _listSubPriceResult;
+            DDSService.Instance().SubPriceList();
+        }
+
+        /// <summary>
+        /// 盘口绑定
+        /// </summary>
+        /// <param name="a"></param>
+        private void PriceList_EL(SubPriceResultObject a)
+        {
+
+            AlertManage.Instance().AddPrice(a);
+            ProductObjectVO pm = new ProductObjectVO();
+            pm.NameCN = a.NameCN;
+            pm.StockSymbol = a.StockSymbol;
+            // Each symbol is added to _placardProducts once; later ticks for a known symbol leave
+            // the list as is.
+            int index1 = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
+            if (index1 < 0)
+            {
+                _placardProducts.Add(pm);
+            }
+            // The stored price object returned by PriceList replaces the incoming one, and the
+            // view object is built from that stored value.
+            a = CommonUtil.PriceList.Instance().AddPrice(a);
+            StopRefreshPopulate();
+            SubPriceResultObjectVO subPriceResultObjectVO = new SubPriceResultObjectVO();
+            subPriceResultObjectVO = subPriceResultObjectVO.ObjectTransform(a);
+            if (_listSubPriceResult.ToList().Find(x => x.StockSymbol == subPriceResultObjectVO.StockSymbol) != null)
+            {
+                this.QuotationList.Dispatcher.Invoke(new Action(delegate
+                {
+                    QuotationList.Items.Refresh();
+                }));
+            }
+            else
+            {
+                this.QuotationList.Dispatcher.Invoke(new Action(delegate
+                {
+                    QuotationList.Items.Refresh();
+                }));
+            }
+
+            // One price tick drives every dependent view: custom quotes, hold prices, positions,
+            // placard, summary, hold details and the current selection display.
+            CustomQuoteList();
+
+            HoldReFreshPrice();
+
+            PositionRefreshBind();
+            RefreshPlacard();
+            RefreshHoldingSummary();
+            HoldPopulate();
+
+            test_UI();
+        }
+
+        //订阅对应的合约
+        private void SubscribePriceList(SubPriceListResultObject a)
+        {
+            foreach (var item in a.Symbols)
+            {
+                DDSService.Instance().SubPrice(item);
+            }
+        }
+
+
+        #region 选中列表中的某行，列表展示该品种的详细信息
+        private void QuotationList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            SubPriceResultObjectVO selectionItem = this.QuotationList.SelectedItem as SubPriceResultObjectVO;
+            if (selectionItem == null || string.IsNullOrEmpty(selectionItem.StockSymbol)) return;
+            test_Back(selectionItem.StockSymbol);
+
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                test_UI();
+            }));
+        }
+
+        //自定义行情列表
+        private void CustomQuoteList()
+        {
+            if (_listSubPriceResult == null || _listSubPriceResult.Count == 0) return;
+            var lstSubPriceResult = _listSubPriceResult.ToList<SubPriceResultObjectVO>();
+            var customP = AppInfo.Instance().AppConfig.CustomPrice;
+            // An empty custom list is seeded with the first eight subscribed symbols, or fewer if
+            // fewer exist. A null list is left as is and no custom rows are refreshed.
+            if (customP != null && customP.Count == 0)
+            {
+                var count = lstSubPriceResult.Count > 8 ? 8 : lstSubPriceResult.Count;
+                for (int i = 0; i < count; i++)
+                {
+                    customP.Add(lstSubPriceResult[i].StockSymbol);
+                }
+            }
+
+            if (customP != null)
+            {
+                SubPriceResultObjectVO seletedListItem = new SubPriceResultObjectVO();
+                foreach (var item in customP)
+                {
+                    seletedListItem = lstSubPriceResult.Find(x => x.StockSymbol == item);
+                    if (seletedListItem != null)
+                    {
+                        var index = CustomControlRowData.ToList<SubPriceResultObjectVO>().FindIndex(x => x.StockSymbol == item);
+                        if (index < 0)
+                        {
+                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControl.Items.Refresh()));
+                        }
+                        else
+                        {
+                            // A symbol already shown is replaced in place at its row index. A new
+                            // symbol only triggers a refresh and is not inserted by this method.
+                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControl.Items[index] = seletedListItem));
+                        }
+                    }
+                }
+            }
+
+        }
+
+        #endregion
+
+        //在切mode的时候，设置列表的style
+        private void HomeUIWin_ModeChange()
+        {
+            string showmod = AppInfo.Instance().AppConfig.PriceShow;
+            if (showmod == "Custom")
+            {
+                this.btnQuotationList.SetResourceReference(Control.StyleProperty, "ButtonStyle1_1");
+                this.btnCustomQuote.SetResourceReference(Control.StyleProperty, "ButtonStyle2_2");
+                this.QuotationList.Visibility = System.Windows.Visibility.Collapsed;
+                this.CustomQuotePanel.Visibility = System.Windows.Visibility.Visible;
+            }
+        }
+
+
+
+        private void CustomControlRow_Click(object sender, SelectionChangedEventArgs e)
+        {
+            SubPriceResultObjectVO selection = this.CustomControl.SelectedItem as SubPriceResultObjectVO;
+            if (selection == null) return;
+            test_Back(selection.StockSymbol);
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                test_UI();
+            }));
+        }
+
+        #region 点击+号增加列表
+        private void BaseLine_Click(object sender, RoutedEventArgs e)
+        {
+            //调出清单框
+            CustomQuote cQuoteUi = new CustomQuote(_listSubPriceResult.ToList<SubPriceResultObjectVO>());
+            bool? chooselist = cQuoteUi.ShowDialog();
+            // If ShowDialog returns null, .Value throws; a dialog closed without a result gives
+            // false, which skips the refresh.
+            if (chooselist.Value == true)
+            {
+                this.CustomControl.Dispatcher.Invoke(new Action(delegate
+                {
+                    CustomControl.Items.Refresh();
+                }));
+            }
+        }
+        #endregion
+
+        #region 点击列表中的卖出按钮把值传递到平仓位置
+        private void SalePrice_MouseLeftDown(object sender, MouseButtonEventArgs e)
+        {
+            jc_SellRadionBtn.IsChecked = true;
+        }
+
+        private void BuyPrice_MouseLeftDown(object sender, MouseButtonEventArgs e)
+        {
+            jc_BuyRadionBtn.IsChecked = true;
+        }
+        #endregion
+
+        private void CustomControlBind()
+        {
+            CustomControl.ItemsSource = CustomControlRowData;
+        }
+    }
+}

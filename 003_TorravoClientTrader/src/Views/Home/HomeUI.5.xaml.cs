@@ -1,0 +1,420 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using System.Windows.Media;
+using log4net;
+using Torravo.Client.Common;
+using Torravo.Client.Common.Enum;
+using Torravo.Client.Common.Facade;
+using Torravo.Client.Common.Functional;
+using Torravo.Client.Common.Log;
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Util;
+using Torravo.Client.Trader.Event;
+using Torravo.Client.Trader.Model;
+using Torravo.Client.Trader.UserControls;
+using Torravo.Client.Trader.Util;
+using Torravo.Client.Trader.Views.Alert;
+using Torravo.Client.Trader.Views.Engine;
+using Torravo.Client.Trader.Views.System;
+using Torravo.Client.Trader.Views.Update;
+
+namespace Torravo.Client.Trader.Views.Home
+{
+    /// <summary>
+    /// HomeUI.xaml 的交互逻辑
+    /// </summary>
+    public partial class HomeUI : Window
+    {
+        
+        private static readonly ILog log;
+
+        static HomeUI()
+        {
+          
+            log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
+        {
+            Win32.MINMAXINFO mmi = (Win32.MINMAXINFO)Marshal.PtrToStructure(lParam, typeof(Win32.MINMAXINFO));
+            WindowInteropHelper helper = new WindowInteropHelper(this);
+            // Get the monitor that your Window is mostly displayed on.
+            // 窗口不可见的时候，MONITOR_DEFAULTTONEAREST指返回最近的显示器的句柄；
+            int MONITOR_DEFAULTTONEAREST = 0x00000002;
+            // With MONITOR_DEFAULTTONEAREST a monitor handle is returned even when the window is
+            // off-screen or not yet visible, so GetMonitorInfo always has a target.
+            IntPtr Monitor = Win32.MonitorFromWindow(helper.Handle, MONITOR_DEFAULTTONEAREST);
+            // Get monitor info.
+            // 获取显示器信息
+            Win32.MONITORINFO monitorInfo = new Win32.MONITORINFO();
+            // cbSize has to be set before the call or GetMonitorInfo will not fill the structure.
+            monitorInfo.cbSize = Marshal.SizeOf(monitorInfo);
+            Win32.GetMonitorInfo(new HandleRef(this, Monitor), monitorInfo);
+
+            HwndSource source = HwndSource.FromHwnd(helper.Handle);
+            if (source == null)
+            {
+                // This runs while handling a window message, so the handle must already have an
+                // HwndSource; an exception here means it is being called too early or after the
+                // window has closed.
+                throw (new Exception("Cannot get HwndSource instance."));
+            }
+
+            if (source.CompositionTarget == null)
+            {
+                throw (new Exception("Cannot get HwndTarget instance."));
+            }
+
+            Matrix WPFMatrix = source.CompositionTarget.TransformFromDevice;
+
+            // Get maximun width and height of the work area.
+            // 获取最大的宽度和高度
+            Point maxTrackSize = WPFMatrix.Transform(new Point((double)(monitorInfo.rcWork.Right - monitorInfo.rcWork.Left), (double)(monitorInfo.rcWork.Bottom - monitorInfo.rcWork.Top)));
+            // Get minimun width and height of the window.
+            Point minTrackSize = WPFMatrix.Transform(new Point(this.MinWidth, this.MinHeight));
+            // Work area size is turned from device pixels into WPF units, so on a display scaled
+            // above 100% the maximized size is smaller than the raw pixel count.
+            mmi.ptMaxSize.x = (int)maxTrackSize.X;
+            mmi.ptMaxSize.y = (int)maxTrackSize.Y;
+            // Position 0,0 is relative to the monitor, so the maximized window starts at the
+            // corner of the work area.
+            mmi.ptMaxPosition.x = 0;
+            mmi.ptMaxPosition.y = 0;
+            // MinWidth and MinHeight go through the same device-to-WPF matrix before being used as
+            // the smallest size the user can drag to.
+            mmi.ptMinTrackSize.x = (int)minTrackSize.X;
+            mmi.ptMinTrackSize.y = (int)minTrackSize.Y;
+            // Writes the edited structure back into the buffer the message came with; Windows
+            // reads the limits from there, so editing the managed copy alone would have no effect.
+            Marshal.StructureToPtr(mmi, lParam, true);
+        }
+
+        #region 页面控制
+
+        /// <summary>
+        /// 最大化
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void MaximizeWindow()
+        {
+            // 改变大小模式 自定义大小  
+            this.ResizeMode = ResizeMode.CanResize;
+            // 改变窗口状态 正常  
+            WindowState = WindowState.Normal;
+            Rect rect = SystemParameters.WorkArea;
+            this.Height = rect.Height;
+            // Width follows from height and the width_height ratio; for example, a 1040-unit work
+            // area with a ratio of 1.5 gives a width of 1560.
+            this.Width = width_height * rect.Height;
+            this.Left = 0;
+            this.Top = 0;
+        }
+
+        /// <summary>
+        /// 无边窗口
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void NoBorderWindow()
+        {
+            // 改变大小模式 不许更改大小  
+            this.ResizeMode = ResizeMode.NoResize;
+            // WindowStyle None together with Maximized fills the whole screen with no border.
+            this.WindowStyle = WindowStyle.None;
+            // 改变窗口状态 窗口最大化（全屏显示）  
+            WindowState = WindowState.Maximized;
+        }
+
+        #endregion 页面控制
+
+        #region 检查版本更新
+
+        /// <summary>
+        /// 程序加载完成 检查版本更新
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CheckVersion()
+        {
+            VersionCheckUI versionCheckUI = new VersionCheckUI("Login", false);
+            versionCheckUI.Show();
+        }
+
+        #endregion
+
+        #region 系统菜单事件
+
+        /// <summary>
+        /// 版本更新
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowVersionUpdate()
+        {
+            VersionCheckUI versionCheckUI = new VersionCheckUI("Menu", true);
+            versionCheckUI.Show();
+        }
+
+        #endregion 系统菜单
+
+        #region 联网或者断网 状态
+
+        /// <summary>
+        /// 不可交易状态
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void changeButtonStateOn()
+        {
+            ellType.Fill = new SolidColorBrush(Color.FromRgb(181, 0, 0));
+            lablink.Content = "不可交易";
+        }
+
+        /// <summary>
+        /// 不可交易状态
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void changeButtonStateUndo()
+        {
+            lablink.Content = "不可交易";
+            ellType.Fill = new SolidColorBrush(Color.FromRgb(181, 0, 0));
+        }
+
+        /// <summary>
+        /// 联网状态
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void changeButtonStateWrong()
+        {
+            ellType.Fill = new SolidColorBrush(Colors.Green);
+            lablink.Content = "可交易";
+        }
+
+        /// <summary>
+        /// 关闭窗口弹出菜单
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CloseWindow()
+        {
+            closeWindow.Close();
+        }
+
+        #endregion 联网或者断网 状态
+
+        #region 开仓平仓
+
+        /// <summary>
+        /// 清空持仓 防抖
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearPosition()
+        {
+            // The handler is detached while holdingsIndex is cleared so that clearing the rows
+            // does not fire selection logic on a half-empty list, and it is attached again
+            // afterwards.
+            dg_Position.SelectionChanged -= new SelectionChangedEventHandler(this.dg_Position_SelectionChanged);
+            holdingsIndex.Clear();
+            dg_Position.SelectionChanged += new SelectionChangedEventHandler(this.dg_Position_SelectionChanged);
+        }
+
+        /// <summary>
+        /// 持仓状态停止闪烁
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearComposition()
+        {
+            positions.Clear();
+        }
+
+        #endregion 开仓平仓
+
+        #region 预警管理
+
+        /// <summary>
+        /// 报警
+        /// </summary>
+        /// <param name="alert"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IfContains(AlertResultObjectVO alert)
+        {
+            // Alerts are matched only on SeqId against the current alertVO, so two alerts sharing
+            // an id count as the same one.
+            return alert.SeqId == alertVO.SeqId;
+        }
+
+        /// <summary>
+        /// 预警历史
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WarningHistory()
+        {
+            dg_yjls.ItemsSource = alertResultObjectVOList;
+
+            // Refresh is called because the same list object may be assigned again, in which case
+            // the grid would not redraw on its own.
+            dg_yjls.Items.Refresh();
+        }
+
+        /// <summary>
+        /// 开仓页面 如果没有初始化就先初始化
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OpenReady()
+        {
+            // Products are loaded only once; this is skipped while the combo box already has
+            // items, and also while the price list has no symbols yet.
+            if (jc_Products.Items.Count == 0)
+            {
+                List<String> productList = PriceList.Instance().GetSymbolList();
+                if (productList != null && productList.Count > 0)
+                {
+                    initProductList();
+                    jc_Products.SelectedIndex = 0;
+                }
+            }
+        }
+
+        #endregion 预警管理
+
+        #region 可开可平数目
+
+        /// <summary>
+        /// 可开手数上限定义
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetUpTheLimitOfOpenhands()
+        {
+            float price = 0;
+            SubPriceResultObject priceVO = PriceList.Instance().GetPrice(code);
+            if (null == priceVO)
+            {
+                return;
+            }
+            // A buy order is priced at the Buy quote and a sell order at the Sell quote, and that
+            // price is used to work out how many lots the account can open.
+            bool checkQty = jc_BuyRadionBtn.IsChecked.Value;
+            if (checkQty)
+            {
+                price = priceVO.Buy; 
+            }
+            else
+            {
+                price = priceVO.Sell;
+            }
+            int maxOrderQty = PriceHelper.GetMaxOrderQty(code, priceVO.MaxQty, selectedAccount, price);
+            lbl_openLimitQty.Content = "≤" + maxOrderQty;
+            AccountPositionResultObjectVO accountPositionResultObjectVO = null;
+            // The open limit is always updated, but the close limit needs a selected position, so
+            // without a selection the old close label stays as it was.
+            if (dg_Position.SelectedItem == null)
+            {
+                return;
+            }
+            accountPositionResultObjectVO = dg_Position.SelectedItem as AccountPositionResultObjectVO;
+            if (accountPositionResultObjectVO != null)
+            {
+                pc_Products.SelectedValue = accountPositionResultObjectVO.Product;
+                SubPriceResultObject priceResultObject = PriceList.Instance().GetPrice(poductCode);
+                if (priceResultObject == null)
+                {
+                    return;
+                }
+                // You cannot close more than you hold, nor more than the product allows in one
+                // order; for example, holding 30 with a maximum of 20 shows "≤20".
+                int maxQty = Math.Min(accountPositionResultObjectVO.TotalHoldings, priceResultObject.MaxQty);
+                lbl_closeLimitQty.Content = "≤" + maxQty;
+            }
+        }
+
+        #endregion 可开可平
+
+        #region 曲线设计
+
+        /// <summary>
+        /// 显示曲线的产品名称
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ShowProductName()
+        {
+            ProductObjectVO product = productObjectList.Find(new Predicate<ProductObjectVO>(Adjust));
+            tickName.Content = product != null ? product.NameCN : baseProduct;
+        }
+
+        /// <summary>
+        /// 匹配的查询
+        /// </summary>
+        /// <param name="p"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        bool Adjust(ProductObjectVO p)
+        {
+            return p.StockSymbol == baseProduct;
+        }
+
+        /// <summary>
+        /// 报价曲线
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void QuotingCurve()
+        {
+            List<PriceList.PriceUnit> priceUnitList = new List<PriceList.PriceUnit>();
+          
+
+            //dataTable绑定数据
+            priceUnitList = PriceList.Instance().GetList(baseProduct);
+            dt.Rows.Clear();
+            SubPriceResultObject price = PriceList.Instance().GetPrice(baseProduct);
+            double lowY =price.Low;
+            // The last point in the curve is assumed to exist, so an empty price list throws here.
+            float lowAvgY = priceUnitList[priceUnitList.Count - 1].Sell;
+            // The Y axis floor is the lower of the day low and the latest sell price, so the
+            // newest point is never drawn below the chart.
+            if (lowAvgY < lowY)
+            {
+                lowY = lowAvgY;
+            }
+            // Rounded to the product's number of decimals, so an axis floor of 1.23456 with 2
+            // decimals becomes 1.23.
+            lowY = Math.Round(lowY, price.DecimalNum);
+            chart1.ChartAreas["ChartArea1"].AxisY.Minimum = lowY;
+            tickHigh.Content = price.High;
+            tickLow.Content = price.Low;
+            foreach (PriceList.PriceUnit p in priceUnitList)
+            {
+                DataRow row = dt.NewRow();
+                row["Middle"] = p.Sell;
+                row["Time"] = p.Time.ToString("HH:mm:ss");
+                dt.Rows.Add(row);
+            }
+
+            chart1.DataBind();
+        }
+
+        /// <summary>
+        /// 初始化曲线表格
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ClearCurve()
+        {
+            chart1.ChartAreas.Clear();
+            chart1.Series.Clear();
+            // The chart areas and series are removed and a fresh table is built, and isAddSeries
+            // marks that the series has to be added again before the next bind.
+            chart1.ChartAreas.Dispose();
+
+            dt = new DataTable();
+            InitTable();
+            isAddSeries = true;
+        }
+
+        #endregion 曲线设计
+    }
+}

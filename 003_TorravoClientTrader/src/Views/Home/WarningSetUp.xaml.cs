@@ -1,0 +1,496 @@
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Util;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Documents;
+using Torravo.Client.Trader.Util;
+using Torravo.Client.Trader.Model;
+
+
+namespace Torravo.Client.Trader.Views.Home
+{
+    /// <summary>
+    /// WarningSetUp.xaml 的交互逻辑
+    /// </summary>
+    public partial class WarningSetUp : System.Windows.Window
+    {
+        List<string> types = new List<string>() { "行情预警", "风险预警" };
+        List<string> seconds = new List<string>() { "1","3"};
+        List<string> times = new List<string>() { "10" };
+
+        int SeqId = 0;
+        public WarningSetUp()
+        {
+            InitializeComponent();
+            InitPanel();
+        }
+
+        /// <summary>
+        /// Editing constructor. Defaults are set first, then overwritten by the stored alert, so
+        /// any field not restored keeps its default.
+        /// </summary>
+        public WarningSetUp(AlertResultObjectVO resultObejct)
+        {
+            InitializeComponent();
+            InitPanel();
+            SetPanelData(resultObejct);
+        }
+
+        private void InitPanel()
+        {
+            WarningCategories.ItemsSource = types;
+            // Selecting index 0 raises SelectionChanged, which shows the price panel.
+            WarningCategories.SelectedIndex = 0;
+           
+           
+            List<string> prods = PriceList.Instance().GetSymbolList();
+            cb_ProductList.ItemsSource = prods;
+
+            // cb_FrequencySecond is bound to the list named times, and cb_FrequencyTimes to the
+            // list named seconds.
+            cb_FrequencySecond.ItemsSource = times;
+            cb_FrequencyTimes.ItemsSource = seconds;
+
+
+            // This selects the first symbol. If GetSymbolList returns an empty list, nothing is
+            // selected.
+            cb_ProductList.SelectedIndex = 0;
+            cb_FrequencySecond.SelectedIndex = 0;
+            // Index 1 of the list bound to cb_FrequencyTimes selects "3" as the default.
+            cb_FrequencyTimes.SelectedIndex = 1;
+        }
+
+
+        private void SetPanelData(AlertResultObjectVO a)
+        {
+            SeqId = a.SeqId;
+            // EffectiveTime is read as "start-end". Splitting on '-' with empty entries removed
+            // must give at least two parts for temps[1].
+            string[] temps = a.EffectiveTime.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            tStartTime.Time= temps[0];
+            tEndTime.Time= temps[1];
+
+            if (a.AlertType == "行情预警")
+            {
+                WarningCategories.Text = "行情预警";
+                cb_ProductList.Text = a.AlertObject;
+                if (a.BuySell == 1)
+                {
+                    rBuyPrice.IsChecked = true;
+                }
+                else
+                {
+                    rSellPrice.IsChecked = true;
+                }
+                if (a.Condition1 == 1)
+                {
+                    cbGreaterEqual.IsChecked = true;
+                    GreaterValue.Number = a.Value1.ToString();
+                }
+                if (a.Condition2 == 1)
+                {
+                    cbLossEqual.IsChecked = true;
+                    LossValue.Number = a.Value2.ToString();
+                }
+            }
+            else if (a.AlertType == "风险预警")
+            {
+                WarningCategories.Text = "风险预警";
+
+                if (a.Condition == 1)
+                {
+                    cb_Risk.IsChecked = true;
+                    if (a.Condition1 == 1)
+                    {
+                        cb_RiskBig.IsChecked = true;
+                        _RiskBigValue.Number = a.Value1.ToString();
+                    }
+                    else if (a.Condition1 == 2)
+                    {
+                        cb_RiskSmall.IsChecked = true;
+                        // A lower bound (Condition1 == 2) is read from Value2. An upper bound is
+                        // read from Value1.
+                        _RiskSmallValue.Number = a.Value2.ToString();
+                    }
+
+                }
+                else if (a.Condition == 2)
+                {
+                    cb_CurrentInterest.IsChecked = true;
+                    if (a.Condition1 == 1)
+                    {
+                        cb_CurrentInterestBig.IsChecked = true;
+                        _CurrentInterestBigValue.Number = a.Value1.ToString();
+                    }
+                    else if (a.Condition1 == 2)
+                    {
+                        cb_CurrentInterestSmall.IsChecked = true;
+                        _CurrentInterestSmallValue.Number = a.Value2.ToString();
+                    }
+
+                }
+                else if (a.Condition == 3)
+                {
+                    cb_Profit.IsChecked = true;
+                    if (a.Condition1 == 1)
+                    {
+                        cb_ProfitBig.IsChecked = true;
+                        _ProfitBigValue.Number = a.Value1.ToString();
+                    }
+                    else if (a.Condition1 == 2)
+                    {
+                        cb_ProfitSmall.IsChecked = true;
+                        _ProfitSmallValue.Number = a.Value2.ToString();
+                    }
+                }
+            }
+
+
+            if (!string.IsNullOrEmpty(a.AlertWay))
+            {
+                // AlertWay holds one or two lines. With two lines, only the second line decides
+                // which notice box is checked. With one line, "弹出信息" selects pop-up and anything
+                // else selects sound.
+                string[] s = a.AlertWay.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                if (s.Length == 2)
+                {
+                    if (s[1] == "声音提示")
+                    {
+                        cb_IsSound.IsChecked = true;
+                    }
+                    else
+                    {
+                        cb_IsPop.IsChecked = true;
+                    }
+                }
+                else
+                {
+                    if (s[0] == "弹出信息")
+                    {
+                        cb_IsPop.IsChecked = true;
+                    }
+                    else
+                    { 
+                        cb_IsSound.IsChecked = true;
+                    }
+                }
+                // Frequency values are restored only when AlertWay is non-empty. Otherwise the
+                // defaults from InitPanel remain.
+                cb_FrequencySecond.Text = a.FrequencySecond.ToString();
+                cb_FrequencyTimes.Text = a.FrequencyTimes.ToString();
+            }
+
+            labMemo.Content = a.Memo;
+        }
+
+        private void Border_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            // DragMove is valid only while the left button is down, which is why other buttons are
+            // ignored.
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                this.DragMove();
+            }
+        }
+
+        private void CloseButton_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            // At least one notice type, pop-up or sound, is required before any other validation.
+            if (cb_IsPop.IsChecked == false && cb_IsSound.IsChecked == false)
+            {
+                MessageBox.Show("请选择触发方式！");
+                return;
+            }
+
+            if (WarningCategories.Text == "行情预警")
+            {
+                AlertPriceConfigObject priceConfig;
+
+                // A price alert needs at least one of the two bounds.
+                if (cbGreaterEqual.IsChecked == false && cbLossEqual.IsChecked == false)
+                {
+                    MessageBox.Show("请选择触发条件！");
+                    return;
+                }
+
+                // On edit, the old entry is dropped from both the alert manager and the config
+                // before the new one is built. This keeps the duplicate check below from matching
+                // the alert being edited. For a new alert SeqId is 0, Find returns null, and
+                // List.Remove(null) just returns false.
+                AlertManage.Instance().RemovePriceConfig(SeqId);
+                AlertPriceConfigObject removeObject= AppInfo.Instance().AppConfig.PriceAlert.Find(a=>a.SeqId==SeqId);
+                AppInfo.Instance().AppConfig.PriceAlert.Remove(removeObject);
+
+                priceConfig = new AlertPriceConfigObject();
+                // The new id is the count of price alerts plus one plus the count of account
+                // alerts, taken after the edited entry was removed. For example, with 2 price and
+                // 3 account alerts left, the id is 2 + 1 + 3 = 6.
+                priceConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Count + 1 + AppInfo.Instance().AppConfig.AccountAlert.Count;//添加一个未使用的SeqID
+                priceConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
+                priceConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
+                priceConfig.Symbol = cb_ProductList.Text;
+                // Sell price is stored as 2 and buy price as 1. SetPanelData treats anything other
+                // than 1 as sell.
+                priceConfig.BuySell = (rSellPrice.IsChecked == true) ? 2 : 1;
+                priceConfig.Value1 =Convert.ToInt64(GreaterValue.Number);
+                // A condition flag is 1 when its box is checked and 0 otherwise. Both values are
+                // saved either way.
+                priceConfig.Condition1 = (cbGreaterEqual.IsChecked == true) ? 1 : 0;
+                priceConfig.Value2 = Convert.ToInt64(LossValue.Number);
+                priceConfig.Condition2 = (cbLossEqual.IsChecked == true) ? 1 : 0;
+                priceConfig.AlertPop = (cb_IsPop.IsChecked == true) ? 1 : 0;
+                priceConfig.AlertSound = (cb_IsSound.IsChecked == true) ? 1 : 0;
+                priceConfig.FrequencySecond = Convert.ToInt32(cb_FrequencySecond.Text);
+                priceConfig.FrequencyTimes = Convert.ToInt32(cb_FrequencyTimes.Text);
+                // Memo is taken from the label content. The label starts as an empty string in the
+                // XAML, and SetPanelData copies the stored Memo into it.
+                priceConfig.Memo = labMemo.Content.ToString();
+
+                // Only one price alert may exist per Symbol and BuySell pair. This check runs
+                // after the new id and fields are filled in, but before Add.
+                AlertPriceConfigObject existItem = AppInfo.Instance().AppConfig.PriceAlert.Find(item => item.Symbol == priceConfig.Symbol && item.BuySell == priceConfig.BuySell);
+                if (existItem != null)
+                {
+                    MessageBox.Show("创建失败：已存在相同产品且相同买卖方向的产品预警，不能重复创建");
+                    return;
+                }
+                AppInfo.Instance().AppConfig.PriceAlert.Add(priceConfig);
+
+                AlertManage.Instance().SetPriceConfig(AppInfo.Instance().AppConfig.PriceAlert);
+
+
+            }
+            else
+            {
+                AlertManage.Instance().RemoveAccountConfig(SeqId);
+                AlertAccountConfigObject removeObject = AppInfo.Instance().AppConfig.AccountAlert.Find(a => a.SeqId == SeqId);
+                AppInfo.Instance().AppConfig.AccountAlert.Remove(removeObject);
+
+                List<AlertAccountConfigObject> accounts = new List<AlertAccountConfigObject>();
+                AlertAccountConfigObject accountConfig = null;
+                List<Warning> warnings = GetWarnings();
+                for (int i = 0; i < warnings.Count; i++)
+                {
+                    accountConfig = new AlertAccountConfigObject();
+                    // The account counts do not change inside this loop, because entries are
+                    // collected in accounts and only added after the loop.
+                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Count + 1 + AppInfo.Instance().AppConfig.AccountAlert.Count;//添加一个未使用的SeqID
+                    accountConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
+                    accountConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
+                    accountConfig.Type = warnings[i].TypeNum;
+                    accountConfig.Value1 = Convert.ToInt64(warnings[i].MaxValue);
+                    accountConfig.Condition1 = warnings[i].MaxCheck;
+                    accountConfig.Value2 = Convert.ToInt64(warnings[i].MinValue);
+                    accountConfig.Condition2 = warnings[i].MinCheck;
+                    // Any warning with neither bound checked aborts the whole save. Nothing from
+                    // this loop has reached the config yet, since AddRange comes after the loop.
+                    if (accountConfig.Condition1 == 0 && accountConfig.Condition2 == 0)
+                    {
+                        MessageBox.Show("请选择预警条件！");
+                        return;
+                    }
+                    
+                    accountConfig.AlertPop = (cb_IsPop.IsChecked == true) ? 1 : 0;
+                    accountConfig.AlertSound = (cb_IsSound.IsChecked == true) ? 1 : 0;
+                    accountConfig.FrequencySecond = Convert.ToInt32(cb_FrequencySecond.Text);
+                    accountConfig.FrequencyTimes = Convert.ToInt32(cb_FrequencyTimes.Text);
+                    accountConfig.Memo = labMemo.Content.ToString();
+
+                    // Only one account alert may exist per Type. The check compares against the
+                    // stored config, not against other entries in accounts.
+                    AlertAccountConfigObject existItem = AppInfo.Instance().AppConfig.AccountAlert.Find(item => item.Type == accountConfig.Type);
+                    if (existItem != null)
+                    {
+                        MessageBox.Show("创建失败：已存在相同类型的风险预警，不能重复创建");
+                        return;
+                    }                  
+                    accounts.Add(accountConfig);
+                }
+                // The account alerts are added together, and only once every warning has passed
+                // validation.
+                AppInfo.Instance().AppConfig.AccountAlert.AddRange(accounts);
+
+                AlertManage.Instance().SetAccountConfig(AppInfo.Instance().AppConfig.AccountAlert);
+            }
+            this.Close();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+       
+
+        private void WarningCategories_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // SelectedValue is one of the strings in types. Any other value leaves both panels as
+            // they are.
+            switch (WarningCategories.SelectedValue.ToString())
+            {
+                case "行情预警":
+                    this.RiskWarningPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    this.WarningPanel.Visibility = System.Windows.Visibility.Visible;
+                    break;
+                case "风险预警":
+                    this.WarningPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    this.RiskWarningPanel.Visibility = System.Windows.Visibility.Visible;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// One Warning is built per checked type. TypeNum is 1 for risk rate, 2 for current equity
+        /// and 3 for floating profit, matching Condition in SetPanelData.
+        /// </summary>
+        private List<Warning> GetWarnings()
+        {
+            List<Warning> result = new List<Warning>();
+
+            Warning warning = null;
+            if (this.cb_Risk.IsChecked == true)
+            {
+                warning = new Warning();
+                warning.TypeNum = 1;
+                warning.MaxCheck = (cb_RiskBig.IsChecked == true) ? 1 : 0;
+                // An unchecked bound is stored as "0", so Convert.ToInt64 in btnOk_Click always
+                // gets a number for it.
+                warning.MaxValue = (warning.MaxCheck == 1) ? this._RiskBigValue.Number : "0";
+                warning.MinCheck = (cb_RiskSmall.IsChecked == true) ? 1 : 0;
+                warning.MinValue = (warning.MinCheck == 1) ? this._RiskSmallValue.Number : "0";
+                result.Add(warning);
+            }
+
+            if (this.cb_CurrentInterest.IsChecked == true)
+            {
+                warning = new Warning();
+                warning.TypeNum = 2;
+                warning.MaxCheck = (cb_CurrentInterestBig.IsChecked == true) ? 1 : 0;
+                warning.MaxValue = (warning.MaxCheck == 1) ? this._CurrentInterestBigValue.Number : "0";
+                warning.MinCheck = (cb_CurrentInterestSmall.IsChecked == true) ? 1 : 0;
+                warning.MinValue = (warning.MinCheck == 1) ? this._CurrentInterestSmallValue.Number : "0";
+                result.Add(warning);
+            }
+
+            if (this.cb_Profit.IsChecked == true)
+            {
+                warning = new Warning();
+                warning.TypeNum = 3;
+                warning.MaxCheck = (cb_ProfitBig.IsChecked == true) ? 1 : 0;
+                warning.MaxValue = (warning.MaxCheck == 1) ? this._ProfitBigValue.Number : "0";
+                warning.MinCheck = (cb_ProfitSmall.IsChecked == true) ? 1 : 0;
+                warning.MinValue = (warning.MinCheck == 1) ? this._ProfitSmallValue.Number : "0";
+                result.Add(warning);
+            }
+            return result;
+        }
+
+
+
+        /// <summary>
+        /// This handler serves the Checked event of cb_Risk, cb_CurrentInterest and cb_Profit, so
+        /// they act as a single choice. The sender is checked here, so the other two are set to
+        /// false. That does not raise Checked again, so there is no recursion.
+        /// </summary>
+        private void cb_Risk_Checked(object sender, RoutedEventArgs e)
+        {
+            CheckBox[] allCbs = new CheckBox[] { cb_Risk, cb_CurrentInterest, cb_Profit };
+            CheckBox curCb = (CheckBox)sender;
+            foreach (CheckBox item in allCbs)
+            {
+                if (item != curCb)
+                {
+                    item.IsChecked = !curCb.IsChecked;
+                }
+            }
+
+
+            // After the loop at most one type box is checked, so only one of these calls runs. It
+            // enables that type's bounds and clears and disables the others.
+            if (cb_Risk.IsChecked == true)
+            {
+                this.RiskType();
+            }
+            if (cb_CurrentInterest.IsChecked == true)
+            {
+                this.CurrentInterestType();
+            }
+            if (cb_Profit.IsChecked == true)
+            {
+                this.ProfitType();
+            }
+        }
+
+        private void RiskType()
+        {
+            cb_RiskBig.IsEnabled = true;
+            cb_RiskSmall.IsEnabled = true;
+
+
+            cb_CurrentInterestBig.IsEnabled = false;
+            cb_CurrentInterestBig.IsChecked = false;
+            cb_CurrentInterestSmall.IsEnabled = false;
+            cb_CurrentInterestSmall.IsChecked = false;
+
+            cb_ProfitBig.IsEnabled = false;
+            cb_ProfitBig.IsChecked = false;
+            cb_ProfitSmall.IsEnabled = false;
+            cb_ProfitSmall.IsChecked = false;
+        }
+
+        private void CurrentInterestType()
+        {
+            cb_CurrentInterestBig.IsEnabled = true;
+            cb_CurrentInterestSmall.IsEnabled = true;
+
+
+            cb_RiskBig.IsEnabled = false;
+            cb_RiskBig.IsChecked = false;
+            cb_RiskSmall.IsEnabled = false;
+            cb_RiskSmall.IsChecked = false;
+
+            cb_ProfitBig.IsEnabled = false;
+            cb_ProfitBig.IsChecked = false;
+            cb_ProfitSmall.IsEnabled = false;
+            cb_ProfitSmall.IsChecked = false;
+
+        }
+
+
+
+        /// <summary>
+        /// Unlike RiskType and CurrentInterestType, this clears the bound boxes of its own type as
+        /// well.
+        /// </summary>
+        private void ProfitType()
+        {
+            cb_RiskBig.IsEnabled = false;
+            cb_RiskSmall.IsEnabled = false;
+
+
+            cb_CurrentInterestBig.IsEnabled = false;
+            cb_CurrentInterestBig.IsChecked = false;
+            cb_CurrentInterestSmall.IsEnabled = false;
+            cb_CurrentInterestSmall.IsChecked = false;
+
+            cb_ProfitBig.IsEnabled = true;
+            cb_ProfitBig.IsChecked = false;
+            cb_ProfitSmall.IsEnabled = true;
+            cb_ProfitSmall.IsChecked = false;
+        }
+
+
+
+
+    }
+}
