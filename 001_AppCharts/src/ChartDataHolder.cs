@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Util.Chart;
 
 namespace App.Charts
 {

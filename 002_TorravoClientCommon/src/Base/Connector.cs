@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using log4net;
+
+namespace Torravo.Client.Common.Base
+{
+    /// <summary>
+    /// One TCP text connection. Messages are UTF-8 lines; every line received is raised as one
+    /// Data event. All events are raised on the connector's own thread.
+    /// </summary>
+    public class Connector
+    {
+        private static readonly ILog Logger = LogManager.GetLogger(typeof(Connector));
+
+        public delegate void MessageEvent(ConnectorData data);
+
+        public event MessageEvent OnMessage;
+
+        private readonly bool _ConnectOnThread;
+        private readonly object _SendLock = new object();
+        private TcpClient _Client;
+        private StreamWriter _Writer;
+
+        /// <summary>
+        /// With connectOnThread the connection is opened on the reading thread, so Connect returns
+        /// at once; otherwise Connect opens it before it returns and only reading runs on the thread.
+        /// </summary>
+        public Connector(bool connectOnThread)
+        {
+            _ConnectOnThread = connectOnThread;
+        }
+
+        public void Connect(string host, int port)
+        {
+            TcpClient client = new TcpClient();
+            _Client = client;
+            if (_ConnectOnThread)
+            {
+                Thread thread = new Thread(() => { if (Open(client, host, port)) Read(client); });
+                thread.IsBackground = true;
+                thread.Start();
+            }
+            else if (Open(client, host, port))
+            {
+                Thread thread = new Thread(() => Read(client));
+                thread.IsBackground = true;
+                thread.Start();
+            }
+        }
+
+        public void Send(string message)
+        {
+            lock (_SendLock)
+            {
+                if (_Writer == null)
+                {
+                    Logger.Warn("Not connected, message dropped");
+                    return;
+                }
+                try
+                {
+                    _Writer.Write(message + "\n");
+                    _Writer.Flush();
+                }
+                catch (Exception e)
+                {
+                    Logger.Error("Send failed", e);
+                    Raise(ConnectorEvent.Error, e.Message);
+                }
+            }
+        }
+
+        public void Disconnect()
+        {
+            lock (_SendLock)
+            {
+                _Writer = null;
+                if (_Client != null)
+                {
+                    _Client.Close();
+                    _Client = null;
+                }
+            }
+        }
+
+        private bool Open(TcpClient client, string host, int port)
+        {
+            Raise(ConnectorEvent.Connecting, null);
+            try
+            {
+                client.Connect(host, port);
+                lock (_SendLock)
+                {
+                    _Writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false));
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Error(string.Format("Connect to {0}:{1} failed", host, port), e);
+                Raise(ConnectorEvent.Failed, e.Message);
+                return false;
+            }
+            Raise(ConnectorEvent.Connected, null);
+            return true;
+        }
+
+        private void Read(TcpClient client)
+        {
+            try
+            {
+                StreamReader reader = new StreamReader(client.GetStream(), new UTF8Encoding(false));
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    if (line.Length > 0)
+                    {
+                        Raise(ConnectorEvent.Data, line);
+                    }
+                }
+                Raise(ConnectorEvent.Disconnected, null);
+            }
+            catch (Exception e)
+            {
+                // Closing the connection from this side ends the read with an exception; that is
+                // a disconnect, not an error.
+                if (client.Client == null || !client.Connected)
+                {
+                    Raise(ConnectorEvent.Disconnected, null);
+                }
+                else
+                {
+                    Logger.Error("Read failed", e);
+                    Raise(ConnectorEvent.Error, e.Message);
+                }
+            }
+        }
+
+        private void Raise(ConnectorEvent ev, string message)
+        {
+            MessageEvent handler = OnMessage;
+            if (handler != null)
+            {
+                handler(new ConnectorData { Event = ev, Message = message });
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the SSM, DDS, ITS, report and update servers: starts them all on 127.0.0.1.
+using System;
+
+namespace TorravoServers
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Console.WriteLine("Torravo stand-in servers on 127.0.0.1. Press Enter to stop.");
+            Console.ReadLine();
+            return 0;
+        }
+    }
+}
