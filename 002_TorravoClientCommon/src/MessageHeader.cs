@@ -17,5 +17,14 @@ namespace Torravo.Client.Common
         public const string CMD_SummaryITS = "summary";
         public const string CMD_Image = "image";
         public const string CMD_Update = "update";
+        public const string CMD_Heartbeat = "heartbeat";
+        public const string CMD_Order = "ORD";
+        public const string CMD_OrderBook = "orderbook";
+        public const string CMD_OrderBookError = "ordererror";
+        public const string CMD_AccountBasic = "accountbasic";
+        public const string CMD_AccountCaptial = "accountcapital";
+        public const string CMD_AccountPosition = "position";
+        public const string CMD_LogoutForce = "forcelogout";
+        public const string CMD_QueryAnnounce = "announcement";
     }
 }
