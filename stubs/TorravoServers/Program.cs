@@ -7,6 +7,10 @@ namespace TorravoServers
     {
         public static int Main(string[] args)
         {
+            StandInData data = StandInData.Load(StandInData.DefaultFolder);
+            SsmServer ssm = new SsmServer(data);
+            ssm.Start(7100);
+            new DdsServer(data, ssm, 1000, 5).Start(7101);
             Console.WriteLine("Torravo stand-in servers on 127.0.0.1. Press Enter to stop.");
             Console.ReadLine();
             return 0;
