@@ -117,7 +117,7 @@ namespace TorravoServers
             }
             lock (feed)
             {
-                Quote quote = new Quote(product);
+                Quote quote = PriceBoard.For(data).Find(symbol);
                 feed.Quotes[handle] = quote;
                 session.Send(quote.ToMessage(MessageHeader.CMD_Image, handle));
             }
