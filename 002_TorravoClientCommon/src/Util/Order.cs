@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Torravo.Client.Common.Model;
 
 namespace Torravo.Client.Common.Util
@@ -84,7 +85,7 @@ namespace Torravo.Client.Common.Util
             o.SubmitType = (int)OrderObject.OrderInstruction.LimitOrder;
             o.LimitedPrice = price;
             o.CombinedTypeBit = (int)OrderObject.CombinedType.Order2Trace;
-            o.GroupId = "TRACE:TRIGGER=" + price + ",TOLER=" + maxDeltaPrice;
+            o.GroupId = "TRACE:TRIGGER=" + price.ToString(CultureInfo.InvariantCulture) + ",TOLER=" + maxDeltaPrice.ToString(CultureInfo.InvariantCulture);
             return o;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Service;
 using System.Windows.Forms;
@@ -208,7 +209,7 @@ namespace Torravo.Client.Common.Util
 
         /// <summary>
         /// Reads trigger and tolerance from GroupId sections like "TRACE:TRIGGER=12.5,TOLER=0.3".
-        /// float.Parse throws on a malformed value and uses the current culture.
+        /// float.Parse throws on a malformed value; the values are written in the invariant culture.
         /// </summary>
         private void UpdateTraceOrderType(OrderBookObject n, OrderBookObject o)
         {
@@ -230,11 +231,11 @@ namespace Torravo.Client.Common.Util
                     {
                         if (szTraceValue.StartsWith("TRIGGER="))
                         {
-                            n.DelegatePrice = float.Parse(szTraceValue.Substring("TRIGGER=".Length));
+                            n.DelegatePrice = float.Parse(szTraceValue.Substring("TRIGGER=".Length), CultureInfo.InvariantCulture);
                         }
                         else if (szTraceValue.StartsWith("TOLER="))
                         {
-                            n.MaxDeltaPrice = float.Parse(szTraceValue.Substring("TOLER=".Length));
+                            n.MaxDeltaPrice = float.Parse(szTraceValue.Substring("TOLER=".Length), CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -486,7 +487,10 @@ namespace Torravo.Client.Common.Util
             All,
             CashInOut, 
             LimitOrder,
-            Completed
+            Completed,
+            Doing = LimitOrder,
+            Success = Completed,
+            Cash = CashInOut
         }
 
         /// <summary>

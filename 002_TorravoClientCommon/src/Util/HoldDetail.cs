@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using Torravo.Client.Common.Model;
+
+namespace Torravo.Client.Common.Util
+{
+    /// <summary>
+    /// The holdings one by one, built from order reports: every filled opening order (and every
+    /// open position of the previous day, status eOrderStatus_Accepted) is one holding; a filled
+    /// close takes its quantity from the holding named by "Close:InternalId;" in its Memo first,
+    /// then from the oldest holdings of the symbol on the other side. Cash orders ("CNY") and
+    /// orders not filled are left out, and each order is counted once.
+    /// </summary>
+    public class HoldDetail
+    {
+        private static HoldDetail mInstance = new HoldDetail();
+        private List<HoldDetailGroupObject> mGroups = new List<HoldDetailGroupObject>();
+        private HashSet<string> mCounted = new HashSet<string>();
+
+        private HoldDetail()
+        {
+        }
+
+        public static HoldDetail Instance()
+        {
+            return mInstance;
+        }
+
+        public void AddOrderBook(OrderBookObject o)
+        {
+            if (o == null || o.StockSymbol == "CNY" || (o.Status != EOrderStatus.Completed && o.Status != EOrderStatus.eOrderStatus_Accepted))
+            {
+                return;
+            }
+            lock (mGroups)
+            {
+                if (!mCounted.Add(o.OrderNumber))
+                {
+                    return;
+                }
+                if (o.OpenClose == EOpenClose.Open)
+                {
+                    HoldDetailGroupObject g = new HoldDetailGroupObject();
+                    g.TranscationNumber = o.TranscationNumber;
+                    g.StockSymbol = o.StockSymbol;
+                    g.InternalId = o.OrderNumber;
+                    g.CreateTime = o.CreationTime ?? o.OrderTime;
+                    g.BuySell = o.BuySell;
+                    g.HoldQty = o.Qty;
+                    g.Price = o.Price;
+                    mGroups.Add(g);
+                    return;
+                }
+
+                List<HoldDetailGroupObject> held = mGroups.FindAll(g => g.StockSymbol == o.StockSymbol && g.BuySell != o.BuySell);
+                string closeId = CloseId(o.Memo);
+                int first = held.FindIndex(g => g.InternalId == closeId);
+                if (first > 0)
+                {
+                    held.Insert(0, held[first]);
+                    held.RemoveAt(first + 1);
+                }
+                int qty = o.Qty;
+                foreach (HoldDetailGroupObject g in held)
+                {
+                    int take = System.Math.Min(qty, g.HoldQty);
+                    g.HoldQty -= take;
+                    qty -= take;
+                    if (g.HoldQty == 0)
+                    {
+                        mGroups.Remove(g);
+                    }
+                }
+            }
+        }
+
+        public List<HoldDetailGroupObject> GetGroupList()
+        {
+            lock (mGroups)
+            {
+                return new List<HoldDetailGroupObject>(mGroups);
+            }
+        }
+
+        private static string CloseId(string memo)
+        {
+            if (string.IsNullOrEmpty(memo) || !memo.StartsWith("Close:"))
+            {
+                return null;
+            }
+            return memo.Substring("Close:".Length).TrimEnd(';');
+        }
+    }
+}
