@@ -30,7 +30,8 @@ namespace TorravoServers
         private readonly List<Row> notices;
         private readonly object sync = new object();
         private readonly Timer watch;
-        private int lastNumber = 100000;
+        // Order numbers start at a random hundred thousand, so two servers seldom hand out the same.
+        private int lastNumber = new Random().Next(1, 9000) * 100000;
 
         /// <summary>
         /// Reads ledgers.txt and notices.txt from the folder and checks the pending orders against

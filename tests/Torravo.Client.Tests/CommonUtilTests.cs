@@ -11,6 +11,7 @@ namespace Torravo.Client.Tests
     /// other test classes, so every test here uses symbols of its own ("CU..."), and only this class
     /// touches AlertManage.
     /// </summary>
+    [Collection("servers")]
     public class CommonUtilTests
     {
         private static SubPriceResultObject Quote(string symbol)

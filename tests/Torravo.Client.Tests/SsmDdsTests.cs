@@ -40,6 +40,7 @@ namespace Torravo.Client.Tests
         }
     }
 
+    [Collection("servers")]
     public class SsmDdsTests : IClassFixture<SsmDdsServers>
     {
         private const int Timeout = 10000;
