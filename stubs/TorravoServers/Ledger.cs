@@ -162,7 +162,7 @@ namespace TorravoServers
                 TradeLimit = equity - margin - frozen,
                 BODTradeLimit = (float)(Cash - Vouchers.Where(v => v.Time >= DateTime.Today).Sum(v => v.Amount)),
                 TotalPL = (float)Sum("PL") + unreal,
-                TotalDeposit = (float)Sum("COLLECTION"), TotalWithdraw = -(float)Sum("PAYMENT"), Charges = -(float)Sum("ORDER_SETTLEMENT"),
+                TotalDeposit = (float)Sum("COLLECTION"), TotalWithdraw = 0 - (float)Sum("PAYMENT"), Charges = 0 - (float)Sum("ORDER_SETTLEMENT"),
                 RiskRatio = equity > 0 ? (margin + frozen) / equity : 0
             };
         }
@@ -187,8 +187,8 @@ namespace TorravoServers
                 double moved = Vouchers.Where(v => v.Time.Date == d).Sum(v => v.Amount);
                 list.ClientBalance.Add(new BalanceReportObject
                 {
-                    Date = d, LastBalance = start, Deposit = Sum("COLLECTION", d), Withdraw = -Sum("PAYMENT", d),
-                    PL = Sum("PL", d), FloatPL = now.UnRealPL, Commission = -Sum("ORDER_SETTLEMENT", d),
+                    Date = d, LastBalance = start, Deposit = Sum("COLLECTION", d), Withdraw = 0 - Sum("PAYMENT", d),
+                    PL = Sum("PL", d), FloatPL = now.UnRealPL, Commission = 0 - Sum("ORDER_SETTLEMENT", d),
                     CurrentBalance = start + moved + now.UnRealPL, MarginUsed = now.MntMargin
                 });
             }

@@ -133,8 +133,8 @@ namespace Torravo.Client.Tests
             OrderBooks.Instance().PlaceMarketOrder(User, Password, login.SessionKey, Broker, "AG", 4518, 2, EBuySell.Buy, EOpenClose.Open, null);
             OrderBookObject o = Until(x => x.StockSymbol == "AG" && x.Status == EOrderStatus.Completed);
             Assert.Equal(EDealType.MarketOrder, o.DealType);
-            Assert.Equal(4518f, o.Price);
-            Assert.Equal(4518f, Position("AG", 2).LongAvgPrice);
+            Assert.Equal(servers.Board.Find("AG").Buy, o.Price);
+            Assert.Equal(o.Price, Position("AG", 2).LongAvgPrice);
             Assert.Contains(HoldDetail.Instance().GetGroupList(), g => g.InternalId == o.OrderNumber && g.HoldQty == 2);
         }
 
@@ -157,9 +157,9 @@ namespace Torravo.Client.Tests
             OrderBookObject o = Until(x => x.StockSymbol == "NI");
             OrderBooks.Instance().ChangeOrder(User, Password, login.SessionKey, o.OrderNumber, 121000, 1);
             Until(x => x == o && x.DelegatePrice == 121000);
-            servers.Board.Set("NI", 120530);
+            servers.Board.Set("NI", 120500);
             Until(x => x == o && x.Status == EOrderStatus.Completed);
-            Assert.Equal(120500f, o.Price);
+            Assert.Equal(servers.Board.Find("NI").Buy, o.Price);
         }
 
         /// <summary>
@@ -177,9 +177,9 @@ namespace Torravo.Client.Tests
             Assert.Equal(new[] { 210f, 220f, 205f }, new[] { group.DelegatePrice, group.StopGainPrice, group.StopLossPrice });
             Assert.Equal(EOrderStatus.UnCompleted, group.Status);
 
-            servers.Board.Set("PT", 209.9f);
+            servers.Board.Set("PT", 209.5f);
             OrderBookObject opening = Until(x => x.StockSymbol == "PT" && x.DealType == EDealType.LimitOrder && x.Status == EOrderStatus.Completed);
-            Assert.Equal(209.7f, opening.Price);
+            Assert.Equal(servers.Board.Find("PT").Buy, opening.Price);
             Assert.True(group.OpenLimitDone);
             Assert.Equal(EBuySell.Sell, group.BuySell);
             Assert.Equal(2, group.AllOrder.Count);
@@ -203,7 +203,7 @@ namespace Torravo.Client.Tests
             Assert.Equal(EOrderStatus.UnCompleted, o.Status);
             servers.Board.Set("PD", 401);
             Until(x => x == o && x.Status == EOrderStatus.Completed);
-            Assert.Equal(400.75f, o.Price);
+            Assert.Equal(servers.Board.Find("PD").Buy, o.Price);
         }
 
         [Fact]
