@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
@@ -23,6 +24,12 @@ namespace Torravo.Client.Common.Base
         private readonly object _SendLock = new object();
         private TcpClient _Client;
         private StreamWriter _Writer;
+        /// <summary>
+        /// Lines sent by other threads while the connection is being opened; they go out after
+        /// the Connected handlers, so what those handlers send (a login or verify) comes first.
+        /// </summary>
+        private List<string> _Pending;
+        private int _OpeningThreadId;
 
         /// <summary>
         /// With connectOnThread the connection is opened on the reading thread, so Connect returns
@@ -36,7 +43,11 @@ namespace Torravo.Client.Common.Base
         public void Connect(string host, int port)
         {
             TcpClient client = new TcpClient();
-            _Client = client;
+            lock (_SendLock)
+            {
+                _Client = client;
+                _Pending = new List<string>();
+            }
             if (_ConnectOnThread)
             {
                 Thread thread = new Thread(() => { if (Open(client, host, port)) Read(client); });
@@ -55,6 +66,11 @@ namespace Torravo.Client.Common.Base
         {
             lock (_SendLock)
             {
+                if (_Pending != null && Thread.CurrentThread.ManagedThreadId != _OpeningThreadId)
+                {
+                    _Pending.Add(message);
+                    return;
+                }
                 if (_Writer == null)
                 {
                     Logger.Warn("Not connected, message dropped");
@@ -78,6 +94,7 @@ namespace Torravo.Client.Common.Base
             lock (_SendLock)
             {
                 _Writer = null;
+                _Pending = null;
                 if (_Client != null)
                 {
                     _Client.Close();
@@ -88,6 +105,10 @@ namespace Torravo.Client.Common.Base
 
         private bool Open(TcpClient client, string host, int port)
         {
+            lock (_SendLock)
+            {
+                _OpeningThreadId = Thread.CurrentThread.ManagedThreadId;
+            }
             Raise(ConnectorEvent.Connecting, null);
             try
             {
@@ -100,10 +121,27 @@ namespace Torravo.Client.Common.Base
             catch (Exception e)
             {
                 Logger.Error(string.Format("Connect to {0}:{1} failed", host, port), e);
+                lock (_SendLock)
+                {
+                    _Pending = null;
+                }
                 Raise(ConnectorEvent.Failed, e.Message);
                 return false;
             }
             Raise(ConnectorEvent.Connected, null);
+            List<string> pending;
+            lock (_SendLock)
+            {
+                pending = _Pending;
+                _Pending = null;
+            }
+            if (pending != null)
+            {
+                foreach (string message in pending)
+                {
+                    Send(message);
+                }
+            }
             return true;
         }
 
