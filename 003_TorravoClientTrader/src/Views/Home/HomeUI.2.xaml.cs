@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,8 +11,6 @@ using Torravo.Client.Common.Service;
 using Torravo.Client.Common.Util;
 using Torravo.Client.Trader.Model;
 using Torravo.Client.Trader.Util;
-using Torravo.Client.Trader.Views.Home;
-using Torravo.Client.Trader.Views.Login;
 using log4net;
 using System.Linq;
 using CommonUtil = Torravo.Client.Common.Util;
@@ -23,6 +22,13 @@ namespace Torravo.Client.Trader.Views.Home
     /// </summary>
     public partial class HomeUI : Window
     {
+        private bool _isHoldDetailMode;
+        private object _positionLock = new object();
+        private List<string> _cancelledOrders = new List<string>();
+        private List<string> _confirmedOrders = new List<string>();
+        private List<ProductObjectVO> _placardProducts = new List<ProductObjectVO>();
+        private ObservableCollection<SubPriceResultObjectVO> CustomControlRowData = new ObservableCollection<SubPriceResultObjectVO>();
+
         /// <summary>
         /// 持仓数据绑定
         /// </summary>
@@ -37,14 +43,13 @@ namespace Torravo.Client.Trader.Views.Home
                     List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up);
                     lock (_positionLock)
                     {
-                        var oldResult = _positionList.ToList();
+                        var oldResult = lstAccountPositionResultObjectVO.ToList();
 
                         // When the position count shrinks, the grid is cleared and every row is
-                        // re-added through PositionRefresh, since matching by Unique cannot tell
-                        // which old rows have gone.
+                        // re-added, since matching by Unique cannot tell which old rows have gone.
                         if (oldResult.Count > lstPositions.Count)
                         {
-                            dg_Position.Dispatcher.Invoke(new Action(() => dg_Position.Items.Clear()));
+                            dg_Position.Dispatcher.Invoke(new Action(() => ClearPosition()));
                             oldResult = new List<AccountPositionResultObjectVO>();
                         }
 
@@ -58,7 +63,7 @@ namespace Torravo.Client.Trader.Views.Home
                                 // Each UI call is a blocking Invoke made while _positionLock is
                                 // held, so the UI thread must not wait on _positionLock itself or
                                 // the two will deadlock.
-                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => PositionRefresh(item))));
+                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => lstAccountPositionResultObjectVO.Add(item))));
                             }
                             else
                             {
@@ -147,7 +152,7 @@ namespace Torravo.Client.Trader.Views.Home
 
         private void PositionShow()
         {
-            dg_Holding.ItemsSource = _holdDetailList;
+            dg_Holding.ItemsSource = lstHoldDetailGroupObjectVO;
         }
 
         /// <summary>
@@ -159,12 +164,12 @@ namespace Torravo.Client.Trader.Views.Home
             HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
 
             List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-            Logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
             if (lstHold != null)
             {
                 foreach (var item in lstHold)
                 {
-                    dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => HoldDetailRefreshBind(item))));
+                    dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => UpdateUIByHoldDetailGroup(item))));
                 }
             }
         }
@@ -181,16 +186,16 @@ namespace Torravo.Client.Trader.Views.Home
                 List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
                 HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
                 List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-                Logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
 
                 if (lstHold != null)
                 {
-                    // StopRefreshPopulate is called before the detail rows are rebound.
-                    StopRefreshPopulate();
+                    // ClearComposition is called before the detail rows are rebound.
+                    ClearComposition();
 
                     foreach (var row in lstHold)
                     {
-                        dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => HoldDetailRefreshBind(row))));
+                        dg_Holding.Dispatcher.Invoke((Delegate)(new Action(() => UpdateUIByHoldDetailGroup(row))));
                     }
                 }
             }
@@ -263,15 +268,15 @@ namespace Torravo.Client.Trader.Views.Home
         {
             if (o == null) return;
 
-            lock (_orderLock)
+            lock (orderBooksLock)
             {
-                lstOrder.Enqueue(o);
-                // Each queued report is handled in arrival order under _orderLock; while
-                // isProcessorRunning is true, reports only pile up in lstOrder and are drained by
-                // a later call that finds it false.
-                if (!isProcessorRunning)
+                orderBooksQueue.Enqueue(o);
+                // Each queued report is handled in arrival order under orderBooksLock; while
+                // isQuerySearchOpenList is true, reports only pile up in orderBooksQueue and are
+                // drained by the history load or a later call that finds it false.
+                if (!isQuerySearchOpenList)
                 {
-                    while (lstOrder.Count > 0) BackOrderInfo(lstOrder.Dequeue());
+                    while (orderBooksQueue.Count > 0) BackOrderInfo(orderBooksQueue.Dequeue());
                 }
             }
         }
@@ -291,7 +296,7 @@ namespace Torravo.Client.Trader.Views.Home
             HoldRefreshBind();
 
             ////委托结果成功后提示会话框弹出
-            if (_showOrderTips)
+            if (showOrderErrors)
             {
                 string tipDetailInfo;
                 if (!string.IsNullOrEmpty(tipDetailInfo = GetOrderInfoText(o)))
@@ -495,7 +500,7 @@ namespace Torravo.Client.Trader.Views.Home
         ////人工撤单
         private void btn_Cancel_Click(object sender, RoutedEventArgs e)
         {
-            Logger.Info("Manual Cancel Order");
+            logger.Info("Manual Cancel Order");
             Button bt = sender as Button;
             if (bt == null || bt.DataContext == null) return;
             var item = bt.DataContext as OrderBooksResultObjectVO;
@@ -549,21 +554,22 @@ namespace Torravo.Client.Trader.Views.Home
             // The stored price object returned by PriceList replaces the incoming one, and the
             // view object is built from that stored value.
             a = CommonUtil.PriceList.Instance().AddPrice(a);
-            StopRefreshPopulate();
+            ClearComposition();
             SubPriceResultObjectVO subPriceResultObjectVO = new SubPriceResultObjectVO();
             subPriceResultObjectVO = subPriceResultObjectVO.ObjectTransform(a);
-            if (_listSubPriceResult.ToList().Find(x => x.StockSymbol == subPriceResultObjectVO.StockSymbol) != null)
+            int index = _listSubPriceResult.ToList().FindIndex(x => x.StockSymbol == subPriceResultObjectVO.StockSymbol);
+            if (index >= 0)
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
-                    QuotationList.Items.Refresh();
+                    _listSubPriceResult[index] = subPriceResultObjectVO;
                 }));
             }
             else
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
-                    QuotationList.Items.Refresh();
+                    _listSubPriceResult.Add(subPriceResultObjectVO);
                 }));
             }
 
@@ -571,14 +577,14 @@ namespace Torravo.Client.Trader.Views.Home
             // placard, summary, hold details and the current selection display.
             CustomQuoteList();
 
-            HoldReFreshPrice();
+            HoldRefreshBind();
 
             PositionRefreshBind();
             RefreshPlacard();
-            RefreshHoldingSummary();
+            Dispatcher.Invoke(new Action(SetUpTheLimitOfOpenhands));
             HoldPopulate();
 
-            test_UI();
+            H_SymbolPriceResultChange();
         }
 
         //订阅对应的合约
@@ -600,7 +606,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             this.Dispatcher.Invoke(new Action(() =>
             {
-                test_UI();
+                H_SymbolPriceResultChange();
             }));
         }
 
@@ -632,13 +638,13 @@ namespace Torravo.Client.Trader.Views.Home
                         var index = CustomControlRowData.ToList<SubPriceResultObjectVO>().FindIndex(x => x.StockSymbol == item);
                         if (index < 0)
                         {
-                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControl.Items.Refresh()));
+                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControlRowData.Add(seletedListItem)));
                         }
                         else
                         {
                             // A symbol already shown is replaced in place at its row index. A new
-                            // symbol only triggers a refresh and is not inserted by this method.
-                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControl.Items[index] = seletedListItem));
+                            // symbol is added at the end.
+                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControlRowData[index] = seletedListItem));
                         }
                     }
                 }
@@ -670,7 +676,7 @@ namespace Torravo.Client.Trader.Views.Home
             test_Back(selection.StockSymbol);
             this.Dispatcher.Invoke(new Action(() =>
             {
-                test_UI();
+                H_SymbolPriceResultChange();
             }));
         }
 
@@ -684,10 +690,9 @@ namespace Torravo.Client.Trader.Views.Home
             // false, which skips the refresh.
             if (chooselist.Value == true)
             {
-                this.CustomControl.Dispatcher.Invoke(new Action(delegate
-                {
-                    CustomControl.Items.Refresh();
-                }));
+                // Rows are rebuilt in the order of the chosen custom list.
+                CustomControlRowData.Clear();
+                CustomQuoteList();
             }
         }
         #endregion
@@ -707,6 +712,35 @@ namespace Torravo.Client.Trader.Views.Home
         private void CustomControlBind()
         {
             CustomControl.ItemsSource = CustomControlRowData;
+        }
+
+        /// <summary>
+        /// 平仓区买卖方向复位，由选中的持仓重新决定
+        /// </summary>
+        private void ClearButtonStyle()
+        {
+            pc_BuyRadionBtn.IsChecked = false;
+            pc_SellRadionBtn.IsChecked = false;
+        }
+
+        /// <summary>
+        /// 选中行情：曲线换成该产品，建仓区选中该产品
+        /// </summary>
+        private void test_Back(string symbol)
+        {
+            baseProduct = symbol;
+            ClearCurve();
+            ProductsData_Init();
+            jc_Products.SelectedValue = symbol;
+        }
+
+        /// <summary>
+        /// 行情变化时刷新建仓区和平仓区的价格
+        /// </summary>
+        private void RefreshPlacard()
+        {
+            H_PriceResultChange();
+            Change_BuySellButtonPrice();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -20,6 +21,13 @@ namespace Torravo.Client.Trader.Views.Home
     /// </summary>
     public partial class HomeUI : Window
     {
+        private volatile bool aKHcZNwqAp = true;
+        private volatile bool zaucoaSFwW = true;
+        private string code;
+        private string poductCode;
+        private string baseProduct;
+        private bool isAddSeries;
+
         private void gridC_Click(object sender, MouseButtonEventArgs e)
         {
             Border p_Border = sender as Border;
@@ -61,30 +69,30 @@ namespace Torravo.Client.Trader.Views.Home
         private void vWarn_Handle(AlertResultObject msg)
         {
             //实体，防止DistinctWarn错误
-            aJ8CcxIeXR = new AlertResultVO().DataProcess(msg);
+            selectAlert = new AlertResultVO().DataProcess(msg);
             List<AlertResultObjectVO> lstModel = new AlertResultObjectVO().DataProcess();
-            int ruleId = lstModel.FindIndex(a => a.RuleId == aJ8CcxIeXR.RuleId);
-            if (!NUdCe2ap3k.ContainsKey(ruleId))
+            int ruleId = lstModel.FindIndex(a => a.RuleId == selectAlert.RuleId);
+            if (!dictAlertResult.ContainsKey(ruleId))
             {
-                // NUdCe2ap3k is keyed by the index of the rule in lstModel, not by the rule's
+                // dictAlertResult is keyed by the index of the rule in lstModel, not by the rule's
                 // RuleId. It is seeded once with FrequencyTimes, so a rule can raise at most that
                 // many alerts.
-                NUdCe2ap3k.Add(ruleId, lstModel[ruleId].FrequencyTimes);
+                dictAlertResult.Add(ruleId, lstModel[ruleId].FrequencyTimes);
             }
             if (ruleId >= 0)
             {
-                lstModel[ruleId].LastTime = aJ8CcxIeXR.UpdateTime;
+                lstModel[ruleId].LastTime = selectAlert.UpdateTime;
             }
             // Once the count for a rule reaches zero, later alerts for it are dropped without
             // comment: no history row, no grid refresh and no popup, sound or message. Other
             // alerts still decrement the count.
-            if (NUdCe2ap3k[ruleId] > 0)
+            if (dictAlertResult[ruleId] > 0)
             {
-                NUdCe2ap3k[ruleId] = NUdCe2ap3k[ruleId] - 1;
+                dictAlertResult[ruleId] = dictAlertResult[ruleId] - 1;
                 //预警数据
-                aJ8CcxIeXR.SeqId = dg_yjls.Items.Count + 1;
-                Iu6CMOl34i.Add(aJ8CcxIeXR);
-                dg_yjls.Dispatcher.Invoke(new Action(AlertListDataBind));//绑定预警历史
+                selectAlert.SeqId = dg_yjls.Items.Count + 1;
+                alertResult.Add(selectAlert);
+                dg_yjls.Dispatcher.Invoke(new Action(WarningHistory));//绑定预警历史
                 this.dg_yjgl.Dispatcher.Invoke(new Action(() =>
                 {
                     //预警管理
@@ -94,45 +102,45 @@ namespace Torravo.Client.Trader.Views.Home
                 }));
 
                 //不同预警显示方式区分
-                string msg1 = "预警 产品：" + lstModel[ruleId].AlertObject + " 当前价：" + aJ8CcxIeXR.Value + " 时间：" + aJ8CcxIeXR.UpdateTime + " 条件：" + aJ8CcxIeXR.Condition;
+                string msg1 = "预警 产品：" + lstModel[ruleId].AlertObject + " 当前价：" + selectAlert.Value + " 时间：" + selectAlert.UpdateTime + " 条件：" + selectAlert.Condition;
                 // Prompt 1 is a popup, 2 is a sound and 3 is mail and/or WeChat. Any other value
                 // is still recorded in history and still uses up one of the rule's alerts, but
                 // nothing is shown.
-                if (aJ8CcxIeXR.Prompt == 1)
+                if (selectAlert.Prompt == 1)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                         {
                             // A WPF window has to be created and shown on the dispatcher thread,
                             // so the popup is built inside Invoke.
-                            CustomPopUp popup = new CustomPopUp(msg1, aJ8CcxIeXR);
+                            CustomPopUp popup = new CustomPopUp(msg1, selectAlert);
                             popup.StartFadeOut();
                             popup.Show();
                             popup.StartWindowTimer();
                         }));
                 }
-                else if (aJ8CcxIeXR.Prompt == 2)
+                else if (selectAlert.Prompt == 2)
                 {
                     // PlaySync blocks the thread running vWarn_Handle until the whole sound has
                     // played.
-                    WarnInfoVoice(aJ8CcxIeXR);
+                    WarnInfoVoice(selectAlert);
                 }
-                else if (aJ8CcxIeXR.Prompt == 3)
+                else if (selectAlert.Prompt == 3)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         //1.获取未发送列表
                         List<AlertResultObject> alertObjectList = WarnInfoForMailWeChat.GetUnTransmitted();
                         //2.将未发送的加入到列表        
-                        AlertResultObject model = new AlertResultObject(aJ8CcxIeXR.SeqId, aJ8CcxIeXR.Type, aJ8CcxIeXR.UpdateTime, aJ8CcxIeXR.Value, aJ8CcxIeXR.Timer, aJ8CcxIeXR.Condition, aJ8CcxIeXR.RuleId);
+                        AlertResultObject model = new AlertResultObject(selectAlert.SeqId, selectAlert.Type, selectAlert.UpdateTime, selectAlert.Value, selectAlert.Timer, selectAlert.Condition, selectAlert.RuleId);
                         // Earlier unsent alerts go out together with the current one in a single
                         // batch.
                         alertObjectList.Add(model);
                         //3.发送
-                        if (aJ8CcxIeXR.IsEmail == "Y")
+                        if (selectAlert.IsEmail == "Y")
                         {
                             string status = WarnInfoForMailWeChat.SendMail(alertObjectList);
                             WarnInfoForMailWeChat.SaveMsgLog(alertObjectList, status);
-                        } if (aJ8CcxIeXR.IsWinXin == "Y")
+                        } if (selectAlert.IsWinXin == "Y")
                         {
                             // This is a separate if, not an else. When both flags are "Y", the
                             // same list is sent by mail and by WeChat and logged twice, once with
@@ -226,7 +234,7 @@ namespace Torravo.Client.Trader.Views.Home
         private void LoadProductsData()
         {
             // Invoke blocks the calling thread until the reload has finished on the UI thread.
-            this.Dispatcher.Invoke(new Action(ProductsData_Reload));//重新下载产品并显示
+            this.Dispatcher.Invoke(new Action(ProductsData_Init));//重新下载产品并显示
         }
 
         /// <summary> 查询到的产品列表
@@ -239,9 +247,10 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 jc_Products.SelectedValuePath = "StockSymbol";//产品code
                 jc_Products.DisplayMemberPath = "NameCN";//产品中文简称
-                // The symbol list only decides whether to bind. The items come from xA3cXytKLQ and
-                // must expose StockSymbol and NameCN. Both product lists share this same source.
-                jc_Products.ItemsSource = xA3cXytKLQ;//产品名称**
+                // The symbol list only decides whether to bind. The items are a fresh copy of the
+                // quoted products, so rebinding picks up products quoted since. Both product lists
+                // are filled from the same source.
+                jc_Products.ItemsSource = _placardProducts.ToList();//产品名称**
             }
         }
         /// <summary> 查询到的产品列表
@@ -254,7 +263,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 pc_Products.SelectedValuePath = "StockSymbol";//产品code
                 pc_Products.DisplayMemberPath = "NameCN";//产品中文简称
-                pc_Products.ItemsSource = xA3cXytKLQ;//产品名称**
+                pc_Products.ItemsSource = _placardProducts.ToList();//产品名称**
             }
         }
 
@@ -311,11 +320,11 @@ namespace Torravo.Client.Trader.Views.Home
                 string strSymbol = jc_Products.SelectedValue + "";//产品名称
                 if (!String.IsNullOrEmpty(strSymbol))
                 {
-                    gZfcF2GPJC = strSymbol;//储存当前产品符号
+                    code = strSymbol;//储存当前产品符号
                     // The quantity resets to 1 on every product change, and also on a manual
                     // refresh, because that reruns this handler.
                     this.jc_Count.Number = "1";
-                    Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(gZfcF2GPJC);//根据产品名称获取商品数据
+                    Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(code);//根据产品名称获取商品数据
                     if (oPrice != null)
                     {
                         float tmpPrice = 0;
@@ -353,11 +362,11 @@ namespace Torravo.Client.Trader.Views.Home
                         }
                         // The allowed quantity is based on the side-dependent displayPrice: the
                         // buy price for a buy, the sell price for a sell.
-                        lbl_openLimitQty.Content = "≤" + PriceHelper.GetMaxOrderQty(gZfcF2GPJC, oPrice.MaxQty, MK2CIC4TaH, displayPrice);       //限价开仓－可下数量                      
-                        PriceHelper.CheckOpenLimitPrice(gZfcF2GPJC, theBuySell, tmpPrice, oPrice.Buy, oPrice.Sell, ref cond, ref restrictPrice);
+                        lbl_openLimitQty.Content = "≤" + PriceHelper.GetMaxOrderQty(code, oPrice.MaxQty, selectedAccount, displayPrice);       //限价开仓－可下数量                      
+                        PriceHelper.CheckOpenLimitPrice(code, theBuySell, tmpPrice, oPrice.Buy, oPrice.Sell, out cond, out restrictPrice);
                         // The stop-gain bound is derived from restrictPrice, so it has to follow
                         // CheckOpenLimitPrice.
-                        PriceHelper.CheckOpenStopGainPrice(gZfcF2GPJC, theBuySell, tmpPrice, restrictPrice, ref cond, ref stopGainPrice);
+                        PriceHelper.CheckOpenStopGainPrice(code, theBuySell, tmpPrice, restrictPrice, out cond, out stopGainPrice);
                         // cond is shared by every Check call and overwritten by each one, so it
                         // must be read straight after the call it belongs to.
                         if (cond == PriceHelper.PriceCondition.GreaterThan)
@@ -368,7 +377,7 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             stopGainPrefix = "≤";
                         }
-                        PriceHelper.CheckOpenStopLossPrice(gZfcF2GPJC, theBuySell, tmpPrice, restrictPrice, ref cond, ref stopLossPrice);
+                        PriceHelper.CheckOpenStopLossPrice(code, theBuySell, tmpPrice, restrictPrice, out cond, out stopLossPrice);
                         if (cond == PriceHelper.PriceCondition.GreaterThan)
                         {
                             stopLossPrefix = "≥";
@@ -377,7 +386,7 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             stopLossPrefix = "≤";
                         }
-                        PriceHelper.CheckTracePrice(gZfcF2GPJC, upOrDown, tmpPrice, oPrice.Buy, oPrice.Sell, ref cond, ref upDownPrice);
+                        PriceHelper.CheckTracePrice(code, upOrDown, tmpPrice, oPrice.Buy, oPrice.Sell, out cond, out upDownPrice);
                         // The worker thread only hands the label update back to the dispatcher.
                         // The closure holds tracePricePrefix and upDownPrice as they stand now.
                         Thread thr = new Thread(
@@ -396,7 +405,7 @@ namespace Torravo.Client.Trader.Views.Home
 
         private void tradePrice_refreh(object sender, RoutedEventArgs e)
         {
-            if (string.IsNullOrEmpty(gZfcF2GPJC))
+            if (string.IsNullOrEmpty(code))
             {
                 return;
             }
@@ -417,7 +426,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 return;
             }
-            if (_listSubPriceResult.Count == 0 || string.IsNullOrEmpty(gZfcF2GPJC))
+            if (_listSubPriceResult.Count == 0 || string.IsNullOrEmpty(code))
             {
                 return;
             }
@@ -425,8 +434,8 @@ namespace Torravo.Client.Trader.Views.Home
             // jc_BuyRadionBtn shows.
             bool buyorsell = true;
             // The price is only shown when the symbol is still in the current symbol list.
-            int num = PriceList.Instance().GetSymbolList().IndexOf(gZfcF2GPJC);
-            Torravo.Client.Common.Model.SubPriceResultObject curSubPriceResult = PriceList.Instance().GetPrice(gZfcF2GPJC);
+            int num = PriceList.Instance().GetSymbolList().IndexOf(code);
+            Torravo.Client.Common.Model.SubPriceResultObject curSubPriceResult = PriceList.Instance().GetPrice(code);
             if (num >= 0)
             {
                 Thread thr = new Thread(
@@ -469,7 +478,7 @@ namespace Torravo.Client.Trader.Views.Home
             PriceHelper.PriceCondition condition = PriceHelper.PriceCondition.GreaterThan;
             float marketPrice = 0;
             EBuySell theBuySell;
-            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(gZfcF2GPJC);
+            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(code);
             //买:true,卖:false
             if (buyorsell)
             {
@@ -485,9 +494,9 @@ namespace Torravo.Client.Trader.Views.Home
                 pricePrefix = "≥";
             }
             //获取止盈止损最低价的信息
-            PriceHelper.CheckOpenLimitPrice(gZfcF2GPJC, theBuySell, tmpPrice, aa.Buy, aa.Sell, ref condition, ref restrictPrice);
+            PriceHelper.CheckOpenLimitPrice(code, theBuySell, tmpPrice, aa.Buy, aa.Sell, out condition, out restrictPrice);
             //获取止盈止损信息
-            PriceHelper.CheckOpenStopGainPrice(gZfcF2GPJC, theBuySell, tmpPrice, pc_openLimitPrice.Number, ref condition, ref stopGainPrice);
+            PriceHelper.CheckOpenStopGainPrice(code, theBuySell, tmpPrice, pc_openLimitPrice.Number, out condition, out stopGainPrice);
             if (condition == PriceHelper.PriceCondition.GreaterThan)
             {
                 stopGainPrefix = "≥";
@@ -496,7 +505,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 stopGainPrefix = "≤";
             }
-            PriceHelper.CheckOpenStopLossPrice(gZfcF2GPJC, theBuySell, tmpPrice, pc_openLimitPrice.Number, ref condition, ref stopLossPrice);
+            PriceHelper.CheckOpenStopLossPrice(code, theBuySell, tmpPrice, pc_openLimitPrice.Number, out condition, out stopLossPrice);
             if (condition == PriceHelper.PriceCondition.GreaterThan)
             {
                 stopLossPrefix = "≥";
@@ -521,7 +530,7 @@ namespace Torravo.Client.Trader.Views.Home
             float restrictPrice = 0;//限价
             PriceHelper.PriceCondition condition = PriceHelper.PriceCondition.GreaterThan;
             EUpDown upOrDown;
-            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(gZfcF2GPJC);
+            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(code);
             string tracePricePrefix = "";
             //买:true,卖:false
             if (buyorsell)
@@ -535,7 +544,7 @@ namespace Torravo.Client.Trader.Views.Home
                 tracePricePrefix = "≤";
             }
             //获取追涨追跌最高价的信息
-            PriceHelper.CheckTracePrice(gZfcF2GPJC, upOrDown, tmpPrice, aa.Buy, aa.Sell, ref condition, ref restrictPrice);
+            PriceHelper.CheckTracePrice(code, upOrDown, tmpPrice, aa.Buy, aa.Sell, out condition, out restrictPrice);
             jc_dyTracePrice.Dispatcher.Invoke(new Action(delegate
             {
                 jc_dyTracePrice.Content = tracePricePrefix + restrictPrice;
@@ -613,8 +622,8 @@ namespace Torravo.Client.Trader.Views.Home
                 string strSymbol = productObjModel.StockSymbol;//产品名称
                 if (!String.IsNullOrEmpty(strSymbol))
                 {
-                    RamcEPHX3X = strSymbol;//储存当前产品符号
-                    Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(RamcEPHX3X);//根据产品名称获取商品数据
+                    poductCode = strSymbol;//储存当前产品符号
+                    Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(poductCode);//根据产品名称获取商品数据
                     if (oPrice != null)
                     {
                         Boolean isBuy = pc_BuyRadionBtn.IsChecked.Value;
@@ -628,8 +637,8 @@ namespace Torravo.Client.Trader.Views.Home
                             displayPrice = oPrice.Sell;
                             cond = EBuySell.Sell;
                         }
-                        PriceHelper.CheckCloseStopGainPrice(RamcEPHX3X, cond, 0f, oPrice.Buy, oPrice.Sell, ref condition, ref stopGainPrice);
-                        PriceHelper.CheckCloseStopLossPrice(RamcEPHX3X, cond, 0f, oPrice.Buy, oPrice.Sell, ref condition, ref stopLossPrice);
+                        PriceHelper.CheckCloseStopGainPrice(poductCode, cond, 0f, oPrice.Buy, oPrice.Sell, out condition, out stopGainPrice);
+                        PriceHelper.CheckCloseStopLossPrice(poductCode, cond, 0f, oPrice.Buy, oPrice.Sell, out condition, out stopLossPrice);
                         this.Dispatcher.Invoke(new Action(delegate
                         {
                             pc_MarketPrice.Content = displayPrice;
@@ -647,7 +656,7 @@ namespace Torravo.Client.Trader.Views.Home
 
         private void CurrentProductPrice_r(object sender, RoutedEventArgs e)
         {
-            if (string.IsNullOrEmpty(RamcEPHX3X))
+            if (string.IsNullOrEmpty(poductCode))
             {
                 return;
             }
@@ -668,7 +677,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 return;
             }
-            if (_listSubPriceResult.Count == 0 || string.IsNullOrEmpty(RamcEPHX3X))
+            if (_listSubPriceResult.Count == 0 || string.IsNullOrEmpty(poductCode))
             {
                 return;
             }
@@ -679,8 +688,8 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 isBy = pc_BuyRadionBtn.IsChecked.Value;
             }));//，为了及时更新界面产品的买卖状态。
-            int num = PriceList.Instance().GetSymbolList().IndexOf(RamcEPHX3X);
-            Torravo.Client.Common.Model.SubPriceResultObject subprice = PriceList.Instance().GetPrice(RamcEPHX3X);//根据序号取出相应的列
+            int num = PriceList.Instance().GetSymbolList().IndexOf(poductCode);
+            Torravo.Client.Common.Model.SubPriceResultObject subprice = PriceList.Instance().GetPrice(poductCode);//根据序号取出相应的列
             if (num >= 0)
             {
                 float marletPrice = subprice.Buy;
@@ -706,7 +715,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private void StopGainPrice_Change()
         {
-            Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(RamcEPHX3X);//根据产品名称获取商品数据
+            Torravo.Client.Common.Model.SubPriceResultObject oPrice = PriceList.Instance().GetPrice(poductCode);//根据产品名称获取商品数据
             if (oPrice == null)
             {
                 return;
@@ -730,8 +739,8 @@ namespace Torravo.Client.Trader.Views.Home
                 stopGainPrefix = "≥";
                 stopLossPrefix = "≤";
             }
-            PriceHelper.CheckCloseStopGainPrice(RamcEPHX3X, cond, 0f, oPrice.Buy, oPrice.Sell, ref condition, ref stopGainPrice);
-            PriceHelper.CheckCloseStopLossPrice(RamcEPHX3X, cond, 0f, oPrice.Buy, oPrice.Sell, ref condition, ref stopLossPrice);
+            PriceHelper.CheckCloseStopGainPrice(poductCode, cond, 0f, oPrice.Buy, oPrice.Sell, out condition, out stopGainPrice);
+            PriceHelper.CheckCloseStopLossPrice(poductCode, cond, 0f, oPrice.Buy, oPrice.Sell, out condition, out stopLossPrice);
             this.Dispatcher.Invoke(new Action(delegate
             {
                 pc_firstSLLabel.Content = stopGainPrefix + stopGainPrice;//止盈
@@ -751,15 +760,46 @@ namespace Torravo.Client.Trader.Views.Home
             // unconditionally, so a second InitChart adds them again to the same table.
             BuildTechnicalMidDataTable();
             FillTechnicalMidData();
-            this.aEHCC0wYrZ.DataSource = (object)luIcaLGFJF;
-            this.aEHCC0wYrZ.DataBind();
+            this.chart1.DataSource = (object)dt;
+            this.chart1.DataBind();
         }
 
 
+        /// <summary>
+        /// 选中产品的名称和曲线
+        /// </summary>
+        private void Params_Init()
+        {
+            ShowProductName();
+            FillTechnicalMidData();
+        }
+
+        /// <summary>
+        /// 选中产品有报价时填充曲线；换产品后先重建曲线区和序列
+        /// </summary>
+        private void FillTechnicalMidData()
+        {
+            if (string.IsNullOrEmpty(baseProduct) || PriceList.Instance().GetPrice(baseProduct) == null)
+            {
+                return;
+            }
+            if (isAddSeries)
+            {
+                chart1.ChartAreas.Add("ChartArea1");
+                Series series = chart1.Series.Add("Middle");
+                series.ChartType = SeriesChartType.Line;
+                series.XValueMember = "Time";
+                series.YValueMembers = "Middle";
+                chart1.DataSource = dt;
+                isAddSeries = false;
+            }
+            QuotingCurve();
+        }
+
         private void BuildTechnicalMidDataTable()
         {
-            this.luIcaLGFJF.Columns.Add("Middle");
-            this.luIcaLGFJF.Columns.Add("Time");
+            this.dt.Columns.Add("Middle");
+            this.dt.Columns.Add("Time");
         }
     }
 }

@@ -11,8 +11,6 @@ using Torravo.Client.Trader.Views.User;
 using System.Windows.Forms.DataVisualization.Charting;
 using Torravo.Client.Common;
 using System.Windows.Interop;
-using Torravo.Client.Trader.ViewModel;
-using Torravo.Client.Trader.Util.Skin;
 using Torravo.Client.Trader.Model;
 using Torravo.Client.Common.Util;
 using log4net;
@@ -25,6 +23,8 @@ namespace Torravo.Client.Trader.Views.Home
     /// </summary>
     public partial class HomeUI : Window
     {
+        private bool r8pcBT7j6l;
+
         #region 事件处理函数
         //平仓
         private void c_SetOrder_Click(object sender, RoutedEventArgs e)
@@ -37,15 +37,15 @@ namespace Torravo.Client.Trader.Views.Home
                 return; 
             }
 
-            if (string.IsNullOrEmpty(RamcEPHX3X))
+            if (string.IsNullOrEmpty(poductCode))
             {
                 MessageBox.Show("请先选择需要平仓的产品！", "平仓提示");
                 return;
             }
 
-            // When V4dcNunl4t is set, the row to close comes from dg_Holding; otherwise it comes
-            // from dg_Position. The tab handler clears V4dcNunl4t when the summary tab is chosen.
-            if (V4dcNunl4t)
+            // When _isHoldDetailMode is set, the row to close comes from dg_Holding; otherwise it comes
+            // from dg_Position. The tab handler clears _isHoldDetailMode when the summary tab is chosen.
+            if (_isHoldDetailMode)
             {
                 if (dg_Holding.SelectedItem == null)
                 {
@@ -78,15 +78,15 @@ namespace Torravo.Client.Trader.Views.Home
             string strSessionKey = AppInfo.Instance().LoginResult.SessionKey;
             string strCounterParty = AppInfo.Instance().CounterParty;
 
-            axucpKxqLO.InfoFormat("Close: {0},{1},Buy:{2},Qty:{3}", strCategory, RamcEPHX3X, bBuy, pc_Count.Number);
+            logger.InfoFormat("Close: {0},{1},Buy:{2},Qty:{3}", strCategory, poductCode, bBuy, pc_Count.Number);
 
-            SubPriceResultObject lstPrice = PriceList.Instance().GetPrice(RamcEPHX3X);
+            SubPriceResultObject lstPrice = PriceList.Instance().GetPrice(poductCode);
 
             int curHoldQty = 0;
             string internalId;
-            string symbolName = (lstPrice != null) ? lstPrice.NameCN : RamcEPHX3X;
+            string symbolName = (lstPrice != null) ? lstPrice.NameCN : poductCode;
 
-            SubPriceResultObject lstPrices = PriceList.Instance().GetPrice(RamcEPHX3X);
+            SubPriceResultObject lstPrices = PriceList.Instance().GetPrice(poductCode);
 
             // Without a current quote there is neither a price nor a MaxQty to check against, so
             // the click ends silently and no order is placed.
@@ -95,7 +95,7 @@ namespace Torravo.Client.Trader.Views.Home
                 return;
             }
 
-            if (V4dcNunl4t)
+            if (_isHoldDetailMode)
             {
                 HoldDetailGroupObjectVO holdDetailGroupVO = dg_Holding.SelectedItem as HoldDetailGroupObjectVO;
 
@@ -180,7 +180,7 @@ namespace Torravo.Client.Trader.Views.Home
             if (strCategory == "止盈/止损单")
             {
                 //限价单时，先检查数量是不是可以满足
-                if (!PriceHelper.CheckCloseLimitQty(RamcEPHX3X, isBuyOrSell, iCount))
+                if (!PriceHelper.CheckCloseLimitQty(poductCode, isBuyOrSell, iCount))
                 {
                     MessageBox.Show("当前产品持仓数量不足，请检查是否存在该产品的委托交易！");
                     return;
@@ -208,18 +208,18 @@ namespace Torravo.Client.Trader.Views.Home
                     bool? isOK = confirm.ShowDialog();
                     if ((bool)isOK)
                     {
-                        OrderBooks.Instance().PlaceMarketOrder(userName, password, strSessionKey, strCounterParty, RamcEPHX3X, fPrice, iCount, isBuyOrSell, EOpenClose.Close, internalId, fDeltaPrice);
+                        OrderBooks.Instance().PlaceMarketOrder(userName, password, strSessionKey, strCounterParty, poductCode, fPrice, iCount, isBuyOrSell, EOpenClose.Close, internalId, fDeltaPrice);
 
-                        axucpKxqLO.InfoFormat("Close PlaceMarketOrder：Symbol:{0}, Price:{1}, Count:{2}, BuyOrSell:{3}, DeltaPrice:{4}, InternalId:{5}.", RamcEPHX3X, fPrice, iCount, isBuyOrSell, fDeltaPrice, internalId);
+                        logger.InfoFormat("Close PlaceMarketOrder：Symbol:{0}, Price:{1}, Count:{2}, BuyOrSell:{3}, DeltaPrice:{4}, InternalId:{5}.", poductCode, fPrice, iCount, isBuyOrSell, fDeltaPrice, internalId);
                     }
                     #endregion
                 }
                 else
                 {
                     #region 机器下单
-                    OrderBooks.Instance().PlaceMarketOrder(userName, password, strSessionKey, strCounterParty, RamcEPHX3X, fPrice, iCount, isBuyOrSell, EOpenClose.Close, internalId, fDeltaPrice);
+                    OrderBooks.Instance().PlaceMarketOrder(userName, password, strSessionKey, strCounterParty, poductCode, fPrice, iCount, isBuyOrSell, EOpenClose.Close, internalId, fDeltaPrice);
 
-                    axucpKxqLO.InfoFormat("Close PlaceMarketOrder：Symbol:{0}, Price:{1}, Count:{2}, BuyOrSell:{3}, DeltaPrice:{4}, InternalId:{5}.", RamcEPHX3X, fPrice, iCount, isBuyOrSell, fDeltaPrice, internalId);
+                    logger.InfoFormat("Close PlaceMarketOrder：Symbol:{0}, Price:{1}, Count:{2}, BuyOrSell:{3}, DeltaPrice:{4}, InternalId:{5}.", poductCode, fPrice, iCount, isBuyOrSell, fDeltaPrice, internalId);
                     #endregion
                 }
                 #endregion
@@ -253,7 +253,7 @@ namespace Torravo.Client.Trader.Views.Home
                     // The check compares the entered price with the current Buy and Sell quotes.
                     // The out condition tells whether the limit lies above or below, and it picks
                     // the wording of the message.
-                    bool checkok = PriceHelper.CheckCloseStopGainPrice(RamcEPHX3X, isBuyOrSell, stopGain, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
+                    bool checkok = PriceHelper.CheckCloseStopGainPrice(poductCode, isBuyOrSell, stopGain, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
                     if (!checkok)
                     {
                         string ss = string.Empty;
@@ -282,7 +282,7 @@ namespace Torravo.Client.Trader.Views.Home
                     // condition and adjustPrice are overwritten by this second check, so a failure
                     // message always reflects the check that failed. adjustPrice is not used
                     // afterwards.
-                    bool checkok = PriceHelper.CheckCloseStopLossPrice(RamcEPHX3X, isBuyOrSell, stopLoss, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
+                    bool checkok = PriceHelper.CheckCloseStopLossPrice(poductCode, isBuyOrSell, stopLoss, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
                     if (!checkok)
                     {
                         string ss = string.Empty;
@@ -313,18 +313,18 @@ namespace Torravo.Client.Trader.Views.Home
                     bool? isOK = confirm.ShowDialog();
                     if ((bool)isOK)
                     {
-                        OrderBooks.Instance().PlaceStopGainLossCloseOrder(userName, password, strSessionKey, strCounterParty, RamcEPHX3X, iCount, stopGain, stopLoss, isBuyOrSell, internalId);
+                        OrderBooks.Instance().PlaceStopGainLossCloseOrder(userName, password, strSessionKey, strCounterParty, poductCode, iCount, stopGain, stopLoss, isBuyOrSell, internalId);
 
-                        axucpKxqLO.InfoFormat("PlaceStopGainLossCloseOrder：Symbol:{0}, StopGainPrice:{1}, StopLossPrice:{2}, Count:{3}, BuyOrSell:{4}, InternalId:{5}.", RamcEPHX3X, stopGain, stopLoss, iCount, isBuyOrSell, internalId);
+                        logger.InfoFormat("PlaceStopGainLossCloseOrder：Symbol:{0}, StopGainPrice:{1}, StopLossPrice:{2}, Count:{3}, BuyOrSell:{4}, InternalId:{5}.", poductCode, stopGain, stopLoss, iCount, isBuyOrSell, internalId);
                     }
                     #endregion
                 }
                 else
                 {
                     #region 机器下单
-                    OrderBooks.Instance().PlaceStopGainLossCloseOrder(userName, password, strSessionKey, strCounterParty, RamcEPHX3X, iCount, stopGain, stopLoss, isBuyOrSell, internalId);
+                    OrderBooks.Instance().PlaceStopGainLossCloseOrder(userName, password, strSessionKey, strCounterParty, poductCode, iCount, stopGain, stopLoss, isBuyOrSell, internalId);
 
-                    axucpKxqLO.InfoFormat("PlaceStopGainLossCloseOrder：Symbol:{0}, StopGainPrice:{1}, StopLossPrice:{2}, Count:{3}, BuyOrSell:{4}, InternalId:{5}.", RamcEPHX3X, stopGain, stopLoss, iCount, isBuyOrSell, internalId);
+                    logger.InfoFormat("PlaceStopGainLossCloseOrder：Symbol:{0}, StopGainPrice:{1}, StopLossPrice:{2}, Count:{3}, BuyOrSell:{4}, InternalId:{5}.", poductCode, stopGain, stopLoss, iCount, isBuyOrSell, internalId);
                     #endregion
                 }
                 #endregion
@@ -346,7 +346,7 @@ namespace Torravo.Client.Trader.Views.Home
             warningSetUp.ShowDialog();
             // The alert list is refreshed after the dialog closes, whether or not anything
             // changed.
-            RefreshData();
+            WarnDataBind();
         }
 
         /// <summary>
@@ -488,9 +488,9 @@ namespace Torravo.Client.Trader.Views.Home
             //更新到最新版本
             if (t_Menu.Tag.ToString() == "Update")
             {
-                // Invoke runs UpdateVersion synchronously on this window's dispatcher before the
+                // Invoke runs ShowVersionUpdate synchronously on this window's dispatcher before the
                 // handler returns.
-                this.Dispatcher.Invoke(new Action(UpdateVersion));
+                this.Dispatcher.Invoke(new Action(ShowVersionUpdate));
             }
             //打开用户手册----pdf
             else if(t_Menu.Tag.ToString() == "UserManual")
@@ -509,7 +509,7 @@ namespace Torravo.Client.Trader.Views.Home
                     }
                     catch (Exception ex)
                     {
-                        axucpKxqLO.Error("打开用户手册： " + ex.Message);
+                        logger.Error("打开用户手册： " + ex.Message);
                         MessageBox.Show("未安装pdf查看器，安装以后才能打开用户手册。", "提示");
                         return;
                     }
@@ -548,6 +548,14 @@ namespace Torravo.Client.Trader.Views.Home
         #endregion
 
         #region 菜单项----用户设置
+
+        /// <summary>
+        /// 退出：关闭主窗口，Window_Closed 断开服务并结束程序
+        /// </summary>
+        private void Exit_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
 
         /// <summary>
         /// 退出程序关闭窗口
@@ -666,7 +674,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
             }
 
-            RefreshData();
+            WarnDataBind();
         }
 
         /// <summary>
@@ -690,7 +698,7 @@ namespace Torravo.Client.Trader.Views.Home
                 warningSetUp.ShowDialog();
             }
 
-            RefreshData();
+            WarnDataBind();
 
         }
         #endregion
@@ -783,23 +791,24 @@ namespace Torravo.Client.Trader.Views.Home
                     return;
                 }
 
-                // The summary tab clears V4dcNunl4t and drops the detail selection, so a close
+                // The summary tab clears _isHoldDetailMode and drops the detail selection, so a close
                 // starts from the summary grid with nothing chosen.
                 if (newTC.Header.ToString() == "持仓汇总")
                 {
-                    V4dcNunl4t = false;
+                    _isHoldDetailMode = false;
                     dg_Holding.SelectedIndex = -1;
 
                 }
                 else if (newTC.Header.ToString() == "持仓明细")
                 {
-                    // The detail tab only clears the summary selection. It does not set
-                    // V4dcNunl4t.
+                    // The detail tab clears the summary selection and sets _isHoldDetailMode, so a
+                    // close starts from the detail grid.
+                    _isHoldDetailMode = true;
                     dg_Position.SelectedIndex = -1;
                 }
                 else if (newTC.Header.ToString() == "委托交易" || newTC.Header.ToString() == "成交明细" || newTC.Header.ToString() == "出入金监控")//用ListView列表显示数据的选项卡
                 {
-                    RefreshListViews();
+                    EntrustRefreshBind();
                 }
                 else if (newTC.Header.ToString() == "行情预警")//用ListView列表显示数据的选项卡
                 {

@@ -13,19 +13,10 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using log4net;
 using Torravo.Client.Common;
-using Torravo.Client.Common.Enum;
-using Torravo.Client.Common.Facade;
-using Torravo.Client.Common.Functional;
-using Torravo.Client.Common.Log;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Util;
-using Torravo.Client.Trader.Event;
 using Torravo.Client.Trader.Model;
-using Torravo.Client.Trader.UserControls;
 using Torravo.Client.Trader.Util;
-using Torravo.Client.Trader.Views.Alert;
-using Torravo.Client.Trader.Views.Engine;
-using Torravo.Client.Trader.Views.System;
 using Torravo.Client.Trader.Views.Update;
 
 namespace Torravo.Client.Trader.Views.Home
@@ -114,9 +105,9 @@ namespace Torravo.Client.Trader.Views.Home
             WindowState = WindowState.Normal;
             Rect rect = SystemParameters.WorkArea;
             this.Height = rect.Height;
-            // Width follows from height and the width_height ratio; for example, a 1040-unit work
+            // Width follows from height and the ratio; for example, a 1040-unit work
             // area with a ratio of 1.5 gives a width of 1560.
-            this.Width = width_height * rect.Height;
+            this.Width = ratio * rect.Height;
             this.Left = 0;
             this.Top = 0;
         }
@@ -203,7 +194,7 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseWindow()
         {
-            closeWindow.Close();
+            progressBarDlg.Close();
         }
 
         #endregion 联网或者断网 状态
@@ -216,12 +207,12 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearPosition()
         {
-            // The handler is detached while holdingsIndex is cleared so that clearing the rows
+            // The handler is detached while the rows are cleared so that clearing the rows
             // does not fire selection logic on a half-empty list, and it is attached again
             // afterwards.
-            dg_Position.SelectionChanged -= new SelectionChangedEventHandler(this.dg_Position_SelectionChanged);
-            holdingsIndex.Clear();
-            dg_Position.SelectionChanged += new SelectionChangedEventHandler(this.dg_Position_SelectionChanged);
+            dg_Position.SelectionChanged -= new SelectionChangedEventHandler(this.dgPosition_SelectionChanged);
+            lstAccountPositionResultObjectVO.Clear();
+            dg_Position.SelectionChanged += new SelectionChangedEventHandler(this.dgPosition_SelectionChanged);
         }
 
         /// <summary>
@@ -230,7 +221,7 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearComposition()
         {
-            positions.Clear();
+            Dispatcher.Invoke(new Action(lstHoldDetailGroupObjectVO.Clear));
         }
 
         #endregion 开仓平仓
@@ -245,9 +236,9 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IfContains(AlertResultObjectVO alert)
         {
-            // Alerts are matched only on SeqId against the current alertVO, so two alerts sharing
+            // Alerts are matched only on SeqId against the current selectAlert, so two alerts sharing
             // an id count as the same one.
-            return alert.SeqId == alertVO.SeqId;
+            return alert.SeqId == selectAlert.SeqId;
         }
 
         /// <summary>
@@ -256,7 +247,7 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WarningHistory()
         {
-            dg_yjls.ItemsSource = alertResultObjectVOList;
+            dg_yjls.ItemsSource = alertResult;
 
             // Refresh is called because the same list object may be assigned again, in which case
             // the grid would not redraw on its own.
@@ -276,7 +267,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<String> productList = PriceList.Instance().GetSymbolList();
                 if (productList != null && productList.Count > 0)
                 {
-                    initProductList();
+                    ProductsData_Init();
                     jc_Products.SelectedIndex = 0;
                 }
             }
@@ -344,7 +335,7 @@ namespace Torravo.Client.Trader.Views.Home
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowProductName()
         {
-            ProductObjectVO product = productObjectList.Find(new Predicate<ProductObjectVO>(Adjust));
+            ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(Adjust));
             tickName.Content = product != null ? product.NameCN : baseProduct;
         }
 
@@ -411,7 +402,7 @@ namespace Torravo.Client.Trader.Views.Home
             chart1.ChartAreas.Dispose();
 
             dt = new DataTable();
-            InitTable();
+            BuildTechnicalMidDataTable();
             isAddSeries = true;
         }
 

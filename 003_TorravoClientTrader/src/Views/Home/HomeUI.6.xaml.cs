@@ -153,7 +153,7 @@ namespace Torravo.Client.Trader.Views.Home
             // Snapshot of the rows the grid currently shows. Incoming positions are matched
             // against this copy by AccountId, so each index found is the row's place in the grid
             // before this update began.
-            var oldResult = new List<AccountPositionResultObjectVO>(dg_Position.ItemsSource as List<AccountPositionResultObjectVO>);
+            var oldResult = new List<AccountPositionResultObjectVO>(lstAccountPositionResultObjectVO);
             if (lstResult != null)
                 foreach (AccountPositionResultObjectVO Item in lstResult)
                 {
@@ -169,17 +169,17 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // SelectionChanged is unhooked while the row is swapped, so replacing
                             // the selected item does not run the position selection handler.
-                            this.dg_Position.SelectionChanged -= dg_Position_SelectionChanged;
+                            this.dg_Position.SelectionChanged -= dgPosition_SelectionChanged;
                             lstAccountPositionResultObjectVO[index] = Item;
-                            this.dg_Position.SelectionChanged += dg_Position_SelectionChanged;
+                            this.dg_Position.SelectionChanged += dgPosition_SelectionChanged;
                         }
                         else
                         {
                             // Unhooked for the same reason as the replace branch, so adding a row
                             // never triggers the selection handler.
-                            this.dg_Position.SelectionChanged -= dg_Position_SelectionChanged;
+                            this.dg_Position.SelectionChanged -= dgPosition_SelectionChanged;
                             lstAccountPositionResultObjectVO.Add(Item);
-                            this.dg_Position.SelectionChanged += dg_Position_SelectionChanged;
+                            this.dg_Position.SelectionChanged += dgPosition_SelectionChanged;
                         }
                     });
                 }

@@ -9,7 +9,6 @@ using System.Data;
 using Torravo.Client.Trader.Util;
 using System.Collections.ObjectModel;
 using log4net;
-using Torravo.Client.Trader.Views.Others;
 
 namespace Torravo.Client.Trader.Views.Home {
     /// <summary>
@@ -25,6 +24,7 @@ namespace Torravo.Client.Trader.Views.Home {
         private const double ratio = 1.777778;
 
         private static ILog logger = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
+        private static readonly ILog LOG = LogManager.GetLogger(typeof(HomeUI));
 
         #region Own Use Variable
 
@@ -32,16 +32,16 @@ namespace Torravo.Client.Trader.Views.Home {
 
         private ObservableCollection<SubPriceResultObjectVO> _quteListSubPriceResult = new ObservableCollection<SubPriceResultObjectVO>(); //行情
 
-        private ObservableCollection<HoldDetailGroupObjectVO> holdOrdersGroup = new ObservableCollection<HoldDetailGroupObjectVO>();
-        private List<OrderBookObject> orderBooks = new List<OrderBookObject>();
-        private ObservableCollection<AccountPositionResultObjectVO> holdOrders = new ObservableCollection<AccountPositionResultObjectVO>();
+        private ObservableCollection<HoldDetailGroupObjectVO> lstHoldDetailGroupObjectVO = new ObservableCollection<HoldDetailGroupObjectVO>();
+        private List<OrderBookObject> lstBook = new List<OrderBookObject>();
+        private ObservableCollection<AccountPositionResultObjectVO> lstAccountPositionResultObjectVO = new ObservableCollection<AccountPositionResultObjectVO>();
 
         /// <summary>
         /// Stays false until both startup syncs finish, so order errors that arrive during the
         /// initial load are not shown.
         /// </summary>
         private volatile bool showOrderErrors;
-        private DataTable dataTable = new DataTable();
+        private DataTable dt = new DataTable();
 
         private string FilterProductCode;
         private string FilterBeginDate;
@@ -98,8 +98,8 @@ namespace Torravo.Client.Trader.Views.Home {
         #region Dynamic Button Set
 
         private void RegisterCallbacks() {
-            DDSService.Instance().OnSubPriceResult = OTte2SwSrU;
-            DDSService.Instance().OnSubPriceListResult = mtxe3PlZIg; //大类合约
+            DDSService.Instance().OnSubPriceResult = PriceList_EL;
+            DDSService.Instance().OnSubPriceListResult = SubscribePriceList; //大类合约
             DDSService.Instance().OnLostConnection = OnLostConnection;
             DDSService.Instance().OnSubAnnouncementResult = OnAnnouncement;
 
@@ -111,8 +111,8 @@ namespace Torravo.Client.Trader.Views.Home {
                 AppInfo.Instance().LoginResult.Session, AppInfo.Instance().Login.Username);
             ITSService.Instance().OnAccountBasicResult = OnAccountBasic;
             ITSService.Instance().OnAccountCaptialResult = OnAccountCaptial;
-            ITSService.Instance().OnAccountPositionResult = B9ZeTGIsJp;
-            ITSService.Instance().OnOrderBook = PF4endT9Nx; //加载交易单
+            ITSService.Instance().OnAccountPositionResult = PositionRefresh;
+            ITSService.Instance().OnOrderBook = OrderInfo_EL; //加载交易单
             ITSService.Instance().OnErrorResult = OnITSError; //错误回调事件
             ITSService.Instance().OnLogoutForceResult = OnLogoutForce;
             ITSService.Instance().OnSummaryITSResult = OnSummaryITS;
@@ -122,9 +122,9 @@ namespace Torravo.Client.Trader.Views.Home {
 
             // Alert results and cancel notices are routed to this window. Each setter replaces any
             // handler set before.
-            AlertManage.Instance().OnAlertResult = S6EeUPQ6HN;
+            AlertManage.Instance().OnAlertResult = vWarn_Handle;
 
-            OrderBooks.Instance().OnCancelOrder = NdWewuw8T3;
+            OrderBooks.Instance().OnCancelOrder = o => CancelOrder(o.OrderId, o.CancelIds, "Market Close Cancelled");
 
             // The checker is started only after its handler is set, so an early lost connection is
             // not missed.
@@ -152,7 +152,7 @@ namespace Torravo.Client.Trader.Views.Home {
         #endregion
 
         private void ShowConnectionInfo() {
-            NetworkConfig config = AppInfo.Instance().AppConfig;
+            AppConfigObject config = AppInfo.Instance().AppConfig;
             // When no server URL matches LastUrl, the service label shows only its prefix.
             NetworkConfig nc = config.ServerList.Find(delegate(NetworkConfig n) { return n.URL == config.LastUrl; });
             labServices.Content = "服务站：" + (nc == null ? null : nc.DisplayName);
@@ -166,7 +166,7 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
         private void BindPositionGrid() {
-            dg_Position.ItemsSource = holdOrders;
+            dg_Position.ItemsSource = lstAccountPositionResultObjectVO;
         }
 
 
@@ -177,22 +177,22 @@ namespace Torravo.Client.Trader.Views.Home {
             // The history load starts first so that it overlaps the other startup requests. Order
             // books that arrive meanwhile are queued until it ends.
             SearchOpenList();
-            wuHeO5LIn1();
+            DDQData_Init();
             GetSubPriceList();
             RequestAccountData();
             ShowConnectionInfo();
-            d0VeVBHLmd();
-            n8SeieQYm4();
+            WarnDataBind();
+            PositionShow();
 
             BindPositionGrid();
-            mTZelPrUr0();
-            U8te6NtpDU();
-            SsleMjiocg();
+            CustomControlBind();
+            HomeUIWin_ModeChange();
+            InitChart();
             // Window_Loaded already runs on the UI thread, so this Invoke runs the two calls
             // straight away and in order.
             Dispatcher.Invoke((Action)(() => {
-                QEqeroiSJc(); 
-                UdoeYYHxoE();
+                OpenReady(); 
+                CheckVersion();
                     }));
         }
 
@@ -280,7 +280,7 @@ namespace Torravo.Client.Trader.Views.Home {
                 // replayed here in arrival order and under the same lock, so they land after the
                 // previous day's positions.
                 while (orderBooksQueue.Count > 0) {
-                    FetchReadyOrders(orderBooksQueue.Dequeue());
+                    BackOrderInfo(orderBooksQueue.Dequeue());
                 }
             }
             // Slot 1 is marked even when the report query failed or returned nothing, so startup
@@ -310,9 +310,9 @@ namespace Torravo.Client.Trader.Views.Home {
 
         private void OnSummaryITS(SummaryITSResultObject a) {
             if (!a.Tradable)
-                Dispatcher.Invoke((Action)(() => FhnP0UoyFT()));
+                Dispatcher.Invoke((Action)(() => changeButtonStateOn()));
             else
-                Dispatcher.Invoke((Action)(() => NUbMaFQGUB()));
+                Dispatcher.Invoke((Action)(() => changeButtonStateWrong()));
         }
 
 
@@ -343,6 +343,7 @@ namespace Torravo.Client.Trader.Views.Home {
                 return;
             }
             Dispatcher.Invoke((Action)(() => labUsername.Content = "登录账号：" + a.AcctCode));
+            UpdateUIByAccountBasic(a);
             // Synthetic members trade against their company code. All other roles use the broker
             // id as counterparty.
             if (a.PMERole == "ROLE.SYNTHETICMEM") {
@@ -365,7 +366,7 @@ namespace Torravo.Client.Trader.Views.Home {
             // the result is null.
             AlertManage.Instance().AddAccountCaptial(a);
             if (a != null) {
-                Dispatcher.Invoke((Action)(() => FAsKtxx8EU(a)));
+                Dispatcher.Invoke((Action)(() => UpdateUIByAccountCaptial(a)));
             }
             UpdateCurrentStatus(0);
         }
@@ -374,7 +375,7 @@ namespace Torravo.Client.Trader.Views.Home {
 
         /// <summary>
         /// Marks one startup sync slot as done: 0 is account capital and 1 is the history open
-        /// positions. Only the call that finds both slots set runs QOgcL9p6MF and turns on order
+        /// positions. Only the call that finds both slots set runs CloseWindow and turns on order
         /// error popups. If progressBarDlg is null, the flag is stored but nothing else happens.
         /// </summary>
         private void UpdateCurrentStatus(int index) {
@@ -387,7 +388,7 @@ namespace Torravo.Client.Trader.Views.Home {
                     }
                 }
                 if (finished == StatusCount) {
-                    Dispatcher.Invoke(new Action(QOgcL9p6MF));
+                    Dispatcher.Invoke(new Action(CloseWindow));
                     showOrderErrors = true;
                 }
             }
