@@ -286,6 +286,36 @@ namespace Torravo.Client.Trader.Model
             get { return _cashAmount; }
             set { _cashAmount = value; }
         }
+        // The trading panel's names for the fields above.
+        public string OrderId { get { return DelegateNumber; } set { DelegateNumber = value; } }
+        public string SessionId { get { return DelegateNumber; } set { DelegateNumber = value; } }
+        public string StockSymbol { get { return Product; } set { Product = value; } }
+        public string CommodityCode { get { return Product; } set { Product = value; } }
+        public string CommodityName { get { return Name; } set { Name = value; } }
+        public int Quantity { get { return Number; } set { Number = value; } }
+        public string LimitQuoteTime { get { return ClinchTime; } set { ClinchTime = value; } }
+        public string QuoteTime { get { return ClinchTime; } set { ClinchTime = value; } }
+        public string MessageKind { get { return Status; } set { Status = value; } }
+        public object StopSurplus { get { return CheckPrice; } set { CheckPrice = value; } }
+        public object StopLoss { get { return StopLossPrice; } set { StopLossPrice = value; } }
+
+        /// <summary>
+        /// 委托编号（服务器）
+        /// </summary>
+        public string GlobalId { get; set; }
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remark { get; set; }
+        public object OriginalGlobalId { get; set; }
+        public object ValidTime { get; set; }
+        public object InstCode { get; set; }
+        public object AuditorCode { get; set; }
+        public object RiskOp { get; set; }
+        public object ForzenMargin { get; set; }
+        public object IsAppend { get; set; }
+        public object IsSuccessTrace { get; set; }
+
         /// <summary>
         /// Builds one display row per raw order, in input order. A null list returns null rather
         /// than an empty list. An empty list returns an empty list. The instance this is called on
@@ -366,6 +396,8 @@ namespace Torravo.Client.Trader.Model
                     temp.TranType = GetTransType(lstModel[i].OpenClose, lstModel[i].DealType);
                     temp.CancelIds = lstModel[i].CancelIds;
                     temp.ClinchTime = lstModel[i].OrderTime;
+                    temp.GlobalId = lstModel[i].OrderNumber;
+                    temp.Remark = lstModel[i].Memo;
                     // The cash amount always uses 2 decimals, whatever the product's precision.
                     temp.CashAmount = Util.Common.FormatToData(lstModel[i].CashAmount, 2);
 

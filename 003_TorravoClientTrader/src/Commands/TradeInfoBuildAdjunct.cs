@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using Torravo.Client.Common.Model;
+using Torravo.Client.Common.Util;
+using Torravo.Client.Trader.Model;
+
+namespace Torravo.Client.Trader.Commands
+{
+    /// <summary>
+    /// Builds order requests from the rows of the order grid.
+    /// </summary>
+    public class TradeInfoBuildAdjunct
+    {
+        private static readonly TradeInfoBuildAdjunct instance = new TradeInfoBuildAdjunct();
+
+        public static TradeInfoBuildAdjunct Instance()
+        {
+            return instance;
+        }
+
+        /// <summary>
+        /// 追单: each pending order is cancelled and placed again at market at the current quote
+        /// (Buy for a buy, Sell for a sell). Null when no selected order is pending with a quote.
+        /// </summary>
+        public List<PlaceOrder> InitOrderCatchUp(List<OrderBooksResultObjectVO> orders)
+        {
+            List<PlaceOrder> chase = new List<PlaceOrder>();
+            foreach (OrderBooksResultObjectVO order in orders)
+            {
+                OrderBookObject raw = order.RawOrder;
+                SubPriceResultObject price = raw == null ? null : PriceList.Instance().GetPrice(raw.StockSymbol);
+                if (price == null || raw.Status != EOrderStatus.UnCompleted)
+                {
+                    continue;
+                }
+                chase.Add(new PlaceOrder
+                {
+                    StockSymbol = raw.StockSymbol,
+                    BuySell = raw.BuySell,
+                    OpenClose = raw.OpenClose,
+                    DealType = EDealType.MarketOrder,
+                    Qty = raw.Qty,
+                    Price = raw.BuySell == EBuySell.Buy ? price.Buy : price.Sell,
+                    CloseTradeId = string.Empty,
+                    CancelIds = order.CancelIds
+                });
+            }
+            return chase.Count == 0 ? null : chase;
+        }
+    }
+}
