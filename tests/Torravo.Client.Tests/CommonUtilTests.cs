@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Util;
 using Xunit;
@@ -115,6 +116,14 @@ namespace Torravo.Client.Tests
             Assert.Single(held);
             Assert.Equal("CU6-1", held[0].InternalId);
             Assert.Equal(2, held[0].HoldQty);
+            // The stop leg of an OAO group closes the holding its opening leg made.
+            OrderBookObject open = report("CU6-4", EOpenClose.Open, EBuySell.Buy, 1, null), stop = report("CU6-5", EOpenClose.Close, EBuySell.Sell, 1, null);
+            open.GroupId = "OAO:OAOGroup=g6,SEQ=1";
+            stop.GroupId = "OAO:OAOGroup=g6,SEQ=2";
+            HoldDetail.Instance().AddOrderBook(open);
+            HoldDetail.Instance().AddOrderBook(stop);
+            held = HoldDetail.Instance().GetGroupList().FindAll(g => g.StockSymbol == "CU6");
+            Assert.Equal(2, held.Single().HoldQty);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Torravo.Client.Common.Model;
 
 namespace Torravo.Client.Common.Util
@@ -7,14 +8,16 @@ namespace Torravo.Client.Common.Util
     /// The holdings one by one, built from order reports: every filled opening order (and every
     /// open position of the previous day, status eOrderStatus_Accepted) is one holding; a filled
     /// close takes its quantity from the holding named by "Close:InternalId;" in its Memo first,
-    /// then from the oldest holdings of the symbol on the other side. Cash orders ("CNY") and
-    /// orders not filled are left out, and each order is counted once.
+    /// (or, for the stop legs of an OAO group, from the holding its opening leg made), then from
+    /// the oldest holdings of the symbol on the other side. Cash orders ("CNY") and orders not
+    /// filled are left out, and each order is counted once.
     /// </summary>
     public class HoldDetail
     {
         private static HoldDetail mInstance = new HoldDetail();
         private List<HoldDetailGroupObject> mGroups = new List<HoldDetailGroupObject>();
         private HashSet<string> mCounted = new HashSet<string>();
+        private Dictionary<string, string> mGroupOpenings = new Dictionary<string, string>();
 
         private HoldDetail()
         {
@@ -37,8 +40,13 @@ namespace Torravo.Client.Common.Util
                 {
                     return;
                 }
+                string group = o.GroupId != null && o.GroupId.StartsWith("OAO:") ? o.GroupId.Split(',')[0] : null;
                 if (o.OpenClose == EOpenClose.Open)
                 {
+                    if (group != null)
+                    {
+                        mGroupOpenings[group] = o.OrderNumber;
+                    }
                     HoldDetailGroupObject g = new HoldDetailGroupObject();
                     g.TranscationNumber = o.TranscationNumber;
                     g.StockSymbol = o.StockSymbol;
@@ -51,14 +59,12 @@ namespace Torravo.Client.Common.Util
                     return;
                 }
 
-                List<HoldDetailGroupObject> held = mGroups.FindAll(g => g.StockSymbol == o.StockSymbol && g.BuySell != o.BuySell);
                 string closeId = CloseId(o.Memo);
-                int first = held.FindIndex(g => g.InternalId == closeId);
-                if (first > 0)
+                if (closeId == null && group != null)
                 {
-                    held.Insert(0, held[first]);
-                    held.RemoveAt(first + 1);
+                    mGroupOpenings.TryGetValue(group, out closeId);
                 }
+                List<HoldDetailGroupObject> held = mGroups.Where(g => g.StockSymbol == o.StockSymbol && g.BuySell != o.BuySell).OrderBy(g => g.InternalId == closeId ? 0 : 1).ToList();
                 int qty = o.Qty;
                 foreach (HoldDetailGroupObject g in held)
                 {
