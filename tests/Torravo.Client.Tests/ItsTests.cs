@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Torravo.Client.Common.Base;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Service;
 using Torravo.Client.Common.Util;
@@ -86,44 +87,45 @@ namespace Torravo.Client.Tests
             if (connectedPort == itsPort) return;
             ITSService its = ITSService.Instance();
             its.Disconnect();
+            login = SsmLogin(ssmPort);
             ManualResetEvent done = new ManualResetEvent(false);
-            SSMService.Instance().OnLoginResult = r => { login = r; done.Set(); };
-            SSMService.Instance().Disconnect();
-            SSMService.Instance().Login("127.0.0.1", ssmPort, User, Password, "127.0.0.1");
-            Assert.True(done.WaitOne(10000));
             its.OnOrderBook = o => { lock (Book) { OrderBooks.Instance().AddOrderBook(o); HoldDetail.Instance().AddOrderBook(o); } };
             its.OnAccountPositionResult = HoldPosition.Instance().AddPosition;
             its.OnErrorResult = e => lastError = e;
-            done.Reset();
             its.OnAccountBasicResult = b => done.Set();
             its.Login("127.0.0.1", itsPort, login);
             for (int i = 0; i < 50 && !done.WaitOne(200); i++) its.GetAccountBasic(User);
             connectedPort = itsPort;
         }
 
+        private static LoginResultObject SsmLogin(int ssmPort)
+        {
+            LoginResultObject result = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            SSMService.Instance().OnLoginResult = r => { result = r; done.Set(); };
+            SSMService.Instance().Disconnect();
+            SSMService.Instance().Login("127.0.0.1", ssmPort, User, Password, "127.0.0.1");
+            Assert.True(done.WaitOne(10000));
+            return result;
+        }
+
+        private static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 500 && !condition(); i++) Thread.Sleep(20);
+            Assert.True(condition());
+        }
+
         private static OrderBookObject Until(Func<OrderBookObject, bool> match)
         {
-            for (int i = 0; i < 500; i++)
-            {
-                lock (Book)
-                {
-                    OrderBookObject o = OrderBooks.Instance().GetList(OrderBooks.SearchType.All).FirstOrDefault(match);
-                    if (o != null) return o;
-                }
-                Thread.Sleep(20);
-            }
-            throw new TimeoutException("no such order");
+            OrderBookObject found = null;
+            Until(() => { lock (Book) return (found = OrderBooks.Instance().GetList(OrderBooks.SearchType.All).FirstOrDefault(match)) != null; });
+            return found;
         }
 
         private static AccountPositionResultObject Position(string symbol, int longQty)
         {
-            for (int i = 0; i < 500; i++)
-            {
-                AccountPositionResultObject p = HoldPosition.Instance().GetPosition(symbol);
-                if ((p == null ? 0 : p.LongPosition) == longQty) return p;
-                Thread.Sleep(20);
-            }
-            throw new TimeoutException("no such position");
+            Until(() => (HoldPosition.Instance().GetPosition(symbol) ?? new AccountPositionResultObject()).LongPosition == longQty);
+            return HoldPosition.Instance().GetPosition(symbol);
         }
 
         [Fact]
@@ -211,8 +213,42 @@ namespace Torravo.Client.Tests
         {
             lastError = null;
             OrderBooks.Instance().PlaceMarketOrder(User, "wrong", login.SessionKey, Broker, "AG", 4518, 1, EBuySell.Buy, EOpenClose.Open, null);
-            for (int i = 0; i < 500 && lastError == null; i++) Thread.Sleep(20);
+            Until(() => lastError != null);
             Assert.Equal(123, lastError.ErrorCode);
+        }
+
+        /// <summary>
+        /// A login of the same user elsewhere logs out this one, which monitors force logout.
+        /// </summary>
+        [Fact]
+        public void AccountQueriesAndForceLogoutComeBackParsed()
+        {
+            ITSService its = ITSService.Instance();
+            AccountCaptialResultObject capital = null;
+            SummaryITSResultObject summary = null;
+            LogoutForceResultObject force = null;
+            var notices = new System.Collections.Concurrent.ConcurrentBag<QueryAnnounceResultObject>();
+            its.OnAccountCaptialResult = r => capital = r;
+            its.OnSummaryITSResult = r => summary = r;
+            its.OnAnnouncementResult = notices.Add;
+            its.OnLogoutForceResult = r => force = r;
+            its.MonitorForceLogout(login.DeviceStateKey);
+            its.GetAccountCaptial(User);
+            its.QueryAnnouncement(Broker, "", "", "", "");
+            its.GetSummaryITS();
+            Until(() => summary != null && capital != null);
+            Assert.True(summary.Tradable);
+            Assert.True(capital.NetEquity > 0 && capital.TradeLimit <= capital.NetEquity);
+            Assert.Contains(notices, n => n.Valid && n.Title == "经纪商公告");
+            Assert.DoesNotContain(notices, n => n.Title == "保证金调整");
+
+            LoginResultObject second = SsmLogin(servers.Ssm.Port);
+            Connector other = new Connector(true);
+            other.OnMessage += d => { if (d.Event == ConnectorEvent.Connected) other.Send(new VerifyObject { Session = second.Session, UserNO = second.UserNO }.ToString()); };
+            other.Connect("127.0.0.1", servers.Its.Port);
+            Until(() => force != null);
+            other.Disconnect();
+            Assert.True(LogoutForceResultObject.ForceLogout(login.Session, force));
         }
 
         /// <summary>
