@@ -31,6 +31,27 @@ namespace Torravo.Client.Trader.Model
         public object FloatingProfit { get; set; }
 
         /// <summary>
+        /// Row key, product and direction: one row per side of a product.
+        /// </summary>
+        public string Unique { get; set; }
+        public object Code { get; set; }
+        public object AccountType { get; set; }
+        public object HoldingAmount { get; set; }
+        public object ProfitLossRate { get; set; }
+        public object ProfitLossRates { get; set; }
+        public object MarketValue { get; set; }
+
+        /// <summary>
+        /// The names a row update copies for the closable quantity, the floating profit and the
+        /// present price.
+        /// </summary>
+        public int AbleOpenQty { get { return CanLiquidated; } set { CanLiquidated = value; } }
+        public object ProfitLoss { get { return FloatingProfit; } set { FloatingProfit = value; } }
+        public object CurrentPrice { get { return PresentPrice; } set { PresentPrice = value; } }
+        public object Error { get; set; }
+        public object TotalHoldingsFlight { get; set; }
+
+        /// <summary>
         /// Each source row yields a short row before a long row when both sides are held; AccountId
         /// numbers the output rows 1, 2, 3 in that order and is not taken from the source. Returns
         /// null for null or empty input.
@@ -58,6 +79,7 @@ namespace Torravo.Client.Trader.Model
                     obj.AccountId = accountId;
                     obj.Product = lstModel[i].Symbol;
                     obj.Direction = "卖出";
+                    obj.Unique = obj.Product + obj.Direction;
                     obj.TotalHoldings = lstModel[i].ShortPosition;
                     obj.PositionNumber = lstModel[i].TodayOpenShortQty;
 
@@ -88,6 +110,7 @@ namespace Torravo.Client.Trader.Model
                     obj.AccountId = accountId;
                     obj.Product = lstModel[i].Symbol;
                     obj.Direction = "买入";
+                    obj.Unique = obj.Product + obj.Direction;
                     obj.TotalHoldings = lstModel[i].LongPosition;
                     obj.PositionNumber = lstModel[i].TodayOpenLongQty;
 

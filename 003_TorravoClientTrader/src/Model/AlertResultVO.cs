@@ -79,6 +79,22 @@ namespace Torravo.Client.Trader.Model
         }
 
         /// <summary>
+        /// The alert rule that fired, its config SeqId; SeqId itself is renumbered for the history list.
+        /// </summary>
+        public int RuleId { get; set; }
+
+        /// <summary>
+        /// 预警计时，随邮件或微信发送
+        /// </summary>
+        public String Timer { get; set; }
+
+        /// <summary>
+        /// "Y" when the alert is also sent by mail or by WeChat
+        /// </summary>
+        public String IsEmail { get; set; }
+        public String IsWinXin { get; set; }
+
+        /// <summary>
         /// 行情实时数据处理
         /// </summary>
         /// <param name="oAlertResult">行情实时数据结构体，AlertResultObject类型</param>
@@ -101,6 +117,7 @@ namespace Torravo.Client.Trader.Model
             {
                 oData.Type = "行情预警";
                 oData.SeqId = oAlertResult.PriceConfig.SeqId;
+                oData.RuleId = oData.SeqId;
                 if (oAlertResult.PriceConfig.BuySell == 1)
                 {
                     sBuySell = "买入价";
@@ -144,6 +161,7 @@ namespace Torravo.Client.Trader.Model
             {
                 oData.Type = "风险预警";
                 oData.SeqId = oAlertResult.AccountConfig.SeqId;
+                oData.RuleId = oData.SeqId;
                 if (oAlertResult.AccountConfig.Type == 1)
                 {
                     sBuySell = "风险率";

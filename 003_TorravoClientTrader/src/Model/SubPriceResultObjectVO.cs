@@ -1,5 +1,4 @@
 using Torravo.Client.Common.Model;
-using Torravo.Client.Trader.Store;
 using Torravo.Client.Trader.Util;
 
 namespace Torravo.Client.Trader.Model

@@ -15,22 +15,22 @@ namespace System.Win32
         public static extern IntPtr MonitorFromWindow(IntPtr hwnd, int dwFlags);
 
         [DllImport("user32.dll")]
-        public static extern bool GetMonitorInfo(HandleRef hmonitor, [In, Out] MONITORINFOEX info);
+        public static extern bool GetMonitorInfo(HandleRef hmonitor, [In, Out] MONITORINFO info);
 
         // Fields
         public const int WM_GETMINMAXINFO = 0x24;
 
         // Nested Types
         [StructLayout(LayoutKind.Sequential)]
-        public class MONITORINFOEX
+        public class MONITORINFO
         {
             /// <summary>
             /// GetMonitorInfo reads cbSize to know which structure it was given, so it must hold
             /// this class's marshalled size.
             /// </summary>
-            public int cbSize = ((int) Marshal.SizeOf(typeof(NativeMethods.MONITORINFOEX)));
+            public int cbSize = ((int) Marshal.SizeOf(typeof(NativeMethods.MONITORINFO)));
             public RECT monitor;
-            public RECT work;
+            public RECT rcWork;
             public int flags;
             /// <summary>
             /// Fixed 32-element buffer for the monitor device name, laid out inline as Windows

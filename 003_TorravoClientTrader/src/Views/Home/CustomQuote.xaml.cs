@@ -115,6 +115,7 @@ namespace Torravo.Client.Trader.Views.Home
             }
             else
                 AppInfo.Instance().AppConfig.CustomPrice = new List<string>();
+            AppInfo.Instance().AppConfig.Save();
 
             this.DialogResult = true;
             this.Close();

@@ -34,6 +34,7 @@ namespace Torravo.Client.Trader.Views.Home
             // The flag is set before login opens, so the login window can see the disclosure was
             // accepted.
             AppInfo.Instance().AppConfig.IsReadRisk = true;
+            AppInfo.Instance().AppConfig.Save();
             LoginUI log = new LoginUI();
             log.Show();
             // The login window is shown before this one closes, so the application still has an

@@ -320,6 +320,7 @@ namespace Torravo.Client.Trader.Views.Home
 
                 AlertManage.Instance().SetAccountConfig(AppInfo.Instance().AppConfig.AccountAlert);
             }
+            AppInfo.Instance().AppConfig.Save();
             this.Close();
         }
 
