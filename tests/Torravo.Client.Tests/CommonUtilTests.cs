@@ -9,8 +9,9 @@ namespace Torravo.Client.Tests
     /// <summary>
     /// PriceList, HoldPosition, HoldDetail, OrderBooks and AlertManage are singletons shared with
     /// other test classes, so every test here uses symbols of its own ("CU..."), and only this class
-    /// touches AlertManage.
+    /// touches AlertManage besides TraderTests, which shares its collection.
     /// </summary>
+    [Collection("AlertManage")]
     public class CommonUtilTests
     {
         private static SubPriceResultObject Quote(string symbol)
