@@ -6,8 +6,9 @@ using Torravo.Client.Trader.Util;
 namespace Torravo.Client.Trader.Views.Cash
 {
     /// <summary>
-    /// Simulated deposit and withdrawal: an order on "CNY" for the amount, a sell being a deposit
-    /// and a buy a withdrawal. The result comes back as an order report.
+    /// Simulated deposit and withdrawal: a limit order of one lot on "CNY" priced at the amount and
+    /// signed with the cash password, a sell being a deposit and a buy a withdrawal. The result
+    /// comes back as an order report.
     /// </summary>
     public partial class SimulationCashUI : Window
     {
@@ -25,8 +26,8 @@ namespace Torravo.Client.Trader.Views.Cash
                 return;
             }
             AppInfo info = AppInfo.Instance();
-            OrderBooks.Instance().PlaceMarketOrder(info.Login.Username, info.Login.Password, info.LoginResult.SessionKey, info.CounterParty,
-                "CNY", amount, 1, rbIn.IsChecked == true ? EBuySell.Sell : EBuySell.Buy, EOpenClose.Open, "");
+            OrderBooks.Instance().PlaceLimitOpenOrder(info.Login.Username, txtCashPassword.Password, info.LoginResult.SessionKey, info.CounterParty,
+                "CNY", 1, amount, rbIn.IsChecked == true ? EBuySell.Sell : EBuySell.Buy);
             Close();
         }
     }
