@@ -24,7 +24,7 @@ namespace Torravo.Client.Common.UI
                 Content = new TextBlock { Text = text, Margin = new Thickness(10), TextWrapping = TextWrapping.Wrap }
             };
             window.SetResourceReference(Control.BackgroundProperty, "PanelBackground");
-            window.SetResourceReference(Control.ForegroundProperty, "TextForeground");
+            window.SetResourceReference(Control.ForegroundProperty, "SkinForeground");
             ToastHelper.PlaceAtCorner(window);
             window.Show();
             ToastHelper.CloseAfter(window, TimeSpan.FromSeconds(3));
