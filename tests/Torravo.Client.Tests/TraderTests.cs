@@ -17,7 +17,7 @@ namespace Torravo.Client.Tests
     /// <summary>
     /// Shares the AlertManage collection, since the alert rows reload AlertManage's rules.
     /// </summary>
-    [Collection("AlertManage")]
+    [Collection("servers")]
     public class TraderTests
     {
         public TraderTests()
