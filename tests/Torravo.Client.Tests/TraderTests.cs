@@ -15,7 +15,8 @@ namespace Torravo.Client.Tests
     using Common = Torravo.Client.Trader.Util.Common;
 
     /// <summary>
-    /// Shares the AlertManage collection, since the alert rows reload AlertManage's rules.
+    /// Runs in one collection with the other users of the shared singletons, since the alert rows
+    /// reload AlertManage's rules.
     /// </summary>
     [Collection("servers")]
     public class TraderTests
