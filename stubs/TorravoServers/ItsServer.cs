@@ -18,7 +18,6 @@ namespace TorravoServers
     /// </summary>
     public class ItsServer : LineServer
     {
-        private const int StopGain = (int)OrderObject.CombinedType.StopGain;
         private const int StopLoss = (int)OrderObject.CombinedType.StopLoss;
         private const int Trace = (int)OrderObject.CombinedType.Order2Trace;
         private const string Time = "yyyy-MM-dd HH:mm:ss";
