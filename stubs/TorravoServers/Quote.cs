@@ -7,7 +7,8 @@ namespace TorravoServers
 {
     /// <summary>
     /// Starts at the product's price, which stays the previous close, and moves by a few ticks at
-    /// a time. Buy and Sell lie half the spread below and above the price.
+    /// a time. Buy (what a buyer pays) and Sell (what a seller gets) lie half the spread above
+    /// and below the price.
     /// </summary>
     public class Quote
     {
@@ -23,12 +24,12 @@ namespace TorravoServers
 
         public float Buy
         {
-            get { return Round(Price - Product.PriceSpread / 2); }
+            get { return Round(Price + Product.PriceSpread / 2); }
         }
 
         public float Sell
         {
-            get { return Round(Buy + Product.PriceSpread); }
+            get { return Round(Buy - Product.PriceSpread); }
         }
 
         /// <summary>
@@ -65,8 +66,8 @@ namespace TorravoServers
                 615, p.NameCN, 616, p.NameEN, 617, p.Currency, 618, p.Market,
                 619, now.ToString("yyyy-MM-dd"), 620, now.ToString("HH:mm:ss"),
                 621, BuyColor, 622, SellColor, 623, p.TradeStatus, 624, p.NameCN,
-                631, Buy, 632, Round(Buy - tick), 633, Round(Buy - 2 * tick), 634, Round(Buy - 3 * tick), 635, Round(Buy - 4 * tick),
-                641, Sell, 642, Round(Sell + tick), 643, Round(Sell + 2 * tick), 644, Round(Sell + 3 * tick), 645, Round(Sell + 4 * tick));
+                631, Buy, 632, Round(Buy + tick), 633, Round(Buy + 2 * tick), 634, Round(Buy + 3 * tick), 635, Round(Buy + 4 * tick),
+                641, Sell, 642, Round(Sell - tick), 643, Round(Sell - 2 * tick), 644, Round(Sell - 3 * tick), 645, Round(Sell - 4 * tick));
         }
 
         private float Round(double value)

@@ -41,6 +41,8 @@ namespace Torravo.Client.Tests
 
         public void Dispose()
         {
+            SSMService.Instance().Disconnect();
+            DDSService.Instance().Disconnect();
             ITSService.Instance().Disconnect();
             Ssm.Stop();
             Dds.Stop();
@@ -132,7 +134,7 @@ namespace Torravo.Client.Tests
         public void MarketOpenFillsAtTheBuyQuoteIntoACompletedEntryAndAHolding()
         {
             servers.Board.Set("AG", 4520);
-            OrderBooks.Instance().PlaceMarketOrder(User, Password, login.SessionKey, Broker, "AG", 4518, 2, EBuySell.Buy, EOpenClose.Open, null);
+            OrderBooks.Instance().PlaceMarketOrder(User, Password, login.SessionKey, Broker, "AG", servers.Board.Find("AG").Buy, 2, EBuySell.Buy, EOpenClose.Open, null);
             OrderBookObject o = Until(x => x.StockSymbol == "AG" && x.Status == EOrderStatus.Completed);
             Assert.Equal(EDealType.MarketOrder, o.DealType);
             Assert.Equal(servers.Board.Find("AG").Buy, o.Price);

@@ -12,45 +12,28 @@ using Xunit;
 
 namespace Torravo.Client.Tests
 {
-    /// <summary>
-    /// The SSM and DDS stand-ins on free ports, shared by the tests of one class, since the
-    /// services are singletons.
-    /// </summary>
-    public class SsmDdsServers : IDisposable
-    {
-        public readonly StandInData Data = StandInData.Load(StandInData.DefaultFolder);
-        public readonly SsmServer Ssm;
-        public readonly DdsServer Dds;
-        public bool DdsReady;
-
-        public SsmDdsServers()
-        {
-            Ssm = new SsmServer(Data);
-            Ssm.Start(0);
-            Dds = new DdsServer(Data, Ssm, 50, 5);
-            Dds.Start(0);
-        }
-
-        public void Dispose()
-        {
-            SSMService.Instance().Disconnect();
-            DDSService.Instance().Disconnect();
-            Ssm.Stop();
-            Dds.Stop();
-        }
-    }
-
     [Collection("servers")]
-    public class SsmDdsTests : IClassFixture<SsmDdsServers>
+    public class SsmDdsTests : IDisposable
     {
         private const int Timeout = 10000;
-        private readonly SsmDdsServers servers;
+        private readonly StandIns servers;
+        private static bool ddsReady;
         private readonly SSMService ssm = SSMService.Instance();
         private readonly DDSService dds = DDSService.Instance();
 
-        public SsmDdsTests(SsmDdsServers servers)
+        public SsmDdsTests(StandIns servers)
         {
             this.servers = servers;
+        }
+
+        /// <summary>
+        /// A DDS subscription moves the shared quotes, which the order tests set: it ends with
+        /// each test.
+        /// </summary>
+        public void Dispose()
+        {
+            dds.Disconnect();
+            ddsReady = false;
         }
 
         /// <summary>
@@ -76,7 +59,7 @@ namespace Torravo.Client.Tests
         {
             lock (servers)
             {
-                if (servers.DdsReady) return;
+                if (ddsReady) return;
                 dds.Login("127.0.0.1", servers.Dds.Port, (LoginResultObject)Login("demo", "demo123"));
                 ManualResetEvent ready = new ManualResetEvent(false);
                 dds.OnSubPriceResult = p => ready.Set();
@@ -86,7 +69,7 @@ namespace Torravo.Client.Tests
                     ready.WaitOne(200);
                 }
                 Assert.True(ready.WaitOne(0));
-                servers.DdsReady = true;
+                ddsReady = true;
             }
         }
 
@@ -110,14 +93,14 @@ namespace Torravo.Client.Tests
         [Fact]
         public void PasswordChangesReachOnChangePasswordResult()
         {
-            Assert.IsType<LoginResultObject>(Login("zhang", "zhang123"));
+            Assert.IsType<LoginResultObject>(Login("viewer", "view123"));
             List<ChangePasswordResultObject> replies = new List<ChangePasswordResultObject>();
             ManualResetEvent done = new ManualResetEvent(false);
             ssm.OnChangePasswordResult = r => { replies.Add(r); if (replies.Count == 2) done.Set(); };
-            ssm.ChangePassword("zhang", "zhang123", "zhang456");
-            ssm.ChangeCashPassword("zhang", "888888", "654321");
+            ssm.ChangePassword("viewer", "view123", "view456");
+            ssm.ChangeCashPassword("viewer", "000000", "654321");
             Assert.True(done.WaitOne(Timeout));
-            Assert.Equal(new[] { "zhang", "zhang123", "zhang456", "zhang", "888888", "654321" },
+            Assert.Equal(new[] { "viewer", "view123", "view456", "viewer", "000000", "654321" },
                 replies.SelectMany(r => new[] { r.Username, r.OldPassword, r.NewPassword }));
         }
 
@@ -147,8 +130,8 @@ namespace Torravo.Client.Tests
             SubPriceResultObject image = first[0];
             Assert.NotSame(image, second[0]);
             Assert.Equal(au.Price, image.Price);
-            Assert.Equal(au.PriceSpread, image.Sell - image.Buy, 3);
-            Assert.Equal(image.Buy - au.MinPriceSpread, image.BuyTwo, 3);
+            Assert.Equal(au.PriceSpread, image.Buy - image.Sell, 3);
+            Assert.Equal(image.Buy + au.MinPriceSpread, image.BuyTwo, 3);
             Assert.Equal("黄金", image.NameCN);
             Assert.Equal(2, image.DecimalNum);
             Assert.Equal(TradeStatus.Trade, image.TradeStatus);
