@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,62 +12,31 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Torravo.Client.Trader.Model;
 using Torravo.Client.Trader.Util;
-using Common.Logging;
 using System.Reflection;
 using System.Windows.Interop;
-using Common.Event;
 using System.Threading;
 using Torravo.Client.Trader.Views.Select;
 using Torravo.Client.Trader.Commands;
-using Common.Serialization;
 using System.IO;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Util;
-using Torravo.Client.Trader.Controller;
 using Common.Enums;
 using System.Windows.Ink;
-using Torravo.Client.Trader.Model.Message;
 using System.Windows.Media.Effects;
 using Torravo.Client.Trader.Event;
-using Torravo.Client.Trader.Views.TradeUI;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Windows.Forms.Integration;
 using System.Drawing;
 using System.Windows.Shell;
 using System.Timers;
 using System.Windows.Controls.Primitives;
-using Control = System.Windows.Controls.Control;
 using DataGrid = System.Windows.Controls.DataGrid;
-using DataGridCell = System.Windows.Controls.DataGridCell;
-using DataGridCheckBoxColumn = System.Windows.Controls.DataGridCheckBoxColumn;
-using DataGridTemplateColumn = System.Windows.Controls.DataGridTemplateColumn;
-using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 using DataGridAlterUC = Torravo.Client.Trader.Commands.DataGridAlter;
-using Application = System.Windows.Application;
-using Binding = System.Windows.Data.Binding;
-using CheckBox = System.Windows.Controls.CheckBox;
-using ComboBox = System.Windows.Controls.ComboBox;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using OfficeOpenXml;
-using ContextMenuEventArgs = System.Windows.Controls.ContextMenuEventArgs;
-using DataFormat = System.Windows.DataFormat;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Image = System.Drawing.Image;
-using ImageFormat = Common.Enums.ImageFormat;
-using Integer = Common.Util.Integer;
-using Keyboard = System.Windows.Input.Keyboard;
 using MenuItem = System.Windows.Controls.MenuItem;
 using MethodInvoker = System.Windows.Forms.MethodInvoker;
-using Number = Common.Util.Number;
-using Padding = System.Windows.Thickness;
-using ParameterObjectUtil = Torravo.Client.Trader.Commands.ParameterObjectUtil;
-using Path = System.IO.Path;
-using StringUtils = Common.Util.StringUtils;
-using TabControl = System.Windows.Controls.TabControl;
-using Timer = System.Timers.Timer;
-using WindowState = System.Windows.WindowState;
-using TextBox = System.Windows.Controls.TextBox;
-using DataGridRow = System.Windows.Controls.DataGridRow;
 using System.Net.Mail;
 
 namespace Torravo.Client.Trader.Views.Home
@@ -84,6 +54,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 configList.Clear();
                 AppConfigObject config = SerializationManager.LoadConfig();
+                configList.AddRange(config.ServerList);
                 var item = configList.Single(o => o.Code == config.CurServer);
                 item.IsCheck = true;
                 this.BindConfigList();
@@ -304,7 +275,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             if (this.TradeStatus == TradeStatus.Trade)
             {
-                if (this.Dispatcher.CheckAccess())
+                if (!this.Dispatcher.CheckAccess())
                 {
                     PlaceOrderSuccDele del = new PlaceOrderSuccDele(PlaceOrderDisplay);
                     this.Dispatcher.BeginInvoke(del, new object[] { o });
@@ -351,7 +322,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 if (o != null)
                 {
-                    OrderCatchUpQuerySuccDele del = new OrderCatchUpQuerySuccDele(OrderCatchUpQueryDisplay);
+                    OrderCatchUpQuerySuccDele del = new OrderCatchUpQuerySuccDele(PlaceOrderDisplay);
                     this.Dispatcher.BeginInvoke(del, new object[] { o });
                 }
                 else
@@ -408,7 +379,7 @@ namespace Torravo.Client.Trader.Views.Home
     {
         PopupUIHelper.Instance().AddMessage(msg);
 
-        QueryAlertList(alertAccountId);
+        WarnDataBind();
     };
                 W32Handle.Invoke(this, CrossControl);
 
@@ -496,21 +467,21 @@ namespace Torravo.Client.Trader.Views.Home
                     {
                         this.jc_MarketPrice1.Content = price.Buy;
                         // 买1卖1价变色显示
-                        SetLabelColor(price.BuyColor, jc_MarketPrice1);
+                        SetCurrentTradPriceColor(price.BuyColor, jc_MarketPrice1);
                         this.jc_MarketPrice2.Content = price.Buy;
-                        SetLabelColor(price.BuyColor, jc_MarketPrice2);
+                        SetCurrentTradPriceColor(price.BuyColor, jc_MarketPrice2);
                     }
                     else
                     {
                         this.jc_MarketPrice1.Content = price.Sell;
-                        SetLabelColor(price.SellColor, jc_MarketPrice1);// 买1卖1价变色显示
+                        SetCurrentTradPriceColor(price.SellColor, jc_MarketPrice1);// 买1卖1价变色显示
                         this.jc_MarketPrice2.Content = price.Sell;
-                            SetLabelColor(price.SellColor, jc_MarketPrice2);
+                            SetCurrentTradPriceColor(price.SellColor, jc_MarketPrice2);
                     }
                     #endregion
-                    ShowLimitStopByDirection(buyorsell);//限价止损止盈反向买卖判断是否显示
+                    StopGainMarketPriceP(buyorsell);//限价止损止盈反向买卖判断是否显示
 
-                    ShowTraceByDirection(buyorsell);//追价反向买卖判断是否显示
+                    StopGainTracePrice(buyorsell);//追价反向买卖判断是否显示
 
                 }
             });
@@ -738,23 +709,23 @@ namespace Torravo.Client.Trader.Views.Home
                     {
                         this.jc_MarketPrice1.Content = oPrice.Buy;
                         // 买1卖1价变色显示
-                        SetLabelColor(oPrice.BuyColor, jc_MarketPrice1);
+                        SetCurrentTradPriceColor(oPrice.BuyColor, jc_MarketPrice1);
                         this.jc_MarketPrice2.Content = oPrice.Buy;
-                        SetLabelColor(oPrice.BuyColor, jc_MarketPrice2);
+                        SetCurrentTradPriceColor(oPrice.BuyColor, jc_MarketPrice2);
                     }
                     else
                     {
                         this.jc_MarketPrice1.Content = oPrice.Sell;
-                        SetLabelColor(oPrice.SellColor, jc_MarketPrice1);// 买1卖1价变色显示
+                        SetCurrentTradPriceColor(oPrice.SellColor, jc_MarketPrice1);// 买1卖1价变色显示
                         this.jc_MarketPrice2.Content = oPrice.Sell;
-                        SetLabelColor(oPrice.SellColor, jc_MarketPrice2);
+                        SetCurrentTradPriceColor(oPrice.SellColor, jc_MarketPrice2);
                     }
 
                     #endregion
 
-                    ShowLimitStopByDirection(buyorsell);//限价止损止盈反向买卖判断是否显示
+                    StopGainMarketPriceP(buyorsell);//限价止损止盈反向买卖判断是否显示
 
-                    ShowTraceByDirection(buyorsell);//追价反向买卖判断是否显示
+                    StopGainTracePrice(buyorsell);//追价反向买卖判断是否显示
 
                     //修改查询条件
                     SubPriceResultObjectVO selection = QuotationList.SelectedItem as SubPriceResultObjectVO;
@@ -1048,7 +1019,7 @@ namespace Torravo.Client.Trader.Views.Home
             }
             else
             {
-                OpenTradeUIByAdd();
+                c_MonitorSet_Click(sender, e);
             }
         }
 
@@ -1069,7 +1040,7 @@ namespace Torravo.Client.Trader.Views.Home
             }
             else
             {
-                OpenTradeUIByEdit((AlertResultObjectVO)dg_yjgl.SelectedItem);
+                ChangeWarning_Click(sender, e);
             }
         }
 
@@ -1091,7 +1062,7 @@ namespace Torravo.Client.Trader.Views.Home
             }
             else
             {
-                OpenTradeUIByDelete((AlertResultObjectVO)dg_yjgl.SelectedItem);
+                DeleteWarning_Click(sender, e);
             }
 
         }
@@ -1112,7 +1083,7 @@ namespace Torravo.Client.Trader.Views.Home
             foreach (OrderBooksResultObjectVO order in lsorder)
             {
                 sMsg += "\r\n" + Str.SessionId + order.SessionId + ", " + Str.LimitQuoteTime + order.LimitQuoteTime + ", ";
-                sMsg += Str.StockSymbol + order.StockSymbol + ", " + Str.Direction + (order.Direction == "1" ? Str.Buy : Str.Sell) + ", ";
+                sMsg += Str.StockSymbol + order.StockSymbol + ", " + Str.Direction + order.Direction + ", ";
                 sMsg += Str.Quantity + order.Quantity + ", " + Str.Price + order.Price;
                 if (i < lsorder.Count - 1)
                     sMsg += "\r\n" + lsort;
@@ -1519,6 +1490,231 @@ namespace Torravo.Client.Trader.Views.Home
             }
         }
         #endregion
+
+        #endregion
+
+        #region 交易面板状态
+
+        /// <summary>
+        /// 服务站列表
+        /// </summary>
+        private List<NetworkConfig> configList = new List<NetworkConfig>();
+
+        /// <summary>
+        /// 可用额度
+        /// </summary>
+        private float TradeLimit;
+
+        /// <summary>
+        /// 交易状态，由交易服务器的汇总信息设置
+        /// </summary>
+        private TradeStatus _tradeStatus;
+        private TradeStatus TradeStatus
+        {
+            get { return _tradeStatus; }
+            set { _tradeStatus = value; }
+        }
+
+        /// <summary>
+        /// 建仓区选中的产品
+        /// </summary>
+        private ProductObjectVO _product
+        {
+            get { return jc_Products.SelectedItem as ProductObjectVO; }
+        }
+
+        /// <summary>
+        /// 预警列表
+        /// </summary>
+        private List<AlertResultObjectVO> lstAlert;
+
+        /// <summary>
+        /// 新增预警的种类
+        /// </summary>
+        private string _alertTypeCode = "行情预警";
+
+        /// <summary>
+        /// 撤单确认中委托单之间的分隔线
+        /// </summary>
+        private string lsort = "--------------------------------";
+
+        /// <summary>
+        /// 全部委托单
+        /// </summary>
+        private List<OrderBooksResultObjectVO> EntrustTradingHistory
+        {
+            get { return new OrderBooksResultObjectVO().DataProcess(OrderBooks.Instance().GetList(OrderBooks.SearchType.All)); }
+        }
+
+        /// <summary>
+        /// 当前筛选模板；模板的状态项为空时不按状态筛选
+        /// </summary>
+        private FilterTempleteObject EntrustFilterName = new FilterTempleteObject();
+        private FilterTempleteObject wtZdModel;
+        private string orderStatusFilterText
+        {
+            get { return EntrustFilterName.CheckBoxItem; }
+        }
+
+        private DateTime CurrentDate = DateTime.Now;
+        private DateTime? EndEntrustStart_Date;
+        private DateTime StartDate
+        {
+            get { return start_date.SelectedDate ?? CurrentDate; }
+            set { start_date.SelectedDate = value; }
+        }
+        private DateTime EndDate
+        {
+            get { return end_date.SelectedDate ?? CurrentDate; }
+            set { end_date.SelectedDate = value; }
+        }
+
+        /// <summary>
+        /// 筛选模板菜单的模板
+        /// </summary>
+        private ObservableCollection<FilterTempleteObject> filterTempleteItems
+        {
+            get
+            {
+                if (filterTempleteMenu.ItemsSource == null)
+                {
+                    filterTempleteMenu.ItemsSource = new ObservableCollection<FilterTempleteObject>();
+                }
+                return (ObservableCollection<FilterTempleteObject>)filterTempleteMenu.ItemsSource;
+            }
+        }
+
+        /// <summary>
+        /// 服务站显示为选中的那一个
+        /// </summary>
+        private void BindConfigList()
+        {
+            labServices.Content = "服务站：" + configList.Single(o => o.IsCheck).DisplayName;
+        }
+
+        /// <summary>
+        /// 交易中的行情才刷新下单区
+        /// </summary>
+        private bool CheckPriceAccess(SubPriceResultObject oPrice)
+        {
+            return oPrice != null && oPrice.TradeStatus == TradeStatus.Trade;
+        }
+
+        /// <summary>
+        /// 曲线换成该产品
+        /// </summary>
+        private void ChartData(TradeUIHis his)
+        {
+            baseProduct = his.StockSymbol;
+            ClearCurve();
+            Params_Init();
+        }
+
+        /// <summary>
+        /// 曲线换成选中行情的产品
+        /// </summary>
+        private void RefreshSearchObject()
+        {
+            SubPriceResultObjectVO selection = QuotationList.SelectedItem as SubPriceResultObjectVO;
+            if (selection != null)
+            {
+                ChartData(new TradeUIHis { StockSymbol = selection.StockSymbol });
+            }
+        }
+
+        /// <summary>
+        /// 下单成功后缓存交易设置
+        /// </summary>
+        private void OnPlaceOrderSucceeded()
+        {
+            Dispatcher.Invoke((Action)SavePlaceOrderSet);
+        }
+
+        private bool isFullyClosed(HoldDetailGroupObjectVO detail)
+        {
+            return detail.HoldQty <= 0;
+        }
+
+        /// <summary>
+        /// 建仓命令：建仓区的产品、类型（市价单、限价单、破位单）、方向和数量；输入有误时提示并返回 null
+        /// </summary>
+        private PlaceOrder GetPlaceOrder()
+        {
+            PlaceOrder order = NewPlaceOrder(code, jc_BuyRadionBtn.IsChecked == true, jc_Count.Number);
+            if (order == null)
+            {
+                return null;
+            }
+            order.OpenClose = EOpenClose.Open;
+            switch (jc_Categories.SelectedItem as string)
+            {
+                case "限价单":
+                    order.DealType = EDealType.LimitOrder;
+                    order.Price = pc_openLimitPrice.Number;
+                    order.StopGainPrice = jc_StopProfitableRadionBtn.IsChecked == true ? pc_openStopGainPrice.Number : 0;
+                    order.StopLossPrice = jc_StopLossRadionBtn.IsChecked == true ? pc_openStopLossPrice.Number : 0;
+                    break;
+                case "破位单":
+                    order.DealType = EDealType.TraceOrder;
+                    order.Price = jc_tracePrice.Number;
+                    break;
+            }
+            return order;
+        }
+
+        /// <summary>
+        /// 平仓命令：平仓区的产品、类型（市价单、止盈/止损单）、方向和数量，持仓明细中选中的持仓
+        /// </summary>
+        private PlaceOrder getTickPlaceOrder()
+        {
+            PlaceOrder order = NewPlaceOrder(poductCode, pc_BuyRadionBtn.IsChecked == true, pc_Count.Number);
+            if (order == null)
+            {
+                return null;
+            }
+            HoldDetailGroupObjectVO detail = dg_Holding.SelectedItem as HoldDetailGroupObjectVO;
+            order.OpenClose = EOpenClose.Close;
+            order.CloseTradeId = _isHoldDetailMode && detail != null ? detail.InternalId : string.Empty;
+            if (pc_CheckRange.IsChecked == true && !string.IsNullOrEmpty(pc_CheckRangeNum.Number))
+            {
+                order.MaxDeltaPrice = float.Parse(pc_CheckRangeNum.Number);
+            }
+            if (pc_Categories.SelectedItem as string == "止盈/止损单")
+            {
+                order.DealType = EDealType.StopGainLossOrder;
+                order.StopGainPrice = pc_stopGain.IsChecked == true ? pc_stopGainPrice.Number : 0;
+                order.StopLossPrice = pc_stopLoss.IsChecked == true ? pc_stopLossPrice.Number : 0;
+            }
+            return order;
+        }
+
+        /// <summary>
+        /// 市价单，价格为当前行情（买入取买价，卖出取卖价）
+        /// </summary>
+        private PlaceOrder NewPlaceOrder(string symbol, bool buy, string count)
+        {
+            SubPriceResultObject price = string.IsNullOrEmpty(symbol) ? null : PriceList.Instance().GetPrice(symbol);
+            int qty;
+            if (price == null)
+            {
+                PopupUIHelper.Instance().AddMessage(Str.JC_InstrumentCodeIsInvalid);
+                return null;
+            }
+            if (!int.TryParse(count, out qty) || qty <= 0)
+            {
+                PopupUIHelper.Instance().AddMessage(Str.JC_HandNumberIsInvalid);
+                return null;
+            }
+            return new PlaceOrder
+            {
+                StockSymbol = symbol,
+                BuySell = buy ? EBuySell.Buy : EBuySell.Sell,
+                DealType = EDealType.MarketOrder,
+                Qty = qty,
+                Price = buy ? price.Buy : price.Sell,
+                CloseTradeId = string.Empty
+            };
+        }
 
         #endregion
     }
