@@ -581,7 +581,10 @@ namespace Torravo.Client.Trader.Views.Home
 
             PositionRefreshBind();
             RefreshPlacard();
-            Dispatcher.Invoke(new Action(SetUpTheLimitOfOpenhands));
+            if (!string.IsNullOrEmpty(code))
+            {
+                Dispatcher.Invoke(new Action(SetUpTheLimitOfOpenhands));
+            }
             HoldPopulate();
 
             H_SymbolPriceResultChange();
@@ -665,6 +668,22 @@ namespace Torravo.Client.Trader.Views.Home
                 this.QuotationList.Visibility = System.Windows.Visibility.Collapsed;
                 this.CustomQuotePanel.Visibility = System.Windows.Visibility.Visible;
             }
+            else
+            {
+                this.btnQuotationList.SetResourceReference(Control.StyleProperty, "ButtonStyle2_2");
+                this.btnCustomQuote.SetResourceReference(Control.StyleProperty, "ButtonStyle1_1");
+                this.QuotationList.Visibility = System.Windows.Visibility.Visible;
+                this.CustomQuotePanel.Visibility = System.Windows.Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// 行情列表与自选行情切换（btnQuotationList / btnCustomQuote）
+        /// </summary>
+        private void PriceShow_Click(object sender, RoutedEventArgs e)
+        {
+            AppInfo.Instance().AppConfig.PriceShow = sender == btnCustomQuote ? "Custom" : "List";
+            HomeUIWin_ModeChange();
         }
 
 

@@ -79,6 +79,11 @@ namespace Torravo.Client.Trader.Views.Home {
         private bool[] currentStatus = new bool[2];
 
         private bool isFirstEnterReport = true;
+
+        /// <summary>
+        /// Latest capital of the logged-in account; its TradeLimit bounds the lots that can be opened.
+        /// </summary>
+        private AccountCaptialResultObject selectedAccount;
         #endregion Own Use Variable
 
 
@@ -366,6 +371,7 @@ namespace Torravo.Client.Trader.Views.Home {
             // the result is null.
             AlertManage.Instance().AddAccountCaptial(a);
             if (a != null) {
+                selectedAccount = a;
                 Dispatcher.Invoke((Action)(() => UpdateUIByAccountCaptial(a)));
             }
             UpdateCurrentStatus(0);
