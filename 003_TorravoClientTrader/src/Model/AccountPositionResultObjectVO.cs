@@ -31,6 +31,22 @@ namespace Torravo.Client.Trader.Model
         public object FloatingProfit { get; set; }
 
         /// <summary>
+        /// Row key, product and direction: a later DataProcess row updates the row with the same key.
+        /// </summary>
+        public string Unique { get; set; }
+        public object Code { get; set; }
+        public object AccountType { get; set; }
+        public object HoldingAmount { get; set; }
+        public object AbleOpenQty { get; set; }
+        public object ProfitLoss { get; set; }
+        public object MarketValue { get; set; }
+        public object ProfitLossRate { get; set; }
+        public object ProfitLossRates { get; set; }
+        public object CurrentPrice { get; set; }
+        public object Error { get; set; }
+        public object TotalHoldingsFlight { get; set; }
+
+        /// <summary>
         /// Each source row yields a short row before a long row when both sides are held; AccountId
         /// numbers the output rows 1, 2, 3 in that order and is not taken from the source. Returns
         /// null for null or empty input.
@@ -58,6 +74,7 @@ namespace Torravo.Client.Trader.Model
                     obj.AccountId = accountId;
                     obj.Product = lstModel[i].Symbol;
                     obj.Direction = "卖出";
+                    obj.Unique = obj.Product + obj.Direction;
                     obj.TotalHoldings = lstModel[i].ShortPosition;
                     obj.PositionNumber = lstModel[i].TodayOpenShortQty;
 
@@ -88,6 +105,7 @@ namespace Torravo.Client.Trader.Model
                     obj.AccountId = accountId;
                     obj.Product = lstModel[i].Symbol;
                     obj.Direction = "买入";
+                    obj.Unique = obj.Product + obj.Direction;
                     obj.TotalHoldings = lstModel[i].LongPosition;
                     obj.PositionNumber = lstModel[i].TodayOpenLongQty;
 

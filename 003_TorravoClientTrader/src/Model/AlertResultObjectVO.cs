@@ -70,6 +70,14 @@ namespace Torravo.Client.Trader.Model
         }
 
         /// <summary>
+        /// The rule a fired alert (AlertResultVO.RuleId) belongs to
+        /// </summary>
+        public int RuleId
+        {
+            get { return iSeqId; }
+        }
+
+        /// <summary>
         /// string类型,预警类型
         /// </summary>
         public String AlertType

@@ -79,6 +79,18 @@ namespace Torravo.Client.Trader.Model
         }
 
         /// <summary>
+        /// SeqId of the rule that fired; SeqId itself is renumbered for the history list
+        /// </summary>
+        public int RuleId { get; set; }
+        public object Timer { get; set; }
+
+        /// <summary>
+        /// "Y" sends the alert by mail / WeChat
+        /// </summary>
+        public string IsEmail { get; set; }
+        public string IsWinXin { get; set; }
+
+        /// <summary>
         /// 行情实时数据处理
         /// </summary>
         /// <param name="oAlertResult">行情实时数据结构体，AlertResultObject类型</param>
@@ -197,6 +209,7 @@ namespace Torravo.Client.Trader.Model
                 }
 
             }
+            oData.RuleId = oData.SeqId;
             return oData;
         }
     }
