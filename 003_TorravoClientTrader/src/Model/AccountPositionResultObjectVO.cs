@@ -31,18 +31,23 @@ namespace Torravo.Client.Trader.Model
         public object FloatingProfit { get; set; }
 
         /// <summary>
-        /// Row key, product and direction: a later DataProcess row updates the row with the same key.
+        /// Row key, product and direction: one row per side of a product.
         /// </summary>
         public string Unique { get; set; }
         public object Code { get; set; }
         public object AccountType { get; set; }
         public object HoldingAmount { get; set; }
-        public object AbleOpenQty { get; set; }
-        public object ProfitLoss { get; set; }
-        public object MarketValue { get; set; }
         public object ProfitLossRate { get; set; }
         public object ProfitLossRates { get; set; }
-        public object CurrentPrice { get; set; }
+        public object MarketValue { get; set; }
+
+        /// <summary>
+        /// The names a row update copies for the closable quantity, the floating profit and the
+        /// present price.
+        /// </summary>
+        public int AbleOpenQty { get { return CanLiquidated; } set { CanLiquidated = value; } }
+        public object ProfitLoss { get { return FloatingProfit; } set { FloatingProfit = value; } }
+        public object CurrentPrice { get { return PresentPrice; } set { PresentPrice = value; } }
         public object Error { get; set; }
         public object TotalHoldingsFlight { get; set; }
 

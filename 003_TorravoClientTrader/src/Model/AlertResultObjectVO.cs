@@ -70,7 +70,7 @@ namespace Torravo.Client.Trader.Model
         }
 
         /// <summary>
-        /// The rule a fired alert (AlertResultVO.RuleId) belongs to
+        /// The alert rule of the row, its config SeqId
         /// </summary>
         public int RuleId
         {
@@ -219,24 +219,6 @@ namespace Torravo.Client.Trader.Model
         {
             get { return iCondition; }
             set { iCondition = value; }
-        }
-
-        // The trading panel's names for the fields above.
-        public String AlertId
-        {
-            get { return iSeqId.ToString(); }
-        }
-        public String StockSymbol
-        {
-            get { return sAlertObject; }
-        }
-        public String AlertMsg
-        {
-            get { return sAlertConditions; }
-        }
-        public String AlertTime
-        {
-            get { return sLastTime; }
         }
 
         

@@ -79,16 +79,20 @@ namespace Torravo.Client.Trader.Model
         }
 
         /// <summary>
-        /// SeqId of the rule that fired; SeqId itself is renumbered for the history list
+        /// The alert rule that fired, its config SeqId; SeqId itself is renumbered for the history list.
         /// </summary>
         public int RuleId { get; set; }
-        public object Timer { get; set; }
 
         /// <summary>
-        /// "Y" sends the alert by mail / WeChat
+        /// 预警计时，随邮件或微信发送
         /// </summary>
-        public string IsEmail { get; set; }
-        public string IsWinXin { get; set; }
+        public String Timer { get; set; }
+
+        /// <summary>
+        /// "Y" when the alert is also sent by mail or by WeChat
+        /// </summary>
+        public String IsEmail { get; set; }
+        public String IsWinXin { get; set; }
 
         /// <summary>
         /// 行情实时数据处理
@@ -113,6 +117,7 @@ namespace Torravo.Client.Trader.Model
             {
                 oData.Type = "行情预警";
                 oData.SeqId = oAlertResult.PriceConfig.SeqId;
+                oData.RuleId = oData.SeqId;
                 if (oAlertResult.PriceConfig.BuySell == 1)
                 {
                     sBuySell = "买入价";
@@ -156,6 +161,7 @@ namespace Torravo.Client.Trader.Model
             {
                 oData.Type = "风险预警";
                 oData.SeqId = oAlertResult.AccountConfig.SeqId;
+                oData.RuleId = oData.SeqId;
                 if (oAlertResult.AccountConfig.Type == 1)
                 {
                     sBuySell = "风险率";
@@ -209,7 +215,6 @@ namespace Torravo.Client.Trader.Model
                 }
 
             }
-            oData.RuleId = oData.SeqId;
             return oData;
         }
     }
