@@ -25,6 +25,10 @@ namespace Torravo.Client.Trader.Util
         public List<string> CustomPrice { get; set; } = new List<string>();
         public List<AlertPriceConfigObject> PriceAlert { get; set; } = new List<AlertPriceConfigObject>();
         public List<AlertAccountConfigObject> AccountAlert { get; set; } = new List<AlertAccountConfigObject>();
+        public bool TradeOpen { get; set; } = true;
+        public PlaceOrderSet PlaceOrderSet { get; set; }
+        public List<FilterTempleteObject> FilterTemplete { get; set; } = new List<FilterTempleteObject>();
+        public List<ContextMenuConfig> ContextMenu { get; set; } = new List<ContextMenuConfig>();
 
         /// <summary>
         /// A missing file gives an empty config, which Save then creates.
