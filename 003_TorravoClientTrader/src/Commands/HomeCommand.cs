@@ -85,7 +85,12 @@ namespace Torravo.Client.Trader.Commands
 
         public void RegOrderCancel(List<OrderBooksResultObjectVO> orders)
         {
-            foreach (OrderBooksResultObjectVO order in orders)
+            RegOrderCancel(orders.ConvertAll(order => order.RawOrder));
+        }
+
+        public void RegOrderCancel(List<OrderBookObject> orders)
+        {
+            foreach (OrderBookObject order in orders)
             {
                 OrderBooks.Instance().CancelOrder(AppInfo.Instance().Login.Username, AppInfo.Instance().Login.Password, order.CancelIds, "Manual Cancelled");
             }
@@ -94,11 +99,11 @@ namespace Torravo.Client.Trader.Commands
         /// <summary>
         /// 追单: chases the given pending orders, or every pending order when given null.
         /// </summary>
-        public void OrderCatchUpQuery(List<OrderBooksResultObjectVO> orders)
+        public void OrderCatchUpQuery(List<OrderBookObject> orders)
         {
             if (orders == null)
             {
-                orders = new OrderBooksResultObjectVO().DataProcess(OrderBooks.Instance().GetList(OrderBooks.SearchType.LimitOrder));
+                orders = OrderBooks.Instance().GetList(OrderBooks.SearchType.LimitOrder);
             }
             List<PlaceOrder> chase = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(orders);
             if (chase == null)

@@ -23,11 +23,15 @@ namespace Torravo.Client.Trader.Commands
         /// </summary>
         public List<PlaceOrder> InitOrderCatchUp(List<OrderBooksResultObjectVO> orders)
         {
+            return InitOrderCatchUp(orders.ConvertAll(order => order.RawOrder));
+        }
+
+        public List<PlaceOrder> InitOrderCatchUp(List<OrderBookObject> orders)
+        {
             List<PlaceOrder> chase = new List<PlaceOrder>();
-            foreach (OrderBooksResultObjectVO order in orders)
+            foreach (OrderBookObject raw in orders)
             {
-                OrderBookObject raw = order.RawOrder;
-                SubPriceResultObject price = raw == null ? null : PriceList.Instance().GetPrice(raw.StockSymbol);
+                SubPriceResultObject price = PriceList.Instance().GetPrice(raw.StockSymbol);
                 if (price == null || raw.Status != EOrderStatus.UnCompleted)
                 {
                     continue;
@@ -41,7 +45,7 @@ namespace Torravo.Client.Trader.Commands
                     Qty = raw.Qty,
                     Price = raw.BuySell == EBuySell.Buy ? price.Buy : price.Sell,
                     CloseTradeId = string.Empty,
-                    CancelIds = order.CancelIds
+                    CancelIds = raw.CancelIds
                 });
             }
             return chase.Count == 0 ? null : chase;
