@@ -16,6 +16,14 @@ namespace Torravo.Client.Trader.UserControls
             InitializeComponent();
         }
 
+        /// <summary>
+        /// 输入框中的文字
+        /// </summary>
+        public string Text
+        {
+            get { return txtValue.Text; }
+        }
+
         #region 属性
         /// <summary>
         /// 数值大小

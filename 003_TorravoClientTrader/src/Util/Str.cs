@@ -22,7 +22,7 @@ namespace Torravo.Client.Trader.Util
         public static readonly string CandidateTraceErr = "追单失败";
         public static readonly string CandidateByErr = "追单菜单出错：";
         public static readonly string ChoiceMaxNumber = "选择的委托单超过可追单数量";
-        public static readonly string ReCall = "撤单";
+        public static readonly string ReCall = "追单";
         public static readonly string OrderCancelConfirm = "确定撤销以下委托单吗？";
         public static readonly string SessionId = "委托单号：";
         public static readonly string LimitQuoteTime = "委托时间：";

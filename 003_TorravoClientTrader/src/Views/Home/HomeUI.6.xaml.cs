@@ -1585,6 +1585,25 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
         /// <summary>
+        /// 委托追单：追选中的委托单
+        /// </summary>
+        private void m1_Click(object sender, RoutedEventArgs e)
+        {
+            RegOrderCatchUp(dg_EntrustTrading.SelectedItems.OfType<OrderBooksResultObjectVO>().ToList());
+        }
+
+        /// <summary>
+        /// 追单菜单只在选中委托单时可用
+        /// </summary>
+        private void dg_EntrustTrading_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            foreach (MenuItem item in dg_EntrustTrading.ContextMenu.Items.OfType<MenuItem>())
+            {
+                item.IsEnabled = dg_EntrustTrading.SelectedItems.Count > 0;
+            }
+        }
+
+        /// <summary>
         /// 服务站显示为选中的那一个
         /// </summary>
         private void BindConfigList()
