@@ -221,6 +221,24 @@ namespace Torravo.Client.Trader.Model
             set { iCondition = value; }
         }
 
+        // The trading panel's names for the fields above.
+        public String AlertId
+        {
+            get { return iSeqId.ToString(); }
+        }
+        public String StockSymbol
+        {
+            get { return sAlertObject; }
+        }
+        public String AlertMsg
+        {
+            get { return sAlertConditions; }
+        }
+        public String AlertTime
+        {
+            get { return sLastTime; }
+        }
+
         
         /// <summary>
         /// List<AlertResultObjectVO>类型，处理预警配置信息

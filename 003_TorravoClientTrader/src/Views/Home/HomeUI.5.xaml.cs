@@ -18,6 +18,7 @@ using Torravo.Client.Common.Util;
 using Torravo.Client.Trader.Model;
 using Torravo.Client.Trader.Util;
 using Torravo.Client.Trader.Views.Update;
+using Win32 = System.Win32.NativeMethods;
 
 namespace Torravo.Client.Trader.Views.Home
 {
