@@ -683,6 +683,7 @@ namespace Torravo.Client.Trader.Views.Home
         private void PriceShow_Click(object sender, RoutedEventArgs e)
         {
             AppInfo.Instance().AppConfig.PriceShow = sender == btnCustomQuote ? "Custom" : "List";
+            AppInfo.Instance().AppConfig.Save();
             HomeUIWin_ModeChange();
         }
 

@@ -625,6 +625,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             // The scheme name is stored only after at least one dictionary was moved.
             AppInfo.Instance().AppConfig.ColorScheme = str;
+            AppInfo.Instance().AppConfig.Save();
         }
 
         #endregion
@@ -672,6 +673,7 @@ namespace Torravo.Client.Trader.Views.Home
                        AlertManage.Instance().RemoveAccountConfig(resultObejct.SeqId);
                     } 
                 }
+                AppInfo.Instance().AppConfig.Save();
             }
 
             WarnDataBind();

@@ -142,9 +142,10 @@ namespace Torravo.Client.Trader.Views.Home {
 
         /// <summary>
         /// The SSM logout is sent before the SSM connection is closed, because it needs that
-        /// connection.
+        /// connection. The settings are written back before the program ends.
         /// </summary>
         private void DisconnectServices() {
+            AppInfo.Instance().AppConfig.Save();
             PopupUIHelper.Instance().Stop();
             InternetChecker.Instance().Stop();
             ITSService.Instance().StopHeartbeat();
