@@ -103,10 +103,11 @@ namespace Torravo.Client.Trader.Views.Home
 
                 //不同预警显示方式区分
                 string msg1 = "预警 产品：" + lstModel[ruleId].AlertObject + " 当前价：" + selectAlert.Value + " 时间：" + selectAlert.UpdateTime + " 条件：" + selectAlert.Condition;
-                // Prompt 1 is a popup, 2 is a sound and 3 is mail and/or WeChat. Any other value
-                // is still recorded in history and still uses up one of the rule's alerts, but
-                // nothing is shown.
-                if (selectAlert.Prompt == 1)
+                // Prompt 1 is a popup, 2 is a sound and 3 is both (AlertResultVO), and 3 also goes
+                // out by mail and/or WeChat where the alert asks for it. Any other value is still
+                // recorded in history and still uses up one of the rule's alerts, but nothing is
+                // shown.
+                if (selectAlert.Prompt == 1 || selectAlert.Prompt == 3)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                         {
@@ -118,13 +119,13 @@ namespace Torravo.Client.Trader.Views.Home
                             popup.StartWindowTimer();
                         }));
                 }
-                else if (selectAlert.Prompt == 2)
+                if (selectAlert.Prompt == 2 || selectAlert.Prompt == 3)
                 {
                     // PlaySync blocks the thread running vWarn_Handle until the whole sound has
                     // played.
                     WarnInfoVoice(selectAlert);
                 }
-                else if (selectAlert.Prompt == 3)
+                if (selectAlert.Prompt == 3)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {

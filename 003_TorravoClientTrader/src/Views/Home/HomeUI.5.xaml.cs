@@ -217,7 +217,7 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
         /// <summary>
-        /// 持仓状态停止闪烁
+        /// 清空持仓明细，随后按最新数据重新绑定
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearComposition()
