@@ -12,7 +12,7 @@ namespace Torravo.Client.Tests
     /// other test classes, so every test here uses symbols of its own ("CU..."), and only this class
     /// touches AlertManage besides TraderTests, which shares its collection.
     /// </summary>
-    [Collection("AlertManage")]
+    [Collection("servers")]
     public class CommonUtilTests
     {
         private static SubPriceResultObject Quote(string symbol)

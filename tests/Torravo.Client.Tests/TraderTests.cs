@@ -15,9 +15,10 @@ namespace Torravo.Client.Tests
     using Common = Torravo.Client.Trader.Util.Common;
 
     /// <summary>
-    /// Shares the AlertManage collection, since the alert rows reload AlertManage's rules.
+    /// Runs in one collection with the other users of the shared singletons, since the alert rows
+    /// reload AlertManage's rules.
     /// </summary>
-    [Collection("AlertManage")]
+    [Collection("servers")]
     public class TraderTests
     {
         public TraderTests()
