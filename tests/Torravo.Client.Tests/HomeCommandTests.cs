@@ -16,23 +16,22 @@ using Xunit;
 namespace Torravo.Client.Tests
 {
     /// <summary>
-    /// The SSM and ITS stand-ins on free ports with account "zhang" logged in to ITS; order reports
-    /// go into OrderBooks as HomeUI puts them there.
+    /// HomeCommand sends for account "demo" (ItsTests trade as "zhang"); its reports go into
+    /// OrderBooks as HomeUI puts them there. Orders are told apart by the ids they get.
     /// </summary>
-    public class HomeCommandServers : IDisposable
+    [Collection("servers")]
+    public class HomeCommandTests
     {
-        public readonly StandInData Data = StandInData.Load(StandInData.DefaultFolder);
-        public readonly SsmServer Ssm;
-        public readonly ItsServer Its;
+        private static readonly object Sync = new object();
+        private static int connectedPort;
+        private readonly StandIns servers;
 
-        public HomeCommandServers()
+        public HomeCommandTests(StandIns servers)
         {
-            Ssm = new SsmServer(Data);
-            Ssm.Start(0);
-            Its = new ItsServer(Data, StandInData.DefaultFolder, Ssm, 50);
-            Its.Start(0);
-            LoginObject user = new LoginObject { Username = "zhang", Password = "zhang123", TargetIP = "127.0.0.1", TargetPort = Ssm.Port.ToString(), LocalIP = "127.0.0.1" };
-            using (TcpClient client = new TcpClient("127.0.0.1", Ssm.Port))
+            this.servers = servers;
+            if (connectedPort == servers.Its.Port) return;
+            LoginObject user = new LoginObject { Username = "demo", Password = "demo123", TargetIP = "127.0.0.1", TargetPort = servers.Ssm.Port.ToString(), LocalIP = "127.0.0.1" };
+            using (TcpClient client = new TcpClient("127.0.0.1", servers.Ssm.Port))
             {
                 StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
                 StreamReader reader = new StreamReader(client.GetStream());
@@ -42,43 +41,39 @@ namespace Torravo.Client.Tests
                 AppInfo.Instance().LoginResult = LoginResultObject.Parse(line);
             }
             AppInfo.Instance().Login = user;
-            ITSService.Instance().OnOrderBook = o => OrderBooks.Instance().AddOrderBook(o);
+            ITSService its = ITSService.Instance();
+            its.Disconnect();
+            its.OnOrderBook = o => { lock (Sync) OrderBooks.Instance().AddOrderBook(o); };
             ManualResetEvent verified = new ManualResetEvent(false);
-            ITSService.Instance().OnAccountBasicResult = r => verified.Set();
-            ITSService.Instance().Login("127.0.0.1", Its.Port, AppInfo.Instance().LoginResult);
+            its.OnAccountBasicResult = r => verified.Set();
+            its.Login("127.0.0.1", servers.Its.Port, AppInfo.Instance().LoginResult);
             for (int i = 0; i < 50 && !verified.WaitOne(200); i++)
             {
-                ITSService.Instance().GetAccountBasic("zhang");
+                its.GetAccountBasic("demo");
             }
-            foreach (string symbol in new[] { "AG", "AU", "PT", "PD" })
-            {
-                Quote q = PriceBoard.For(Data).Find(symbol);
-                PriceList.Instance().AddPrice(new SubPriceResultObject { StockSymbol = symbol, Buy = q.Buy, Sell = q.Sell, MinPriceSpread = q.Product.MinPriceSpread });
-            }
+            connectedPort = servers.Its.Port;
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Runs the command and waits for the report of a new order that matches.
+        /// </summary>
+        private static OrderBookObject Placed(Action command, Func<OrderBookObject, bool> match)
         {
-            ITSService.Instance().Disconnect();
-            Ssm.Stop();
-            Its.Stop();
+            HashSet<string> known = new HashSet<string>(Book().Select(o => o.OrderId));
+            command();
+            return Await(o => !known.Contains(o.OrderId) && match(o));
         }
-    }
 
-    public class HomeCommandTests : IClassFixture<HomeCommandServers>
-    {
-        private readonly HomeCommandServers servers;
-
-        public HomeCommandTests(HomeCommandServers servers)
+        private static List<OrderBookObject> Book()
         {
-            this.servers = servers;
+            lock (Sync) return OrderBooks.Instance().GetList(OrderBooks.SearchType.All);
         }
 
         private static OrderBookObject Await(Func<OrderBookObject, bool> match)
         {
             for (int i = 0; i < 100; i++)
             {
-                OrderBookObject o = OrderBooks.Instance().GetList(OrderBooks.SearchType.All).FirstOrDefault(match);
+                OrderBookObject o = Book().FirstOrDefault(match);
                 if (o != null) return o;
                 Thread.Sleep(100);
             }
@@ -87,7 +82,8 @@ namespace Torravo.Client.Tests
 
         private PlaceOrder Order(string symbol, EDealType kind, float offset)
         {
-            Quote q = PriceBoard.For(servers.Data).Find(symbol);
+            Quote q = servers.Board.Find(symbol);
+            PriceList.Instance().AddPrice(new SubPriceResultObject { StockSymbol = symbol, Buy = q.Buy, Sell = q.Sell });
             return new PlaceOrder { StockSymbol = symbol, BuySell = EBuySell.Buy, OpenClose = EOpenClose.Open, DealType = kind, Qty = 1, Price = q.Buy + offset, CloseTradeId = "" };
         }
 
@@ -97,15 +93,15 @@ namespace Torravo.Client.Tests
         [InlineData(EDealType.TraceOrder, 50f, EOrderStatus.UnCompleted)]
         public void PlaceOrderOfEachKindComesBackAsReport(EDealType kind, float offset, EOrderStatus status)
         {
-            HomeCommand.Instance().PlaceOrder(Order("AG", kind, offset));
-            Await(o => o.StockSymbol == "AG" && o.DealType == kind && o.Status == status);
+            PlaceOrder order = Order("AU", kind, offset);
+            Placed(() => HomeCommand.Instance().PlaceOrder(order), o => o.StockSymbol == "AU" && o.DealType == kind && o.Status == status);
         }
 
         [Fact]
         public void RegOrderCancelCancelsThePendingOrder()
         {
-            HomeCommand.Instance().PlaceOrder(Order("AU", EDealType.LimitOrder, -20f));
-            OrderBookObject pending = Await(o => o.StockSymbol == "AU" && o.Status == EOrderStatus.UnCompleted);
+            PlaceOrder order = Order("AU", EDealType.LimitOrder, -20f);
+            OrderBookObject pending = Placed(() => HomeCommand.Instance().PlaceOrder(order), o => o.Status == EOrderStatus.UnCompleted);
             HomeCommand.Instance().RegOrderCancel(new List<OrderBookObject> { pending });
             Await(o => o.OrderId == pending.OrderId && o.Status == EOrderStatus.Canceled);
         }
@@ -113,13 +109,13 @@ namespace Torravo.Client.Tests
         [Fact]
         public void ChaseOrderCancelsAndReplacesAtTheQuote()
         {
-            HomeCommand.Instance().PlaceOrder(Order("PT", EDealType.LimitOrder, -20f));
-            OrderBookObject pending = Await(o => o.StockSymbol == "PT" && o.Status == EOrderStatus.UnCompleted);
+            PlaceOrder order = Order("AU", EDealType.LimitOrder, -20f);
+            OrderBookObject pending = Placed(() => HomeCommand.Instance().PlaceOrder(order), o => o.Status == EOrderStatus.UnCompleted);
             List<PlaceOrder> chase = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(new List<OrderBookObject> { pending });
-            Assert.Equal(PriceList.Instance().GetPrice("PT").Buy, chase.Single().Price);
-            Assert.Equal(global::Common.Enums.ResultType.PlacePending, HomeCommand.Instance().PlaceOrderForCUR(chase).Result);
+            Assert.Equal(PriceList.Instance().GetPrice("AU").Buy, chase.Single().Price);
+            Placed(() => Assert.Equal(global::Common.Enums.ResultType.PlacePending, HomeCommand.Instance().PlaceOrderForCUR(chase).Result),
+                o => o.StockSymbol == "AU" && o.DealType == EDealType.MarketOrder && o.Status == EOrderStatus.Completed);
             Await(o => o.OrderId == pending.OrderId && o.Status == EOrderStatus.Canceled);
-            Await(o => o.StockSymbol == "PT" && o.DealType == EDealType.MarketOrder && o.Status == EOrderStatus.Completed);
             Assert.Null(TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(new List<OrderBookObject> { pending }));
         }
 
