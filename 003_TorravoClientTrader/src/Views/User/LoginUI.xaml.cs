@@ -91,6 +91,8 @@ namespace Torravo.Client.Trader.Views.User
         private void OpenHome()
         {
             labMessage.Text = "登录成功";
+            new Home.HomeUI().Show();
+            Close();
         }
 
         private void CloseButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
