@@ -66,14 +66,14 @@ namespace Torravo.Client.Common.Util
         }
 
         /// <summary>
-        /// Null for a symbol with no quote yet.
+        /// Null for a symbol with no quote yet, or none.
         /// </summary>
         public SubPriceResultObject GetPrice(string symbol)
         {
             SubPriceResultObject price;
             lock (mPrices)
             {
-                mPrices.TryGetValue(symbol, out price);
+                mPrices.TryGetValue(symbol ?? "", out price);
             }
             return price;
         }

@@ -544,12 +544,13 @@ namespace Torravo.Client.Trader.Views.Home
             ProductObjectVO pm = new ProductObjectVO();
             pm.NameCN = a.NameCN;
             pm.StockSymbol = a.StockSymbol;
-            // Each symbol is added to _placardProducts once; later ticks for a known symbol leave
-            // the list as is.
+            // Each symbol is added to _placardProducts once, and the product lists are reloaded;
+            // later ticks for a known symbol leave the list as is.
             int index1 = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
             if (index1 < 0)
             {
                 _placardProducts.Add(pm);
+                LoadProductsData();
             }
             // The stored price object returned by PriceList replaces the incoming one, and the
             // view object is built from that stored value.
@@ -581,10 +582,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             PositionRefreshBind();
             RefreshPlacard();
-            if (!string.IsNullOrEmpty(code))
-            {
-                Dispatcher.Invoke(new Action(SetUpTheLimitOfOpenhands));
-            }
+            Dispatcher.Invoke(new Action(SetUpTheLimitOfOpenhands));
             HoldPopulate();
 
             H_SymbolPriceResultChange();

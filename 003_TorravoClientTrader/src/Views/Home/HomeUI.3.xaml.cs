@@ -235,7 +235,7 @@ namespace Torravo.Client.Trader.Views.Home
         private void LoadProductsData()
         {
             // Invoke blocks the calling thread until the reload has finished on the UI thread.
-            this.Dispatcher.Invoke(new Action(ProductsData_Init));//重新下载产品并显示
+            this.Dispatcher.Invoke(new Action(ProductsData_Reload));//重新下载产品并显示
         }
 
         /// <summary> 查询到的产品列表
@@ -254,6 +254,15 @@ namespace Torravo.Client.Trader.Views.Home
                 jc_Products.ItemsSource = _placardProducts.ToList();//产品名称**
             }
         }
+        /// <summary>
+        /// 重新绑定建仓和平仓的产品列表，各自保留选中的产品
+        /// </summary>
+        private void ProductsData_Reload()
+        {
+            ProductsC_Deployment(null, null);
+            ProductsC_DeploymentP(null, null);
+        }
+
         /// <summary> 查询到的产品列表
         /// 初始化下单区产品列表
         /// </summary>
