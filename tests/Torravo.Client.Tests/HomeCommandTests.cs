@@ -125,10 +125,12 @@ namespace Torravo.Client.Tests
             string file = Path.GetTempFileName();
             File.Delete(file);
             AppInfo.Instance().AppConfig = AppConfigObject.Load(file);
-            SerializationManager.SetFilterTemplete(new FilterTempleteObject { Name = "week", CheckBoxItem = "等待", StartTime = new DateTime(2026, 12, 7) });
-            SerializationManager.SetFilterTemplete(new FilterTempleteObject { Name = "old" });
+            FilterTempleteObject panel = new FilterTempleteObject { Name = "week", CheckBoxItem = "等待", StartTime = new DateTime(2026, 12, 7) };
+            SerializationManager.SetFilterTemplete(panel);
+            panel.Name = "old";
             SerializationManager.SetFilterTemplete(new FilterTempleteObject { Name = "week", CheckBoxItem = "完成" });
-            SerializationManager.RemoveFilterTemplete("old");
+            SerializationManager.SetFilterTemplete(new FilterTempleteObject { Name = "gone" });
+            SerializationManager.RemoveFilterTemplete("gone");
             SerializationManager.SavePlaceOrderSet(new PlaceOrderSet { KaiCang = "1", RePingType = "0", OrderCount = "3" });
 
             AppInfo.Instance().AppConfig = AppConfigObject.Load(file);

@@ -16,5 +16,10 @@ namespace Torravo.Client.Trader.Util
         public DateTime? EndEntrustStart_Date { get; set; }
         public DateTime? StartTime { get; set; }
         public DateTime? EndTime { get; set; }
+
+        public FilterTempleteObject Clone()
+        {
+            return (FilterTempleteObject)MemberwiseClone();
+        }
     }
 }

@@ -46,11 +46,13 @@ namespace Torravo.Client.Trader.Util
         }
 
         /// <summary>
-        /// A template replaces the saved one of the same name, or is added.
+        /// A copy of the template replaces the saved one of the same name, or is added, so the
+        /// panel can go on editing its own.
         /// </summary>
         public static void SetFilterTemplete(FilterTempleteObject templete)
         {
             AppConfigObject config = LoadConfig();
+            templete = templete.Clone();
             int index = config.FilterTemplete.FindIndex(item => item.Name == templete.Name);
             if (index >= 0)
             {
