@@ -544,12 +544,13 @@ namespace Torravo.Client.Trader.Views.Home
             ProductObjectVO pm = new ProductObjectVO();
             pm.NameCN = a.NameCN;
             pm.StockSymbol = a.StockSymbol;
-            // Each symbol is added to _placardProducts once; later ticks for a known symbol leave
-            // the list as is.
+            // Each symbol is added to _placardProducts once, and the product lists are reloaded;
+            // later ticks for a known symbol leave the list as is.
             int index1 = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
             if (index1 < 0)
             {
                 _placardProducts.Add(pm);
+                LoadProductsData();
             }
             // The stored price object returned by PriceList replaces the incoming one, and the
             // view object is built from that stored value.
@@ -665,6 +666,23 @@ namespace Torravo.Client.Trader.Views.Home
                 this.QuotationList.Visibility = System.Windows.Visibility.Collapsed;
                 this.CustomQuotePanel.Visibility = System.Windows.Visibility.Visible;
             }
+            else
+            {
+                this.btnQuotationList.SetResourceReference(Control.StyleProperty, "ButtonStyle2_2");
+                this.btnCustomQuote.SetResourceReference(Control.StyleProperty, "ButtonStyle1_1");
+                this.QuotationList.Visibility = System.Windows.Visibility.Visible;
+                this.CustomQuotePanel.Visibility = System.Windows.Visibility.Collapsed;
+            }
+        }
+
+        /// <summary>
+        /// 行情列表与自选行情切换（btnQuotationList / btnCustomQuote）
+        /// </summary>
+        private void PriceShow_Click(object sender, RoutedEventArgs e)
+        {
+            AppInfo.Instance().AppConfig.PriceShow = sender == btnCustomQuote ? "Custom" : "List";
+            AppInfo.Instance().AppConfig.Save();
+            HomeUIWin_ModeChange();
         }
 
 

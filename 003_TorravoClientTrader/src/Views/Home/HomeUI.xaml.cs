@@ -79,6 +79,11 @@ namespace Torravo.Client.Trader.Views.Home {
         private bool[] currentStatus = new bool[2];
 
         private bool isFirstEnterReport = true;
+
+        /// <summary>
+        /// Latest capital of the logged-in account; its TradeLimit bounds the lots that can be opened.
+        /// </summary>
+        private AccountCaptialResultObject selectedAccount;
         #endregion Own Use Variable
 
 
@@ -137,9 +142,10 @@ namespace Torravo.Client.Trader.Views.Home {
 
         /// <summary>
         /// The SSM logout is sent before the SSM connection is closed, because it needs that
-        /// connection.
+        /// connection. The settings are written back before the program ends.
         /// </summary>
         private void DisconnectServices() {
+            AppInfo.Instance().AppConfig.Save();
             PopupUIHelper.Instance().Stop();
             InternetChecker.Instance().Stop();
             ITSService.Instance().StopHeartbeat();
@@ -366,6 +372,7 @@ namespace Torravo.Client.Trader.Views.Home {
             // the result is null.
             AlertManage.Instance().AddAccountCaptial(a);
             if (a != null) {
+                selectedAccount = a;
                 Dispatcher.Invoke((Action)(() => UpdateUIByAccountCaptial(a)));
             }
             UpdateCurrentStatus(0);
