@@ -601,9 +601,9 @@ namespace Torravo.Client.Trader.Views.Home
             //2.查找要替换的资源
             List<ResourceDictionary> ListOld = lrdsOld.FindAll(delegate(ResourceDictionary r)
             {
-                // Dictionaries without a Source are never touched. Every sourced dictionary whose
-                // path does not contain the scheme name is picked.
-                return r.Source != null && !r.Source.OriginalString.Contains(str);   //不是原来的颜色时，需要更换颜色
+                // Dictionaries without a Source are never touched. The sourced dictionary whose path
+                // contains the scheme name is picked, so it ends up last and wins.
+                return r.Source != null && r.Source.OriginalString.Contains(str);
             });
 
             // If nothing matches, the saved ColorScheme is left unchanged.

@@ -315,6 +315,7 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
         private void OnSummaryITS(SummaryITSResultObject a) {
+            TradeStatus = a.Tradable ? global::Common.Enums.TradeStatus.Trade : global::Common.Enums.TradeStatus.Closed;
             if (!a.Tradable)
                 Dispatcher.Invoke((Action)(() => changeButtonStateOn()));
             else
