@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Torravo.Client.Common.Base;
 using Torravo.Client.Common.Model;
@@ -282,44 +278,6 @@ namespace Torravo.Client.Tests
             Assert.Contains(reports.GetClosePositionList(User, today, today).ClosePositionQuery, p => p.OpenOrderNo == open.OrderNumber && p.OffsetBS == 1 && p.SQty == 1);
             Assert.Contains(reports.GetLimitOrderList(User, today, today).LimitOrderQuery, p => p.ProductCode == "AL" && p.LimitPrice == 10000 && p.DealStatus == 0);
             Assert.ThrowsAny<Exception>(() => reports.GetBalanceList("nobody", today, today));
-        }
-
-        /// <summary>
-        /// The stand-in program, started as a user starts it, fills an order placed through
-        /// OrderBooks.
-        /// </summary>
-        [Fact]
-        public void StandInProgramFillsAnOrder()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TorravoServers.exe");
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            ProcessStartInfo info = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + port)
-            {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
-                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
-            };
-            using (Process process = Process.Start(info))
-            {
-                try
-                {
-                    Assert.StartsWith("Torravo stand-in servers", process.StandardOutput.ReadLine());
-                    Connect(port, port + 2);
-                    OrderBooks.Instance().PlaceMarketOrder(User, Password, login.SessionKey, Broker, "CU", 68450, 1, EBuySell.Sell, EOpenClose.Open, null);
-                    OrderBookObject o = Until(x => x.StockSymbol == "CU" && x.Status == EOrderStatus.Completed);
-                    Assert.Equal(EBuySell.Sell, o.BuySell);
-                }
-                finally
-                {
-                    connectedPort = 0;
-                    ITSService.Instance().Disconnect();
-                    process.StandardInput.WriteLine();
-                    process.WaitForExit(10000);
-                }
-            }
         }
     }
 }

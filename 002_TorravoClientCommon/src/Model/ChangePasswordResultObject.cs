@@ -12,34 +12,11 @@ namespace Torravo.Client.Common.Model
         public string NewPassword { get; set; }
 
         /// <summary>
-        /// The "password" reply. Empty input returns null; fields
-        /// absent from the message stay null.
+        /// The "password" reply, which carries the same fields as the cash password reply.
         /// </summary>
         public static ChangePasswordResultObject Parse(string message)
         {
-            if (string.IsNullOrEmpty(message))
-            {
-                return null;
-            }
-
-            ChangePasswordResultObject result = new ChangePasswordResultObject();
-            MessageTO to = MessageParser.Parse(message, MessageHeader.CMD_ChangePassword);
-            if (to.Attributes.ContainsKey(13))
-            {
-                result.Username = to.Attributes[13];
-            }
-
-            if (to.Attributes.ContainsKey(21))
-            {
-                result.OldPassword = to.Attributes[21];
-            }
-
-            if (to.Attributes.ContainsKey(25))
-            {
-                result.NewPassword = to.Attributes[25];
-            }
-
-            return result;
+            return ChangeCashPasswordResultObject.Parse(message);
         }
     }
 }
