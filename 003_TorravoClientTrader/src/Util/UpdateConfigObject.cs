@@ -39,7 +39,6 @@ namespace Torravo.Client.Trader.Util
 
             string url = AppInfo.Instance().CurNetwork.UpdateURL;
             // The address is requested twice, once here as a probe and again by XmlReader.Create.
-            // The probe's response is never closed.
             if (IsExistsServer(url))
             {
                 //读取资料
@@ -80,7 +79,7 @@ namespace Torravo.Client.Trader.Util
             try
             {
                 var httpRequest = (HttpWebRequest)WebRequest.Create(httpLink);
-                var httpResponse = (HttpWebResponse)httpRequest.GetResponse();
+                using (var httpResponse = (HttpWebResponse)httpRequest.GetResponse())
                 // ContentLength is -1 when the length is unknown, and that still counts as
                 // existing here. Only an explicit zero, or an exception, is treated as missing.
                 if (httpResponse.ContentLength != 0)
