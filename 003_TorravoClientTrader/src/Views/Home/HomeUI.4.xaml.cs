@@ -750,6 +750,10 @@ namespace Torravo.Client.Trader.Views.Home
             List<AlertAccountConfigObject> lstAlertAccountConfig = AppInfo.Instance().AppConfig.AccountAlert;
 
             List<AlertPriceConfigObject> lstAlertPriceConfig = AppInfo.Instance().AppConfig.PriceAlert;
+            // The rows are built first: building them hands the saved config to AlertManage again.
+            AlertResultObjectVO resultObject = new AlertResultObjectVO();
+
+            List<AlertResultObjectVO> lstAlertResult = resultObject.DataProcess();
             // Stopping removes every configured alert from AlertManage by SeqId but leaves the
             // saved config intact, so Start can restore them all.
             for (int i = 0; i < lstAlertAccountConfig.Count; i++)
@@ -761,10 +765,6 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 AlertManage.Instance().RemovePriceConfig(lstAlertPriceConfig[i].SeqId);
             }
-
-            AlertResultObjectVO resultObject = new AlertResultObjectVO();
-
-            List<AlertResultObjectVO> lstAlertResult = resultObject.DataProcess();
 
             for (int i = 0; i < lstAlertResult.Count; i++)
             {

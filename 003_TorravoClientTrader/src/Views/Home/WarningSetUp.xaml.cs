@@ -108,10 +108,10 @@ namespace Torravo.Client.Trader.Views.Home
                         cb_RiskBig.IsChecked = true;
                         _RiskBigValue.Number = a.Value1.ToString();
                     }
-                    else if (a.Condition1 == 2)
+                    if (a.Condition2 == 1)
                     {
                         cb_RiskSmall.IsChecked = true;
-                        // A lower bound (Condition1 == 2) is read from Value2. An upper bound is
+                        // A lower bound (Condition2 == 1) is read from Value2. An upper bound is
                         // read from Value1.
                         _RiskSmallValue.Number = a.Value2.ToString();
                     }
@@ -125,7 +125,7 @@ namespace Torravo.Client.Trader.Views.Home
                         cb_CurrentInterestBig.IsChecked = true;
                         _CurrentInterestBigValue.Number = a.Value1.ToString();
                     }
-                    else if (a.Condition1 == 2)
+                    if (a.Condition2 == 1)
                     {
                         cb_CurrentInterestSmall.IsChecked = true;
                         _CurrentInterestSmallValue.Number = a.Value2.ToString();
@@ -140,7 +140,7 @@ namespace Torravo.Client.Trader.Views.Home
                         cb_ProfitBig.IsChecked = true;
                         _ProfitBigValue.Number = a.Value1.ToString();
                     }
-                    else if (a.Condition1 == 2)
+                    if (a.Condition2 == 1)
                     {
                         cb_ProfitSmall.IsChecked = true;
                         _ProfitSmallValue.Number = a.Value2.ToString();
@@ -151,13 +151,14 @@ namespace Torravo.Client.Trader.Views.Home
 
             if (!string.IsNullOrEmpty(a.AlertWay))
             {
-                // AlertWay holds one or two lines. With two lines, only the second line decides
-                // which notice box is checked. With one line, "弹出信息" selects pop-up and anything
-                // else selects sound.
-                string[] s = a.AlertWay.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                // AlertWay holds "信息", "声音" or both joined by "、" (AlertResultObjectVO). With
+                // two parts pop-up is checked and the second part decides sound. With one part,
+                // "信息" selects pop-up and anything else selects sound.
+                string[] s = a.AlertWay.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
                 if (s.Length == 2)
                 {
-                    if (s[1] == "声音提示")
+                    cb_IsPop.IsChecked = true;
+                    if (s[1] == "声音")
                     {
                         cb_IsSound.IsChecked = true;
                     }
@@ -168,7 +169,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 else
                 {
-                    if (s[0] == "弹出信息")
+                    if (s[0] == "信息")
                     {
                         cb_IsPop.IsChecked = true;
                     }
