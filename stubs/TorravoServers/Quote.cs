@@ -20,6 +20,7 @@ namespace TorravoServers
         {
             Product = product;
             Price = High = Low = product.Price;
+            BuyColor = SellColor = Color(Price, Price);
         }
 
         public float Buy
@@ -75,10 +76,13 @@ namespace TorravoServers
             return (float)Math.Round(value, Product.DecimalNum);
         }
 
-        private static SubPriceResultObject.PriceColor Color(float now, float before)
+        /// <summary>
+        /// Up or Down, the client's only price colours: an unmoved price takes the direction
+        /// against the previous close.
+        /// </summary>
+        private SubPriceResultObject.PriceColor Color(float now, float before)
         {
-            return now > before ? SubPriceResultObject.PriceColor.Up
-                : now < before ? SubPriceResultObject.PriceColor.Down : SubPriceResultObject.PriceColor.None;
+            return now > before || now == before && Price >= Product.Price ? SubPriceResultObject.PriceColor.Up : SubPriceResultObject.PriceColor.Down;
         }
     }
 }

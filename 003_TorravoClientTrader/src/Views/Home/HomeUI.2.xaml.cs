@@ -40,7 +40,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<AccountPositionResultObject> up = CommonUtil.HoldPosition.Instance().GetList();
                 if (up != null)
                 {
-                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up);
+                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up) ?? new List<AccountPositionResultObjectVO>();
                     lock (_positionLock)
                     {
                         var oldResult = lstAccountPositionResultObjectVO.ToList();
@@ -164,7 +164,7 @@ namespace Torravo.Client.Trader.Views.Home
             HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
 
             List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
             if (lstHold != null)
             {
                 foreach (var item in lstHold)
@@ -186,7 +186,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
                 HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
                 List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
 
                 if (lstHold != null)
                 {

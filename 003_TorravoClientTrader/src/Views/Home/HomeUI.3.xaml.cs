@@ -56,10 +56,9 @@ namespace Torravo.Client.Trader.Views.Home
 
         private void CustomControl_SelectPriceModel(SubPriceResultObjectVO theSubPriceResultObject)
         {
-            List<string> customList = AppInfo.Instance().AppConfig.CustomPrice;
-            // If the symbol is not in the custom price list, IndexOf returns -1, which clears the
-            // CustomControl selection.
-            CustomControl.SelectedIndex = customList.IndexOf(theSubPriceResultObject.StockSymbol);
+            // The row is found by its symbol, since rows join the panel as their quotes arrive and
+            // need not stand in the order of the custom price list; -1 clears the selection.
+            CustomControl.SelectedIndex = CustomControlRowData.ToList().FindIndex(x => x.StockSymbol == theSubPriceResultObject.StockSymbol);
         }
 
         /// <summary>
