@@ -563,7 +563,16 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
+                    // A replaced row drops out of the selection, so the selected quote is selected
+                    // again, with the handler unhooked so the chart and open panel are not rebuilt.
+                    bool selected = QuotationList.SelectedItem == _listSubPriceResult[index];
                     _listSubPriceResult[index] = subPriceResultObjectVO;
+                    if (selected)
+                    {
+                        QuotationList.SelectionChanged -= QuotationList_SelectionChanged;
+                        QuotationList.SelectedItem = subPriceResultObjectVO;
+                        QuotationList.SelectionChanged += QuotationList_SelectionChanged;
+                    }
                 }));
             }
             else
@@ -645,7 +654,18 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // A symbol already shown is replaced in place at its row index. A new
                             // symbol is added at the end.
-                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControlRowData[index] = seletedListItem));
+                            CustomControl.Dispatcher.Invoke(new Action(() =>
+                            {
+                                // A selected row stays selected, as in the quote list.
+                                bool selected = CustomControl.SelectedItem == CustomControlRowData[index];
+                                CustomControlRowData[index] = seletedListItem;
+                                if (selected)
+                                {
+                                    CustomControl.SelectionChanged -= CustomControlRow_Click;
+                                    CustomControl.SelectedItem = seletedListItem;
+                                    CustomControl.SelectionChanged += CustomControlRow_Click;
+                                }
+                            }));
                         }
                     }
                 }
