@@ -563,16 +563,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
-                    // A replaced row drops out of the selection, so the selected quote is selected
-                    // again, with the handler unhooked so the chart and open panel are not rebuilt.
-                    bool selected = QuotationList.SelectedItem == _listSubPriceResult[index];
-                    _listSubPriceResult[index] = subPriceResultObjectVO;
-                    if (selected)
-                    {
-                        QuotationList.SelectionChanged -= QuotationList_SelectionChanged;
-                        QuotationList.SelectedItem = subPriceResultObjectVO;
-                        QuotationList.SelectionChanged += QuotationList_SelectionChanged;
-                    }
+                    ReplaceQuoteRow(QuotationList, QuotationList_SelectionChanged, _listSubPriceResult, index, subPriceResultObjectVO);
                 }));
             }
             else
@@ -654,23 +645,28 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // A symbol already shown is replaced in place at its row index. A new
                             // symbol is added at the end.
-                            CustomControl.Dispatcher.Invoke(new Action(() =>
-                            {
-                                // A selected row stays selected, as in the quote list.
-                                bool selected = CustomControl.SelectedItem == CustomControlRowData[index];
-                                CustomControlRowData[index] = seletedListItem;
-                                if (selected)
-                                {
-                                    CustomControl.SelectionChanged -= CustomControlRow_Click;
-                                    CustomControl.SelectedItem = seletedListItem;
-                                    CustomControl.SelectionChanged += CustomControlRow_Click;
-                                }
-                            }));
+                            CustomControl.Dispatcher.Invoke(new Action(() => ReplaceQuoteRow(CustomControl, CustomControlRow_Click, CustomControlRowData, index, seletedListItem)));
                         }
                     }
                 }
             }
 
+        }
+
+        /// <summary>
+        /// A replaced row drops out of the selection, so a selected quote is selected again, with
+        /// the handler unhooked so the chart and the open panel are not rebuilt.
+        /// </summary>
+        private void ReplaceQuoteRow(System.Windows.Controls.Primitives.Selector list, SelectionChangedEventHandler handler, ObservableCollection<SubPriceResultObjectVO> rows, int index, SubPriceResultObjectVO row)
+        {
+            bool selected = list.SelectedItem == rows[index];
+            rows[index] = row;
+            if (selected)
+            {
+                list.SelectionChanged -= handler;
+                list.SelectedItem = row;
+                list.SelectionChanged += handler;
+            }
         }
 
         #endregion
