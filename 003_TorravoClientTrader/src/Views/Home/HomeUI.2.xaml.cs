@@ -40,7 +40,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<AccountPositionResultObject> up = CommonUtil.HoldPosition.Instance().GetList();
                 if (up != null)
                 {
-                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up);
+                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up) ?? new List<AccountPositionResultObjectVO>();
                     lock (_positionLock)
                     {
                         var oldResult = lstAccountPositionResultObjectVO.ToList();
@@ -164,7 +164,7 @@ namespace Torravo.Client.Trader.Views.Home
             HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
 
             List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
             if (lstHold != null)
             {
                 foreach (var item in lstHold)
@@ -186,7 +186,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
                 HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
                 List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
 
                 if (lstHold != null)
                 {
@@ -563,7 +563,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
-                    _listSubPriceResult[index] = subPriceResultObjectVO;
+                    ReplaceQuoteRow(QuotationList, QuotationList_SelectionChanged, _listSubPriceResult, index, subPriceResultObjectVO);
                 }));
             }
             else
@@ -645,12 +645,28 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // A symbol already shown is replaced in place at its row index. A new
                             // symbol is added at the end.
-                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControlRowData[index] = seletedListItem));
+                            CustomControl.Dispatcher.Invoke(new Action(() => ReplaceQuoteRow(CustomControl, CustomControlRow_Click, CustomControlRowData, index, seletedListItem)));
                         }
                     }
                 }
             }
 
+        }
+
+        /// <summary>
+        /// A replaced row drops out of the selection, so a selected quote is selected again, with
+        /// the handler unhooked so the chart and the open panel are not rebuilt.
+        /// </summary>
+        private void ReplaceQuoteRow(System.Windows.Controls.Primitives.Selector list, SelectionChangedEventHandler handler, ObservableCollection<SubPriceResultObjectVO> rows, int index, SubPriceResultObjectVO row)
+        {
+            bool selected = list.SelectedItem == rows[index];
+            rows[index] = row;
+            if (selected)
+            {
+                list.SelectionChanged -= handler;
+                list.SelectedItem = row;
+                list.SelectionChanged += handler;
+            }
         }
 
         #endregion
