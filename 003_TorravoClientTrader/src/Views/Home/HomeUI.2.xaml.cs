@@ -23,6 +23,7 @@ namespace Torravo.Client.Trader.Views.Home
     public partial class HomeUI : Window
     {
         private bool _isHoldDetailMode;
+        private string _chosenHolding;
         private object _positionLock = new object();
         private List<string> _cancelledOrders = new List<string>();
         private List<string> _confirmedOrders = new List<string>();
@@ -234,6 +235,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             if (holdDetail != null)
             {
+                _chosenHolding = holdDetail.InternalId;
                 ClearButtonStyle();
                 this.pc_Products.SelectedValue = holdDetail.Product;
                 this.pc_BuyRadionBtn.IsEnabled = true;

@@ -182,6 +182,14 @@ namespace Torravo.Client.Trader.Views.Home
                 {
                     lstHoldDetailGroupObjectVO.RemoveAt(deletePos);
                 }
+                // The rows are rebuilt on every price tick; the holding chosen for a close stays
+                // selected, without resetting the close panel.
+                if (_isHoldDetailMode && Item.InternalId == _chosenHolding)
+                {
+                    dg_Holding.SelectionChanged -= dgHolding_SelectionChanged;
+                    dg_Holding.SelectedItem = Item;
+                    dg_Holding.SelectionChanged += dgHolding_SelectionChanged;
+                }
             });
         }
 
@@ -1670,8 +1678,8 @@ namespace Torravo.Client.Trader.Views.Home
                 case "限价单":
                     order.DealType = EDealType.LimitOrder;
                     order.Price = pc_openLimitPrice.Number;
-                    order.StopGainPrice = jc_StopProfitableRadionBtn.IsChecked == true ? pc_openStopGainPrice.Number : 0;
-                    order.StopLossPrice = jc_StopLossRadionBtn.IsChecked == true ? pc_openStopLossPrice.Number : 0;
+                    order.StopGainPrice = pc_openStopGainPrice.Number;
+                    order.StopLossPrice = pc_openStopLossPrice.Number;
                     break;
                 case "破位单":
                     order.DealType = EDealType.TraceOrder;
