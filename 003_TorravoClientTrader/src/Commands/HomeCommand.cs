@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Common.Enums;
 using log4net;
@@ -27,11 +28,13 @@ namespace Torravo.Client.Trader.Commands
 
         /// <summary>
         /// 快捷下单: reCount market orders of handNumber lots at the current quote ("1" buy / open,
-        /// "2" sell / close). Returns Str.PlaceOrderSucc once they are sent, else the reason.
+        /// "2" sell / close). The product is given by its symbol or by the name the product list
+        /// shows. Returns Str.PlaceOrderSucc once they are sent, else the reason.
         /// </summary>
         public string GetShortcutKey(string stockSymbol, string buyOrSell, string openOrClose, uint handNumber, string reCount, string traceDirection)
         {
-            SubPriceResultObject price = PriceList.Instance().GetPrice(stockSymbol);
+            SubPriceResultObject price = PriceList.Instance().GetPrice(stockSymbol) ?? PriceList.Instance().GetSymbolList()
+                .Select(symbol => PriceList.Instance().GetPrice(symbol)).FirstOrDefault(p => p.NameCN == stockSymbol);
             if (price == null)
             {
                 return Str.JC_InstrumentCodeIsInvalid;
@@ -44,7 +47,7 @@ namespace Torravo.Client.Trader.Commands
             EBuySell buySell = buyOrSell == "1" ? EBuySell.Buy : EBuySell.Sell;
             PlaceOrder order = new PlaceOrder
             {
-                StockSymbol = stockSymbol,
+                StockSymbol = price.StockSymbol,
                 BuySell = buySell,
                 OpenClose = openOrClose == "1" ? EOpenClose.Open : EOpenClose.Close,
                 DealType = EDealType.MarketOrder,
