@@ -165,6 +165,12 @@ namespace TorravoServers
             }
             session.Items["login"] = login;
             session.Items["ledger"] = ledger;
+            // A new login gets the reports of the day's orders and of those still pending, as the
+            // client builds its order grids and holdings from order reports only.
+            foreach (Entry e in ledger.Orders.Where(x => x.Time.Date == DateTime.Today || x.Pending))
+            {
+                session.Send(e.Order.ToString());
+            }
         }
 
         private IEnumerable<Session> SessionsOf(Ledger ledger)
