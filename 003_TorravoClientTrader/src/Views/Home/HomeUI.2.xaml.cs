@@ -23,6 +23,7 @@ namespace Torravo.Client.Trader.Views.Home
     public partial class HomeUI : Window
     {
         private bool _isHoldDetailMode;
+        private string _chosenHolding;
         private object _positionLock = new object();
         private List<string> _cancelledOrders = new List<string>();
         private List<string> _confirmedOrders = new List<string>();
@@ -40,7 +41,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<AccountPositionResultObject> up = CommonUtil.HoldPosition.Instance().GetList();
                 if (up != null)
                 {
-                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up);
+                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up) ?? new List<AccountPositionResultObjectVO>();
                     lock (_positionLock)
                     {
                         var oldResult = lstAccountPositionResultObjectVO.ToList();
@@ -164,7 +165,7 @@ namespace Torravo.Client.Trader.Views.Home
             HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
 
             List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+            logger.DebugFormat("HoldReFreshPrice: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
             if (lstHold != null)
             {
                 foreach (var item in lstHold)
@@ -186,7 +187,7 @@ namespace Torravo.Client.Trader.Views.Home
                 List<HoldDetailGroupObject> list = Common.Util.HoldDetail.Instance().GetGroupList();
                 HoldDetailGroupObjectVO vo = new HoldDetailGroupObjectVO();
                 List<HoldDetailGroupObjectVO> lstHold = vo.DataProcess(list);
-                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold.Count);
+                logger.InfoFormat("HoldRefreshBind: HoldDetailCount:{0},HoldDetailVO:{1}", list.Count, lstHold == null ? 0 : lstHold.Count);
 
                 if (lstHold != null)
                 {
@@ -234,6 +235,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             if (holdDetail != null)
             {
+                _chosenHolding = holdDetail.InternalId;
                 ClearButtonStyle();
                 this.pc_Products.SelectedValue = holdDetail.Product;
                 this.pc_BuyRadionBtn.IsEnabled = true;
@@ -563,7 +565,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 this.QuotationList.Dispatcher.Invoke(new Action(delegate
                 {
-                    _listSubPriceResult[index] = subPriceResultObjectVO;
+                    ReplaceQuoteRow(QuotationList, QuotationList_SelectionChanged, _listSubPriceResult, index, subPriceResultObjectVO);
                 }));
             }
             else
@@ -645,12 +647,28 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // A symbol already shown is replaced in place at its row index. A new
                             // symbol is added at the end.
-                            CustomControl.Dispatcher.Invoke(new Action(() => CustomControlRowData[index] = seletedListItem));
+                            CustomControl.Dispatcher.Invoke(new Action(() => ReplaceQuoteRow(CustomControl, CustomControlRow_Click, CustomControlRowData, index, seletedListItem)));
                         }
                     }
                 }
             }
 
+        }
+
+        /// <summary>
+        /// A replaced row drops out of the selection, so a selected quote is selected again, with
+        /// the handler unhooked so the chart and the open panel are not rebuilt.
+        /// </summary>
+        private void ReplaceQuoteRow(System.Windows.Controls.Primitives.Selector list, SelectionChangedEventHandler handler, ObservableCollection<SubPriceResultObjectVO> rows, int index, SubPriceResultObjectVO row)
+        {
+            bool selected = list.SelectedItem == rows[index];
+            rows[index] = row;
+            if (selected)
+            {
+                list.SelectionChanged -= handler;
+                list.SelectedItem = row;
+                list.SelectionChanged += handler;
+            }
         }
 
         #endregion
