@@ -219,6 +219,10 @@ namespace TorravoServers
             {
                 session.Send(Wire.Error(122, "wrong session key"));
             }
+            else if (verb != "cancel" && !cash && !account.CanTrade)
+            {
+                Refuse(session, new[] { -11, -110007 }, Get(a, 700));
+            }
             else if (verb == "add")
             {
                 Add(session, ledger, a);
@@ -226,6 +230,9 @@ namespace TorravoServers
             else if (verb == "cancel" || verb == "change")
             {
                 Entry e = ledger.Orders.FirstOrDefault(x => x.Order.OrderNumber == Get(a, 700) && x.Pending && x.Product != null);
+                // The client cancels every leg of a group; a leg already cancelled with its opening leg
+                // ends there.
+                if (e == null && verb == "cancel" && ledger.Orders.Any(x => x.Order.OrderNumber == Get(a, 700) && x.Order.StatusText == "OAO Cancelled")) return;
                 int[] refused = e == null ? new[] { -11, verb == "cancel" ? -110017 : -110016 }
                     : verb == "cancel" ? null : Check(e.Product, e.Order.OpenClose, Int(a, 4), Float(a, 3));
                 if (refused != null) Refuse(session, refused, Get(a, 700));

@@ -68,6 +68,7 @@ namespace Torravo.Client.Tests
         private static LoginResultObject login;
         private static int connectedPort;
         private static ErrorResultObject lastError;
+        private static OrderBookErrorObject lastOrderError;
         private readonly StandIns servers;
 
         public ItsTests(StandIns servers)
@@ -90,6 +91,7 @@ namespace Torravo.Client.Tests
             its.OnOrderBook = o => { lock (Book) { OrderBooks.Instance().AddOrderBook(o); HoldDetail.Instance().AddOrderBook(o); } };
             its.OnAccountPositionResult = HoldPosition.Instance().AddPosition;
             its.OnErrorResult = e => lastError = e;
+            its.OnOrderBookError = e => lastOrderError = e;
             its.OnAccountBasicResult = b => done.Set();
             its.Login("127.0.0.1", itsPort, login);
             for (int i = 0; i < 50 && !done.WaitOne(200); i++) its.GetAccountBasic(User);
@@ -138,15 +140,26 @@ namespace Torravo.Client.Tests
             Assert.Contains(HoldDetail.Instance().GetGroupList(), g => g.InternalId == o.OrderNumber && g.HoldQty == 2);
         }
 
+        /// <summary>
+        /// The client cancels each leg of the group; the opening leg's cancel takes its stops with
+        /// it, and the cancels of those legs bring no error.
+        /// </summary>
         [Fact]
-        public void LimitOrderWaitsUntilCancelled()
+        public void LimitOrderWithStopsWaitsUntilCancelled()
         {
-            OrderBooks.Instance().PlaceLimitOpenOrder(User, Password, login.SessionKey, Broker, "AU", 1, 390, EBuySell.Buy);
-            OrderBookObject o = Until(x => x.StockSymbol == "AU");
+            OrderBooks.Instance().PlaceLimitOpenOrder(User, Password, login.SessionKey, Broker, "AU", 1, 390, EBuySell.Buy, 400, 380);
+            OrderBookObject o = Until(x => x.StockSymbol == "AU" && x.AllOrder.Count == 3);
             Assert.Equal(EOrderStatus.UnCompleted, o.Status);
             lock (Book) Assert.Contains(o, OrderBooks.Instance().GetList(OrderBooks.SearchType.LimitOrder));
+            lastOrderError = null;
             OrderBooks.Instance().CancelOrder(User, Password, o.CancelIds, "Manual Cancelled");
+            ManualResetEvent answered = new ManualResetEvent(false);
+            ITSService.Instance().OnAccountBasicResult = b => answered.Set();
+            ITSService.Instance().GetAccountBasic(User);
+            Assert.True(answered.WaitOne(10000));
+            Assert.Null(lastOrderError);
             Until(x => x == o && x.Status == EOrderStatus.Canceled);
+            Assert.All(o.AllOrder.Values, x => Assert.Equal(EOrderStatus.Canceled, x.Status));
             lock (Book) Assert.DoesNotContain(o, OrderBooks.Instance().GetList(OrderBooks.SearchType.LimitOrder));
         }
 

@@ -55,12 +55,12 @@ namespace Torravo.Client.Tests
         /// DDS drops requests sent before it is connected and verified, so a price is asked for
         /// until its snapshot comes.
         /// </summary>
-        private void DdsLogin()
+        private void DdsLogin(DdsServer server = null)
         {
             lock (servers)
             {
                 if (ddsReady) return;
-                dds.Login("127.0.0.1", servers.Dds.Port, (LoginResultObject)Login("demo", "demo123"));
+                dds.Login("127.0.0.1", (server ?? servers.Dds).Port, (LoginResultObject)Login("demo", "demo123"));
                 ManualResetEvent ready = new ManualResetEvent(false);
                 dds.OnSubPriceResult = p => ready.Set();
                 for (int i = 0; i < 50 && !ready.WaitOne(0); i++)
@@ -150,6 +150,27 @@ namespace Torravo.Client.Tests
             Assert.True(done.WaitOne(Timeout));
             Assert.Equal("***", first.Subscriber);
             Assert.Equal(servers.Data.Announcements[0].Fields["text"], first.Announcement);
+        }
+
+        /// <summary>
+        /// The client's own disconnect is not a lost connection; a server that stops is, once.
+        /// </summary>
+        [Fact]
+        public void StoppedServerRaisesOnLostConnectionOnce()
+        {
+            int lost = 0;
+            dds.OnLostConnection = () => Interlocked.Increment(ref lost);
+            DdsLogin();
+            dds.Disconnect();
+            ddsReady = false;
+            DdsServer other = new DdsServer(servers.Data, servers.Ssm, 50, 5);
+            other.Start(0);
+            DdsLogin(other);
+            other.Stop();
+            for (int i = 0; i < 100 && lost == 0; i++) Thread.Sleep(50);
+            Thread.Sleep(200);
+            dds.OnLostConnection = null;
+            Assert.Equal(1, lost);
         }
 
         [Fact]

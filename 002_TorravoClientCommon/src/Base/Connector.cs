@@ -147,6 +147,7 @@ namespace Torravo.Client.Common.Base
 
         private void Read(TcpClient client)
         {
+            string error = "closed by the server";
             try
             {
                 StreamReader reader = new StreamReader(client.GetStream(), new UTF8Encoding(false));
@@ -158,21 +159,26 @@ namespace Torravo.Client.Common.Base
                         Raise(ConnectorEvent.Data, line);
                     }
                 }
-                Raise(ConnectorEvent.Disconnected, null);
             }
             catch (Exception e)
             {
-                // Closing the connection from this side ends the read with an exception; that is
-                // a disconnect, not an error.
-                if (client.Client == null || !client.Connected)
-                {
-                    Raise(ConnectorEvent.Disconnected, null);
-                }
-                else
-                {
-                    Logger.Error("Read failed", e);
-                    Raise(ConnectorEvent.Error, e.Message);
-                }
+                error = e.Message;
+            }
+            // Closing the connection from this side (Disconnect, or a new Connect) ends the read
+            // as a disconnect; any other end of a connection that was up is a failure.
+            bool asked;
+            lock (_SendLock)
+            {
+                asked = _Client != client;
+            }
+            if (asked)
+            {
+                Raise(ConnectorEvent.Disconnected, null);
+            }
+            else
+            {
+                Logger.Warn("Connection lost: " + error);
+                Raise(ConnectorEvent.Failed, error);
             }
         }
 

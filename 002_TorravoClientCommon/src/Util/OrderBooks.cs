@@ -688,7 +688,8 @@ namespace Torravo.Client.Common.Util
                 return;
             }
 
-            foreach (string cancelId in cancelIds)
+            // A copy: the list is the order's own, which the connector thread rebuilds as reports come in.
+            foreach (string cancelId in cancelIds.ToArray())
             {
                 OrderCancelOrder oCancelObject = new OrderCancelOrder();
                 oCancelObject.AccountId = accoundId;

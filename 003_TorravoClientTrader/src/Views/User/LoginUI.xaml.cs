@@ -69,7 +69,6 @@ namespace Torravo.Client.Trader.Views.User
                 info.AppConfig.LastUrl = station.URL;
                 info.AppConfig.Username = login.Username;
                 info.AppConfig.Save();
-                DDSService.Instance().Login(info.EOMS.DDSIP, info.EOMS.DDSPort, result);
                 OpenHome();
             }));
         }
@@ -86,12 +85,15 @@ namespace Torravo.Client.Trader.Views.User
         }
 
         /// <summary>
-        /// Hands the logged-in session to the main window.
+        /// Hands the logged-in session to the main window. The window is created before the DDS
+        /// login, so its lost-connection handler is set when DDS connects or fails.
         /// </summary>
         private void OpenHome()
         {
             labMessage.Text = "登录成功";
-            new Home.HomeUI().Show();
+            Home.HomeUI home = new Home.HomeUI();
+            DDSService.Instance().Login(AppInfo.Instance().EOMS.DDSIP, AppInfo.Instance().EOMS.DDSPort, AppInfo.Instance().LoginResult);
+            home.Show();
             Close();
         }
 
