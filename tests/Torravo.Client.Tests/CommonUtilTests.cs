@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Util;
+using Torravo.Client.Trader.Model;
 using Xunit;
 
 namespace Torravo.Client.Tests
@@ -140,6 +141,22 @@ namespace Torravo.Client.Tests
             Assert.Contains("CU7", PriceList.Instance().GetSymbolList());
             List<PriceList.PriceUnit> curve = PriceList.Instance().GetList("CU7");
             Assert.Equal(new[] { 98f, 98.5f }, curve.ConvertAll(u => u.Sell));
+        }
+
+        [Fact]
+        public void PriceBackToThePreviousCloseTakesAChangeOfZero()
+        {
+            PriceList.Instance().AddPrice(new SubPriceResultObject() { StockSymbol = "CU9", Price = 101, ClosePrice = 100, ChangeNum = 1, ChangeRate = 1 });
+            SubPriceResultObject stored = PriceList.Instance().AddPrice(new SubPriceResultObject() { StockSymbol = "CU9", Price = 100 });
+            Assert.Equal(0f, stored.ChangeNum);
+            Assert.Equal(0f, stored.ChangeRate);
+        }
+
+        [Fact]
+        public void ClosePriceShowsTheQuoteDecimals()
+        {
+            SubPriceResultObjectVO row = new SubPriceResultObjectVO().ObjectTransform(new SubPriceResultObject() { ClosePrice = 398.5f, DecimalNum = 2 });
+            Assert.Equal("398.50", row.ClosePrice);
         }
 
         private static AlertPriceConfigObject PriceRule(int seqId, DateTime start, DateTime end, int seconds, int times)

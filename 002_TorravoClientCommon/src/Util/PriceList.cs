@@ -34,7 +34,8 @@ namespace Torravo.Client.Common.Util
 
         /// <summary>
         /// The first quote of a symbol is stored as it is; later ones are merged into it, every
-        /// field the update carries (not empty, not 0) replacing the stored one. Returns the
+        /// field the update carries (not empty, not 0) replacing the stored one, and ChangeNum and
+        /// ChangeRate whenever it carries a Price, so a change back to 0 is taken. Returns the
         /// stored quote.
         /// </summary>
         public SubPriceResultObject AddPrice(SubPriceResultObject price)
@@ -54,7 +55,8 @@ namespace Torravo.Client.Common.Util
                     foreach (PropertyInfo field in mFields)
                     {
                         object value = field.GetValue(price, null);
-                        if (value != null && !value.Equals(value is string ? "" : Activator.CreateInstance(value.GetType())))
+                        if (value != null && !value.Equals(value is string ? "" : Activator.CreateInstance(value.GetType()))
+                            || price.Price != 0 && (field.Name == "ChangeNum" || field.Name == "ChangeRate"))
                         {
                             field.SetValue(stored, value, null);
                         }

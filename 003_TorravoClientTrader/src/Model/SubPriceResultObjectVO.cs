@@ -170,9 +170,7 @@ namespace Torravo.Client.Trader.Model
             // passes false and uses the instrument's DecimalNum. With DecimalNum 4, the change
             // amount gets four decimal places and the rate still gets two.
             subPriceResultObjectVO.ChangeRate = Util.Common.FormatNumberOrRange(subPriceResultData.ChangeRate, true, 2);
-            // The close price is formatted with zero decimal places whatever DecimalNum is, so it
-            // shows no fractional digits even when Buy and Sell do.
-            subPriceResultObjectVO.ClosePrice = Util.Common.FormatToPrice(subPriceResultData.ClosePrice, 0);
+            subPriceResultObjectVO.ClosePrice = Util.Common.FormatToPrice(subPriceResultData.ClosePrice, subPriceResultObjectVO.DecimalNum);
             return subPriceResultObjectVO;
         }
     }
