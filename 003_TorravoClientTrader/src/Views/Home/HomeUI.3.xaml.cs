@@ -439,9 +439,6 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 return;
             }
-            // buyorsell is fixed to true, so tick updates always take the buy side whatever
-            // jc_BuyRadionBtn shows.
-            bool buyorsell = true;
             // The price is only shown when the symbol is still in the current symbol list.
             int num = PriceList.Instance().GetSymbolList().IndexOf(code);
             Torravo.Client.Common.Model.SubPriceResultObject curSubPriceResult = PriceList.Instance().GetPrice(code);
@@ -452,6 +449,7 @@ namespace Torravo.Client.Trader.Views.Home
                     {
                         this.Dispatcher.Invoke(new Action(delegate
                         {
+                            bool buyorsell = jc_BuyRadionBtn.IsChecked.Value;
                             if (buyorsell)
                             {
                                 jc_tradePrice.Content = curSubPriceResult.Buy;
@@ -473,7 +471,8 @@ namespace Torravo.Client.Trader.Views.Home
 
         /// <summary>
         /// Computes the opening limit-price bound for one side and shows it with its prefix in
-        /// jc_tradePrice. For example, a buy with restrictPrice 3520 shows "≤3520".
+        /// jc_tradePrice and pc_dyOpenPrice, beside the stop bounds and the side's market price.
+        /// For example, a buy with restrictPrice 3520 shows "≤3520".
         /// </summary>
         private void StopGainMarketPriceP(bool buyorsell)
         {
@@ -526,6 +525,13 @@ namespace Torravo.Client.Trader.Views.Home
             jc_tradePrice.Dispatcher.Invoke(new Action(delegate
             {
                 jc_tradePrice.Content = pricePrefix + restrictPrice;
+                jc_MarketPrice1.Content = marketPrice;
+                SetCurrentTradPriceColor(buyorsell ? aa.BuyColor : aa.SellColor, jc_MarketPrice1);
+                jc_MarketPrice2.Content = marketPrice;
+                SetCurrentTradPriceColor(buyorsell ? aa.BuyColor : aa.SellColor, jc_MarketPrice2);
+                pc_dyOpenPrice.Content = pricePrefix + restrictPrice;
+                pc_dyOpenStopGainPrice.Content = stopGainPrefix + stopGainPrice;
+                pc_dyOpenStopLossPrice.Content = stopLossPrefix + stopLossPrice;
             }));
         }
 
