@@ -28,6 +28,7 @@ namespace Torravo.Client.Trader.Views.Home
         private List<string> _cancelledOrders = new List<string>();
         private List<string> _confirmedOrders = new List<string>();
         private List<ProductObjectVO> _placardProducts = new List<ProductObjectVO>();
+        private bool _seedCustomPrice;
         private ObservableCollection<SubPriceResultObjectVO> CustomControlRowData = new ObservableCollection<SubPriceResultObjectVO>();
 
         /// <summary>
@@ -134,10 +135,13 @@ namespace Torravo.Client.Trader.Views.Home
             oldt.Unique = newt.Unique;
             oldt.AccountId = newt.AccountId;
             oldt.Product = newt.Product;
+            oldt.Name = newt.Name;
             oldt.AccountType = newt.AccountType;
             oldt.Direction = newt.Direction;
             oldt.HoldingAmount = newt.HoldingAmount;
             oldt.TotalHoldings = newt.TotalHoldings;
+            oldt.PositionNumber = newt.PositionNumber;
+            oldt.NumberPositions = newt.NumberPositions;
             oldt.AbleOpenQty = newt.AbleOpenQty;
             oldt.ProfitLoss = newt.ProfitLoss;
             oldt.AvgPrice = newt.AvgPrice;
@@ -593,6 +597,15 @@ namespace Torravo.Client.Trader.Views.Home
         //订阅对应的合约
         private void SubscribePriceList(SubPriceListResultObject a)
         {
+            // An empty custom list is seeded with the first eight subscribed symbols, or fewer if
+            // fewer exist, over the pages of the list. A null list is left as is.
+            var customP = AppInfo.Instance().AppConfig.CustomPrice;
+            _seedCustomPrice = customP != null && (customP.Count == 0 || _seedCustomPrice);
+            if (_seedCustomPrice)
+            {
+                customP.AddRange(a.Symbols.Take(8 - customP.Count));
+                _seedCustomPrice = !string.IsNullOrEmpty(a.NextGroup);
+            }
             foreach (var item in a.Symbols)
             {
                 DDSService.Instance().SubPrice(item);
@@ -619,17 +632,7 @@ namespace Torravo.Client.Trader.Views.Home
             if (_listSubPriceResult == null || _listSubPriceResult.Count == 0) return;
             var lstSubPriceResult = _listSubPriceResult.ToList<SubPriceResultObjectVO>();
             var customP = AppInfo.Instance().AppConfig.CustomPrice;
-            // An empty custom list is seeded with the first eight subscribed symbols, or fewer if
-            // fewer exist. A null list is left as is and no custom rows are refreshed.
-            if (customP != null && customP.Count == 0)
-            {
-                var count = lstSubPriceResult.Count > 8 ? 8 : lstSubPriceResult.Count;
-                for (int i = 0; i < count; i++)
-                {
-                    customP.Add(lstSubPriceResult[i].StockSymbol);
-                }
-            }
-
+            // A null list is left as is and no custom rows are refreshed.
             if (customP != null)
             {
                 SubPriceResultObjectVO seletedListItem = new SubPriceResultObjectVO();
