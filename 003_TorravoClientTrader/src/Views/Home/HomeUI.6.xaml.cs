@@ -1340,12 +1340,17 @@ namespace Torravo.Client.Trader.Views.Home
         #region 委托交易之中持仓界面筛选
         private void start_date_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
+            SearchFilterDoubleCondition();
         }
 
         private void end_date_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Only the end date picker reruns the combined filter. Changing the start date takes
-            // effect on the next end date change.
+            SearchFilterDoubleCondition();
+        }
+
+        private void entrust_status_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            EntrustFilterName.CheckBoxItem = entrust_status.SelValue;
             SearchFilterDoubleCondition();
         }
         /// <summary>
@@ -1441,7 +1446,7 @@ namespace Torravo.Client.Trader.Views.Home
             var model = btn.DataContext as FilterTempleteObject;
             if (model != null)
             {
-                model.EntrustFilterName = EntrustFilterName.CheckBoxItem;
+                model.CheckBoxItem = EntrustFilterName.CheckBoxItem;
             }
             // Dates are copied into the template and saved, and the menu list is then reloaded
             // from storage so it matches what was stored.
@@ -1480,7 +1485,8 @@ namespace Torravo.Client.Trader.Views.Home
         {
             this.wtZdModel = args.Model;
             this.EntrustFilterName = wtZdModel;
-            // Applying a template restores its saved date range into both pickers.
+            // Applying a template restores its saved status and date range.
+            entrust_status.SelectedValue = wtZdModel.CheckBoxItem;
             start_date.SelectedDate = wtZdModel.StartTime;
             end_date.SelectedDate = wtZdModel.EndTime;
         }
