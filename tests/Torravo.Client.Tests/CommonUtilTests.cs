@@ -179,15 +179,18 @@ namespace Torravo.Client.Tests
             fired.Clear();
             alerts.SetAccountConfig(new List<AlertAccountConfigObject>()
             {
-                new AlertAccountConfigObject() { SeqId = 4, Type = 1, Condition1 = 1, Value1 = 50, StartTime = DateTime.Today, EndTime = DateTime.Today.AddSeconds(86399), FrequencyTimes = 5 }
+                new AlertAccountConfigObject() { SeqId = 4, Type = 1, Condition1 = 1, Value1 = 50, StartTime = DateTime.Today, EndTime = DateTime.Today.AddSeconds(86399), FrequencyTimes = 5 },
+                new AlertAccountConfigObject() { SeqId = 14, Type = 3, Condition1 = 1, Value1 = 500, StartTime = DateTime.Today, EndTime = DateTime.Today.AddSeconds(86399), FrequencyTimes = 5 }
             });
             alerts.AddAccountCaptial(null);
-            alerts.AddAccountCaptial(new AccountCaptialResultObject() { RiskRatio = 0.4f, MntMargin = 100 });
-            alerts.AddAccountCaptial(new AccountCaptialResultObject() { RiskRatio = 0.6f, MntMargin = 100 });
-            Assert.Single(fired);
+            alerts.AddAccountCaptial(new AccountCaptialResultObject() { RiskRatio = 0.4f, MntMargin = 100, TotalPL = 600 });
+            alerts.AddAccountCaptial(new AccountCaptialResultObject() { RiskRatio = 0.6f, MntMargin = 100, UnRealPL = 600 });
+            Assert.Equal(new[] { 4, 14 }, fired.ConvertAll(r => r.AccountConfig.SeqId));
             Assert.Equal(60f, fired[0].Value, 3);
+            Assert.Equal(600f, fired[1].Value);
             Assert.Equal(AlertResultObject.AlertType.Account, fired[0].Type);
             alerts.RemoveAccountConfig(4);
+            alerts.RemoveAccountConfig(14);
             alerts.RemovePriceConfig(1);
             alerts.RemovePriceConfig(2);
             alerts.RemovePriceConfig(3);

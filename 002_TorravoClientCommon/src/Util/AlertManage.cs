@@ -108,7 +108,7 @@ namespace Torravo.Client.Common.Util
 
         /// <summary>
         /// Type 1 compares the risk ratio in percent (a fraction times 100; not while no margin is
-        /// held), 2 the net equity, 3 the total P/L. Null is ignored.
+        /// held), 2 the net equity, 3 the floating P/L. Null is ignored.
         /// </summary>
         public void AddAccountCaptial(AccountCaptialResultObject account)
         {
@@ -119,7 +119,7 @@ namespace Torravo.Client.Common.Util
                 {
                     foreach (AlertAccountConfigObject c in mAccountConfigs)
                     {
-                        float value = c.Type == 1 ? (float)account.RiskRatio * 100 : c.Type == 2 ? (float)account.NetEquity : (float)account.TotalPL;
+                        float value = c.Type == 1 ? (float)account.RiskRatio * 100 : c.Type == 2 ? (float)account.NetEquity : (float)account.UnRealPL;
                         bool valid = c.Type != 1 || (float)account.MntMargin + (float)account.FrozenMargin != 0;
                         if (valid && Fire(c, value))
                         {
