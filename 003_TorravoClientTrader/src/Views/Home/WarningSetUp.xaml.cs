@@ -2,6 +2,7 @@ using Torravo.Client.Common.Model;
 using Torravo.Client.Common.Util;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -231,10 +232,9 @@ namespace Torravo.Client.Trader.Views.Home
                 AppInfo.Instance().AppConfig.PriceAlert.Remove(removeObject);
 
                 priceConfig = new AlertPriceConfigObject();
-                // The new id is the count of price alerts plus one plus the count of account
-                // alerts, taken after the edited entry was removed. For example, with 2 price and
-                // 3 account alerts left, the id is 2 + 1 + 3 = 6.
-                priceConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Count + 1 + AppInfo.Instance().AppConfig.AccountAlert.Count;//添加一个未使用的SeqID
+                // The new id is one above the highest id over the price and account alerts, taken
+                // after the edited entry was removed.
+                priceConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;//添加一个未使用的SeqID
                 priceConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                 priceConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
                 priceConfig.Symbol = cb_ProductList.Text;
@@ -283,7 +283,7 @@ namespace Torravo.Client.Trader.Views.Home
                     accountConfig = new AlertAccountConfigObject();
                     // The account counts do not change inside this loop, because entries are
                     // collected in accounts and only added after the loop.
-                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Count + 1 + AppInfo.Instance().AppConfig.AccountAlert.Count;//添加一个未使用的SeqID
+                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;//添加一个未使用的SeqID
                     accountConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                     accountConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
                     accountConfig.Type = warnings[i].TypeNum;
@@ -470,14 +470,12 @@ namespace Torravo.Client.Trader.Views.Home
 
 
 
-        /// <summary>
-        /// Unlike RiskType and CurrentInterestType, this clears the bound boxes of its own type as
-        /// well.
-        /// </summary>
         private void ProfitType()
         {
             cb_RiskBig.IsEnabled = false;
+            cb_RiskBig.IsChecked = false;
             cb_RiskSmall.IsEnabled = false;
+            cb_RiskSmall.IsChecked = false;
 
 
             cb_CurrentInterestBig.IsEnabled = false;
@@ -486,9 +484,7 @@ namespace Torravo.Client.Trader.Views.Home
             cb_CurrentInterestSmall.IsChecked = false;
 
             cb_ProfitBig.IsEnabled = true;
-            cb_ProfitBig.IsChecked = false;
             cb_ProfitSmall.IsEnabled = true;
-            cb_ProfitSmall.IsChecked = false;
         }
 
 
