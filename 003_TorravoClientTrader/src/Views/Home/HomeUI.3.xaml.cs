@@ -71,12 +71,11 @@ namespace Torravo.Client.Trader.Views.Home
             selectAlert = new AlertResultVO().DataProcess(msg);
             List<AlertResultObjectVO> lstModel = new AlertResultObjectVO().DataProcess();
             int ruleId = lstModel.FindIndex(a => a.RuleId == selectAlert.RuleId);
-            if (!dictAlertResult.ContainsKey(ruleId))
+            if (!dictAlertResult.ContainsKey(selectAlert.RuleId))
             {
-                // dictAlertResult is keyed by the index of the rule in lstModel, not by the rule's
-                // RuleId. It is seeded once with FrequencyTimes, so a rule can raise at most that
-                // many alerts.
-                dictAlertResult.Add(ruleId, lstModel[ruleId].FrequencyTimes);
+                // dictAlertResult is keyed by the rule's RuleId. It is seeded once with
+                // FrequencyTimes, so a rule can raise at most that many alerts.
+                dictAlertResult.Add(selectAlert.RuleId, lstModel[ruleId].FrequencyTimes);
             }
             if (ruleId >= 0)
             {
@@ -85,9 +84,9 @@ namespace Torravo.Client.Trader.Views.Home
             // Once the count for a rule reaches zero, later alerts for it are dropped without
             // comment: no history row, no grid refresh and no popup, sound or message. Other
             // alerts still decrement the count.
-            if (dictAlertResult[ruleId] > 0)
+            if (dictAlertResult[selectAlert.RuleId] > 0)
             {
-                dictAlertResult[ruleId] = dictAlertResult[ruleId] - 1;
+                dictAlertResult[selectAlert.RuleId] = dictAlertResult[selectAlert.RuleId] - 1;
                 //预警数据
                 selectAlert.SeqId = dg_yjls.Items.Count + 1;
                 alertResult.Add(selectAlert);
@@ -96,8 +95,7 @@ namespace Torravo.Client.Trader.Views.Home
                 {
                     //预警管理
                     dg_yjgl.ItemsSource = null;
-                    List<AlertResultObjectVO> lstModel2 = new AlertResultObjectVO().DataProcess();
-                    dg_yjgl.ItemsSource = lstModel2;
+                    dg_yjgl.ItemsSource = lstModel;
                 }));
 
                 //不同预警显示方式区分
