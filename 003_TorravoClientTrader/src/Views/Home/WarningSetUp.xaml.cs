@@ -281,9 +281,9 @@ namespace Torravo.Client.Trader.Views.Home
                 for (int i = 0; i < warnings.Count; i++)
                 {
                     accountConfig = new AlertAccountConfigObject();
-                    // The account counts do not change inside this loop, because entries are
-                    // collected in accounts and only added after the loop.
-                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;//添加一个未使用的SeqID
+                    // The stored alerts do not change inside this loop, because entries are collected
+                    // in accounts and only added after the loop, so the index keeps their ids apart.
+                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1 + i;//添加一个未使用的SeqID
                     accountConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                     accountConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
                     accountConfig.Type = warnings[i].TypeNum;
