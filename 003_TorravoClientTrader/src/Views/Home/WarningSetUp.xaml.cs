@@ -232,9 +232,8 @@ namespace Torravo.Client.Trader.Views.Home
                 AppInfo.Instance().AppConfig.PriceAlert.Remove(removeObject);
 
                 priceConfig = new AlertPriceConfigObject();
-                // The new id is one above the highest id over the price and account alerts, taken
-                // after the edited entry was removed.
-                priceConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;//添加一个未使用的SeqID
+                // The new id is taken after the edited entry was removed.
+                priceConfig.SeqId = NextSeqId();//添加一个未使用的SeqID
                 priceConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                 priceConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
                 priceConfig.Symbol = cb_ProductList.Text;
@@ -283,7 +282,7 @@ namespace Torravo.Client.Trader.Views.Home
                     accountConfig = new AlertAccountConfigObject();
                     // The stored alerts do not change inside this loop, because entries are collected
                     // in accounts and only added after the loop, so the index keeps their ids apart.
-                    accountConfig.SeqId = AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1 + i;//添加一个未使用的SeqID
+                    accountConfig.SeqId = NextSeqId() + i;//添加一个未使用的SeqID
                     accountConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                     accountConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
                     accountConfig.Type = warnings[i].TypeNum;
@@ -355,6 +354,14 @@ namespace Torravo.Client.Trader.Views.Home
         /// One Warning is built per checked type. TypeNum is 1 for risk rate, 2 for current equity
         /// and 3 for floating profit, matching Condition in SetPanelData.
         /// </summary>
+        /// <summary>
+        /// One above the highest id over the price and account alerts.
+        /// </summary>
+        private static int NextSeqId()
+        {
+            return AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;
+        }
+
         private List<Warning> GetWarnings()
         {
             List<Warning> result = new List<Warning>();
