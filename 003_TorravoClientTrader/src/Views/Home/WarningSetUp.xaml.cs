@@ -351,10 +351,6 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
         /// <summary>
-        /// One Warning is built per checked type. TypeNum is 1 for risk rate, 2 for current equity
-        /// and 3 for floating profit, matching Condition in SetPanelData.
-        /// </summary>
-        /// <summary>
         /// One above the highest id over the price and account alerts.
         /// </summary>
         private static int NextSeqId()
@@ -362,6 +358,10 @@ namespace Torravo.Client.Trader.Views.Home
             return AppInfo.Instance().AppConfig.PriceAlert.Concat<AlertConfigObject>(AppInfo.Instance().AppConfig.AccountAlert).Select(a => a.SeqId).DefaultIfEmpty().Max() + 1;
         }
 
+        /// <summary>
+        /// One Warning is built per checked type. TypeNum is 1 for risk rate, 2 for current equity
+        /// and 3 for floating profit, matching Condition in SetPanelData.
+        /// </summary>
         private List<Warning> GetWarnings()
         {
             List<Warning> result = new List<Warning>();
