@@ -306,7 +306,7 @@ namespace Torravo.Client.Trader.Views.Home
                     catch (Exception ex)
                     {
                         PopupUIHelper.Instance().AddMessage(Str.ErrorPlaceOrderObject);
-                        LOG.Error("响应下单命令,回应下单信息", ex);
+                        logger.Error("响应下单命令,回应下单信息", ex);
                     }
                 }
             }
@@ -342,7 +342,7 @@ namespace Torravo.Client.Trader.Views.Home
             catch (Exception ex)
             {
                 PopupUIHelper.Instance().AddMessage(Str.CandidateTraceErr);
-                LOG.Error("追单查询结果", ex);
+                logger.Error("追单查询结果", ex);
             }
         }
         #endregion
@@ -424,7 +424,7 @@ namespace Torravo.Client.Trader.Views.Home
             }
             catch(Exception ex)
             {
-                LOG.Error(ex);
+                logger.Error(ex);
             }
         }
 

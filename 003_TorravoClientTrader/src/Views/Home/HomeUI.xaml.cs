@@ -24,7 +24,6 @@ namespace Torravo.Client.Trader.Views.Home {
         private const double ratio = 1.777778;
 
         private static ILog logger = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
-        private static readonly ILog LOG = LogManager.GetLogger(typeof(HomeUI));
 
         #region Own Use Variable
 
