@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using log4net.Config;
 using Torravo.Client.Trader.Util;
@@ -23,13 +22,8 @@ namespace Torravo.Client.Trader
             AppConfigObject config = AppConfigObject.Load(Path.Combine(dir, ConstsTrader.AppConfigFilename));
             AppInfo.Instance().AppConfig = config;
 
-            // The dictionary added last wins, so the saved scheme's skin moves to the end.
-            ResourceDictionary skin = Resources.MergedDictionaries.FirstOrDefault(r => config.ColorScheme != null && r.Source.OriginalString.Contains(config.ColorScheme));
-            if (skin != null)
-            {
-                Resources.MergedDictionaries.Remove(skin);
-                Resources.MergedDictionaries.Add(skin);
-            }
+            if (config.ColorScheme != null)
+                HomeUI.SetColorScheme(config.ColorScheme);
 
             if (!config.IsReadRisk)
                 new RiskUI().Show();

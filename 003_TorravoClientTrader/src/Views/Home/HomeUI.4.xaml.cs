@@ -588,7 +588,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// 修改界面涨跌的颜色方法区
         /// </summary>
         /// <param name="str"></param>
-        private void SetColorScheme(string str)
+        internal static void SetColorScheme(string str)
         {
             //获取皮肤资源
             List<ResourceDictionary> lrdsOld = new List<ResourceDictionary>();
