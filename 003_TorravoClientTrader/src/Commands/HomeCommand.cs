@@ -44,17 +44,7 @@ namespace Torravo.Client.Trader.Commands
             {
                 return Str.JC_HandNumberIsInvalid;
             }
-            EBuySell buySell = buyOrSell == "1" ? EBuySell.Buy : EBuySell.Sell;
-            PlaceOrder order = new PlaceOrder
-            {
-                StockSymbol = price.StockSymbol,
-                BuySell = buySell,
-                OpenClose = openOrClose == "1" ? EOpenClose.Open : EOpenClose.Close,
-                DealType = EDealType.MarketOrder,
-                Qty = (int)handNumber,
-                Price = buySell == EBuySell.Buy ? price.Buy : price.Sell,
-                CloseTradeId = string.Empty
-            };
+            PlaceOrder order = Commands.PlaceOrder.AtMarket(price, buyOrSell == "1" ? EBuySell.Buy : EBuySell.Sell, openOrClose == "1" ? EOpenClose.Open : EOpenClose.Close, (int)handNumber);
             for (int i = 0; i < count; i++)
             {
                 PlaceOrder(order);

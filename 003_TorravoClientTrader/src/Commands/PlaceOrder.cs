@@ -23,5 +23,23 @@ namespace Torravo.Client.Trader.Commands
         public float MaxDeltaPrice { get; set; }
         public string CloseTradeId { get; set; }
         public List<string> CancelIds { get; set; }
+
+        /// <summary>
+        /// A market order at the current quote of its side: the Buy price for a buy, the Sell
+        /// price for a sell.
+        /// </summary>
+        public static PlaceOrder AtMarket(SubPriceResultObject price, EBuySell buySell, EOpenClose openClose, int qty)
+        {
+            return new PlaceOrder
+            {
+                StockSymbol = price.StockSymbol,
+                BuySell = buySell,
+                OpenClose = openClose,
+                DealType = EDealType.MarketOrder,
+                Qty = qty,
+                Price = buySell == EBuySell.Buy ? price.Buy : price.Sell,
+                CloseTradeId = string.Empty
+            };
+        }
     }
 }

@@ -36,17 +36,9 @@ namespace Torravo.Client.Trader.Commands
                 {
                     continue;
                 }
-                chase.Add(new PlaceOrder
-                {
-                    StockSymbol = raw.StockSymbol,
-                    BuySell = raw.BuySell,
-                    OpenClose = raw.OpenClose,
-                    DealType = EDealType.MarketOrder,
-                    Qty = raw.Qty,
-                    Price = raw.BuySell == EBuySell.Buy ? price.Buy : price.Sell,
-                    CloseTradeId = string.Empty,
-                    CancelIds = raw.CancelIds
-                });
+                PlaceOrder order = PlaceOrder.AtMarket(price, raw.BuySell, raw.OpenClose, raw.Qty);
+                order.CancelIds = raw.CancelIds;
+                chase.Add(order);
             }
             return chase.Count == 0 ? null : chase;
         }

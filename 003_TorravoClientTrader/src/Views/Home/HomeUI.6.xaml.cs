@@ -1673,12 +1673,11 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private PlaceOrder GetPlaceOrder()
         {
-            PlaceOrder order = NewPlaceOrder(code, jc_BuyRadionBtn.IsChecked == true, jc_Count.Number);
+            PlaceOrder order = NewPlaceOrder(code, jc_BuyRadionBtn.IsChecked == true, EOpenClose.Open, jc_Count.Number);
             if (order == null)
             {
                 return null;
             }
-            order.OpenClose = EOpenClose.Open;
             switch (jc_Categories.SelectedItem as string)
             {
                 case "限价单":
@@ -1700,13 +1699,12 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private PlaceOrder getTickPlaceOrder()
         {
-            PlaceOrder order = NewPlaceOrder(poductCode, pc_BuyRadionBtn.IsChecked == true, pc_Count.Number);
+            PlaceOrder order = NewPlaceOrder(poductCode, pc_BuyRadionBtn.IsChecked == true, EOpenClose.Close, pc_Count.Number);
             if (order == null)
             {
                 return null;
             }
             HoldDetailGroupObjectVO detail = dg_Holding.SelectedItem as HoldDetailGroupObjectVO;
-            order.OpenClose = EOpenClose.Close;
             order.CloseTradeId = _isHoldDetailMode && detail != null ? detail.InternalId : string.Empty;
             if (pc_CheckRange.IsChecked == true && !string.IsNullOrEmpty(pc_CheckRangeNum.Number))
             {
@@ -1724,7 +1722,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 市价单，价格为当前行情（买入取买价，卖出取卖价）
         /// </summary>
-        private PlaceOrder NewPlaceOrder(string symbol, bool buy, string count)
+        private PlaceOrder NewPlaceOrder(string symbol, bool buy, EOpenClose openClose, string count)
         {
             SubPriceResultObject price = string.IsNullOrEmpty(symbol) ? null : PriceList.Instance().GetPrice(symbol);
             int qty;
@@ -1738,15 +1736,7 @@ namespace Torravo.Client.Trader.Views.Home
                 PopupUIHelper.Instance().AddMessage(Str.JC_HandNumberIsInvalid);
                 return null;
             }
-            return new PlaceOrder
-            {
-                StockSymbol = symbol,
-                BuySell = buy ? EBuySell.Buy : EBuySell.Sell,
-                DealType = EDealType.MarketOrder,
-                Qty = qty,
-                Price = buy ? price.Buy : price.Sell,
-                CloseTradeId = string.Empty
-            };
+            return PlaceOrder.AtMarket(price, buy ? EBuySell.Buy : EBuySell.Sell, openClose, qty);
         }
 
         #endregion
