@@ -46,22 +46,6 @@ namespace TorravoServers
             watch = new Timer(_ => Watch(), null, watchInterval, watchInterval);
         }
 
-        private static string Get(Dictionary<int, string> a, int number)
-        {
-            string value;
-            return a.TryGetValue(number, out value) && value.Length > 0 ? value : null;
-        }
-
-        private static float Float(Dictionary<int, string> a, int number)
-        {
-            return float.Parse(Get(a, number) ?? "0", CultureInfo.InvariantCulture);
-        }
-
-        private static int Int(Dictionary<int, string> a, int number)
-        {
-            return int.Parse(Get(a, number) ?? "0", CultureInfo.InvariantCulture);
-        }
-
         /// <summary>
         /// A date as the client writes it (its own short date or yyyy/MM/dd), or null.
         /// </summary>
@@ -93,7 +77,7 @@ namespace TorravoServers
                 }
                 Ledger ledger = (Ledger)item;
                 LoginResultObject login = (LoginResultObject)session.Items["login"];
-                string user = Get(a, 13);
+                string user = a.Text(13);
                 if (user != null && user != ledger.Username)
                 {
                     session.Send(Wire.Error(120, "not the account of this session: " + user));
@@ -102,7 +86,7 @@ namespace TorravoServers
                 switch (request.Command)
                 {
                     case MessageHeader.CMD_Heartbeat:
-                        if (Get(a, 192) != login.Session) session.Send(Wire.Error(132, "session expired"));
+                        if (a.Text(192) != login.Session) session.Send(Wire.Error(132, "session expired"));
                         break;
                     case MessageHeader.CMD_AccountBasic:
                         session.Send(ledger.Basic().ToString());
@@ -117,7 +101,7 @@ namespace TorravoServers
                         }
                         break;
                     case MessageHeader.CMD_LogoutForce:
-                        if (Get(a, 193) != login.DeviceStateKey) session.Send(Wire.Error(115, "unknown device state key"));
+                        if (a.Text(193) != login.DeviceStateKey) session.Send(Wire.Error(115, "unknown device state key"));
                         else session.Items["monitor"] = true;
                         break;
                     case MessageHeader.CMD_SummaryITS:
@@ -143,9 +127,9 @@ namespace TorravoServers
         /// </summary>
         private void Verify(Session session, Dictionary<int, string> a)
         {
-            LoginResultObject login = ssm.FindLogin(Get(a, 192));
+            LoginResultObject login = ssm.FindLogin(a.Text(192));
             Account account = login == null ? null : data.Accounts.FirstOrDefault(x => x.UserNO == login.UserNO);
-            if (account == null || login.UserNO != Get(a, 14) || !ledgers.ContainsKey(account.Username))
+            if (account == null || login.UserNO != a.Text(14) || !ledgers.ContainsKey(account.Username))
             {
                 session.Send(Wire.Error(132, "unknown session"));
                 session.Close();
@@ -186,9 +170,9 @@ namespace TorravoServers
         private void QueryAnnouncement(Session session, Dictionary<int, string> a)
         {
             Func<Row, string, int, int, bool> within = (r, column, start, end) =>
-                Day(Get(a, start)) == null || Day(Get(a, end)) == null
-                || (Day(r.Fields[column]) >= Day(Get(a, start)) && Day(r.Fields[column]) <= Day(Get(a, end)));
-            List<Row> found = notices.Where(r => (r.Fields["counterParty"] == "***" || r.Fields["counterParty"] == Get(a, 45))
+                Day(a.Text(start)) == null || Day(a.Text(end)) == null
+                || (Day(r.Fields[column]) >= Day(a.Text(start)) && Day(r.Fields[column]) <= Day(a.Text(end)));
+            List<Row> found = notices.Where(r => (r.Fields["counterParty"] == "***" || r.Fields["counterParty"] == a.Text(45))
                 && within(r, "publish", 764, 765) && within(r, "expire", 766, 767)).ToList();
             if (found.Count == 0) session.Send(Wire.Error(130, "no announcement found"));
             foreach (Row r in found)
@@ -206,22 +190,22 @@ namespace TorravoServers
             Dictionary<int, string> a = request.Attributes;
             string verb = request.Arguments.Count > 0 ? request.Arguments[0] : null;
             Account account = data.FindAccount(ledger.Username);
-            bool cash = Get(a, 0) == "CNY";
-            if (Get(a, 10) != ledger.Username)
+            bool cash = a.Text(0) == "CNY";
+            if (a.Text(10) != ledger.Username)
             {
                 session.Send(Wire.Error(120, "not the account of this session"));
             }
-            else if (Get(a, 510) != (cash ? account.CashPassword : account.Password))
+            else if (a.Text(510) != (cash ? account.CashPassword : account.Password))
             {
                 session.Send(Wire.Error(cash ? 124 : 123, "wrong password"));
             }
-            else if (verb != "cancel" && Get(a, 191) != login.SessionKey)
+            else if (verb != "cancel" && a.Text(191) != login.SessionKey)
             {
                 session.Send(Wire.Error(122, "wrong session key"));
             }
             else if (verb != "cancel" && !cash && !account.CanTrade)
             {
-                Refuse(session, new[] { -11, -110007 }, Get(a, 700));
+                Refuse(session, new[] { -11, -110007 }, a.Text(700));
             }
             else if (verb == "add")
             {
@@ -229,18 +213,18 @@ namespace TorravoServers
             }
             else if (verb == "cancel" || verb == "change")
             {
-                Entry e = ledger.Orders.FirstOrDefault(x => x.Order.OrderNumber == Get(a, 700) && x.Pending && x.Product != null);
+                Entry e = ledger.Orders.FirstOrDefault(x => x.Order.OrderNumber == a.Text(700) && x.Pending && x.Product != null);
                 // The client cancels every leg of a group; a leg already cancelled with its opening leg
                 // ends there.
-                if (e == null && verb == "cancel" && ledger.Orders.Any(x => x.Order.OrderNumber == Get(a, 700) && x.Order.StatusText == "OAO Cancelled")) return;
+                if (e == null && verb == "cancel" && ledger.Orders.Any(x => x.Order.OrderNumber == a.Text(700) && x.Order.StatusText == "OAO Cancelled")) return;
                 int[] refused = e == null ? new[] { -11, verb == "cancel" ? -110017 : -110016 }
-                    : verb == "cancel" ? null : Check(e.Product, e.Order.OpenClose, Int(a, 4), Float(a, 3));
-                if (refused != null) Refuse(session, refused, Get(a, 700));
-                else if (verb == "cancel") Cancel(ledger, e, Get(a, 74) ?? "Manual Cancelled");
+                    : verb == "cancel" ? null : Check(e.Product, e.Order.OpenClose, a.Int(4), a.Float(3));
+                if (refused != null) Refuse(session, refused, a.Text(700));
+                else if (verb == "cancel") Cancel(ledger, e, a.Text(74) ?? "Manual Cancelled");
                 else
                 {
-                    e.Order.LimitedPrice = Float(a, 3);
-                    e.Order.Qty = e.Order.QueueQty = Int(a, 4);
+                    e.Order.LimitedPrice = a.Float(3);
+                    e.Order.Qty = e.Order.QueueQty = a.Int(4);
                     e.Order.StatusText = "change";
                     Report(ledger, e);
                     Match(e.Product.Symbol);
@@ -257,9 +241,9 @@ namespace TorravoServers
             DateTime now = DateTime.Now;
             OrderBookObject o = new OrderBookObject
             {
-                StockSymbol = Get(a, 0), LimitedPrice = Float(a, 3), Price = Float(a, 41), Qty = Int(a, 4), QueueQty = Int(a, 4),
-                BuySell = (EBuySell)Int(a, 11), OpenClose = (EOpenClose)Int(a, 12), SubmitType = Int(a, 40),
-                CombinedTypeBit = Int(a, 490), GroupId = Get(a, 440), Memo = Get(a, 74), Status = EOrderStatus.UnCompleted,
+                StockSymbol = a.Text(0), LimitedPrice = a.Float(3), Price = a.Float(41), Qty = a.Int(4), QueueQty = a.Int(4),
+                BuySell = (EBuySell)a.Int(11), OpenClose = (EOpenClose)a.Int(12), SubmitType = a.Int(40),
+                CombinedTypeBit = a.Int(490), GroupId = a.Text(440), Memo = a.Text(74), Status = EOrderStatus.UnCompleted,
                 StatusText = "add", OrderNumber = (++lastNumber).ToString(CultureInfo.InvariantCulture),
                 OrderTime = now.ToString(Time), CreationTime = now.ToString(Time)
             };

@@ -7,7 +7,7 @@ namespace Torravo.Client.Common.Model
     /// Reads and writes attribute values in the invariant culture. An absent or empty attribute
     /// reads as null or 0.
     /// </summary>
-    internal static class AttributeValues
+    public static class AttributeValues
     {
         public static string Text(this Dictionary<int, string> a, int number)
         {
