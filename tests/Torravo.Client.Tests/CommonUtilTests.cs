@@ -129,6 +129,23 @@ namespace Torravo.Client.Tests
         }
 
         [Fact]
+        public void TwoLegGroupKeepsItsPendingStopAfterTheOpeningFills()
+        {
+            Func<string, string, int, EOrderStatus, OrderBookObject> leg = (no, seq, bits, status) => new OrderBookObject()
+            {
+                StockSymbol = "CU10", OrderNumber = no, GroupId = "OAO:OAOGroup=CU10g," + seq, CombinedTypeBit = bits,
+                BuySell = EBuySell.Buy, OpenClose = EOpenClose.Open, Qty = 1, LimitedPrice = 100, Status = status
+            };
+            int combined = (int)OrderObject.CombinedType.Combined;
+            OrderBooks.Instance().AddOrderBook(leg("CU10-1", "SEQ=1", combined, EOrderStatus.UnCompleted));
+            OrderBooks.Instance().AddOrderBook(leg("CU10-2", "SEQ=2", combined | (int)OrderObject.CombinedType.StopGain, EOrderStatus.UnCompleted));
+            OrderBooks.Instance().AddOrderBook(leg("CU10-1", "SEQ=1", combined, EOrderStatus.Completed));
+            OrderBookObject group = OrderBooks.Instance().GetList(OrderBooks.SearchType.All).Single(o => o.StockSymbol == "CU10" && o.DealType == EDealType.StopGainOrder);
+            Assert.Equal("CU10-2", group.OrderNumber);
+            Assert.Equal(EOrderStatus.UnCompleted, group.Status);
+        }
+
+        [Fact]
         public void PriceUpdateIsMergedIntoTheStoredImage()
         {
             SubPriceResultObject image = Quote("CU7");

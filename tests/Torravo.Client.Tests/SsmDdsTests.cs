@@ -90,6 +90,21 @@ namespace Torravo.Client.Tests
             Assert.Equal(123, Assert.IsType<ErrorResultObject>(Login("demo", "wrong")).ErrorCode);
         }
 
+        /// <summary>
+        /// A connection the server drops is not left marked as connected: Login, with no
+        /// Disconnect before it, connects again once the loss is seen.
+        /// </summary>
+        [Fact]
+        public void LoginConnectsAgainAfterTheServerDropsTheConnection()
+        {
+            Assert.IsType<LoginResultObject>(Login("demo", "demo123"));
+            ManualResetEvent done = new ManualResetEvent(false);
+            ssm.OnLoginResult = r => done.Set();
+            foreach (Session session in servers.Ssm.Sessions) session.Close();
+            for (int i = 0; i < 50 && !done.WaitOne(200); i++) ssm.Login("127.0.0.1", servers.Ssm.Port, "demo", "demo123", "127.0.0.1");
+            Assert.True(done.WaitOne(0));
+        }
+
         [Fact]
         public void PasswordChangesReachOnChangePasswordResult()
         {
@@ -171,6 +186,9 @@ namespace Torravo.Client.Tests
             Thread.Sleep(200);
             dds.OnLostConnection = null;
             Assert.Equal(1, lost);
+            // Login connects again, with no Disconnect before it.
+            ddsReady = false;
+            DdsLogin();
         }
 
         [Fact]

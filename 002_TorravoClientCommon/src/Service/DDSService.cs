@@ -327,8 +327,9 @@ namespace Torravo.Client.Common.Service
                         HandleEvent(vData.Message);
                     }
                     break;
-                // Only notifies listeners. The connected flag is left as it is.
+                // The connected flag is cleared, so a later Login can connect again.
                 case ConnectorEvent.Failed:
+                    _IsConnected = false;
                     if (OnLostConnection != null)
                     {
                         OnLostConnection();

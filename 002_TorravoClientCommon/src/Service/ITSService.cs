@@ -324,6 +324,7 @@ namespace Torravo.Client.Common.Service
                     }
                     break;
                 case ConnectorEvent.Failed:
+                    _IsConnected = false;
                     if (OnLostConnection != null)
                     {
                         OnLostConnection();

@@ -143,9 +143,8 @@ namespace Torravo.Client.Common.Service {
         //============EVENT==========================
 
         private void connector_OnMessage(ConnectorData oData) {
-            // Only Connected and Data change state; Connecting, Failed, Disconnected and Error are
-            // ignored, so isConnected stays true after a remote disconnect until Disconnect is
-            // called.
+            // Connected sets the flag and Failed, a lost connection, clears it, so a later Login
+            // can connect again; Connecting, Disconnected and Error are ignored.
             switch (oData.Event) {
                 case ConnectorEvent.Connecting:
                     break;
@@ -156,6 +155,7 @@ namespace Torravo.Client.Common.Service {
                     sendLogin();
                     break;
                 case ConnectorEvent.Failed:
+                    isConnected = false;
                     break;
                 case ConnectorEvent.Data:
                     handleEvent(oData.Message);

@@ -422,8 +422,9 @@ namespace Torravo.Client.Common.Util
             }
             {
                 // Multi-leg status: Canceled only if every leg is canceled; Completed if every leg
-                // is canceled or filled; otherwise the previous status is kept. A single leg
-                // passes its own status through.
+                // is canceled or filled; otherwise the previous status is kept. A single leg held
+                // passes its own status through, also when it is the exit leg left after the filled
+                // opening leg was split off.
                 if (n.AllOrder.Count > 1)
                 {
                     
@@ -461,6 +462,10 @@ namespace Torravo.Client.Common.Util
                 else
                 {
                     n.Status = o.Status;
+                    foreach (OrderBookObject r in n.AllOrder.Values)
+                    {
+                        n.Status = r.Status;
+                    }
                 }
             }
         }
