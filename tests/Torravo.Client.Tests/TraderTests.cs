@@ -120,11 +120,15 @@ namespace Torravo.Client.Tests
         {
             PriceList.Instance().AddPrice(new SubPriceResultObject { StockSymbol = "TRD2", Buy = 51, Sell = 52, DecimalNum = 2 });
             HoldPosition.Instance().AddPosition(new AccountPositionResultObject { Symbol = "TRD2", LongPosition = 5, LongAvgPrice = 50.124f });
-            List<HoldDetailGroupObjectVO> rows = new HoldDetailGroupObjectVO().DataProcess(new List<HoldDetailGroupObject>
+            HoldDetailGroupObjectVO converter = new HoldDetailGroupObjectVO();
+            List<HoldDetailGroupObject> details = new List<HoldDetailGroupObject>
             {
                 new HoldDetailGroupObject { StockSymbol = "TRD2", BuySell = EBuySell.Buy, HoldQty = 2, Price = 50, InternalId = "7" },
                 new HoldDetailGroupObject { StockSymbol = "TRD3", BuySell = EBuySell.Sell, HoldQty = 1, Price = 9 }
-            });
+            };
+            converter.DataProcess(details);
+            List<HoldDetailGroupObjectVO> rows = converter.DataProcess(details);
+            Assert.Equal(2, rows.Count);
             Assert.Equal("买入", rows[0].BuySell);
             Assert.Equal("52.00", rows[0].NowPrice);
             Assert.Equal("50.00", rows[0].HoldPrice);

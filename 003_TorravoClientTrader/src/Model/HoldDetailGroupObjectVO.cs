@@ -28,8 +28,8 @@ namespace Torravo.Client.Trader.Model
 		#endregion
 
 		/// <summary>
-		/// DataProcess never clears this list, so a second call on the same instance adds rows
-		/// after the old ones.
+		/// Made anew by each DataProcess call, so a second call on the same instance holds only its
+		/// own rows.
 		/// </summary>
 		List<HoldDetailGroupObjectVO> lstModelVO = new List<HoldDetailGroupObjectVO>();
 		#region Methods
@@ -44,6 +44,7 @@ namespace Torravo.Client.Trader.Model
 			float floatProfitLoss = 0;
 			if (null == lstModel || lstModel.Count <= 0)
 				return null;
+			lstModelVO = new List<HoldDetailGroupObjectVO>();
 			for (int i = 0; i < lstModel.Count; i++)
 			{
 				vo = new HoldDetailGroupObjectVO();

@@ -106,12 +106,12 @@ namespace Torravo.Client.Trader.UserControls
             }
             else
             {
-                // Only the last character is checked, since typing usually appends; a character
-                // kept here may still leave text that Convert.ToSingle cannot parse.
+                // Only the last character is checked, since typing usually appends; text with a
+                // second decimal point, which Convert.ToSingle cannot parse, loses it the same way.
                 int i = txtValue.Text[txtValue.Text.Length - 1];
 
                 //ascii码 数字为48-57 小数点为46，非数字字符 删除
-                if (!(!((i >= 48 && i <= 57) || (i == 46))))
+                if (!(!((i >= 48 && i <= 57) || (i == 46))) && txtValue.Text.Split('.').Length <= 2)
                 {
                     return;
                 }

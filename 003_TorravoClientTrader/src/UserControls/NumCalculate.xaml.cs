@@ -44,7 +44,11 @@ namespace Torravo.Client.Trader.UserControls
             {
                 this.txtValue.Text = Number.ToString();
             }
-            MaxNumber = -1;
+            // -1, no upper limit, only where the host has set no limit before load.
+            if (MaxNumber == 0)
+            {
+                MaxNumber = -1;
+            }
         }
 
         private void btnCut_Click(object sender, RoutedEventArgs e)
@@ -74,8 +78,8 @@ namespace Torravo.Client.Trader.UserControls
             {
                 int num = Convert.ToInt32(this.txtValue.Text);
                 num++;
-                // MaxNumber of zero or below means no upper limit; Grid_Loaded sets it to -1,
-                // which overwrites any value set before load.
+                // MaxNumber of zero or below means no upper limit; Grid_Loaded sets it to -1
+                // unless a limit was set before load.
                 if(MaxNumber > 0 && num > MaxNumber)
                 {
                     return;

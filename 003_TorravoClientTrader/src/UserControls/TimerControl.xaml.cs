@@ -331,8 +331,9 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="end">最大值</param>
         void FillTime(TextBox txt, string flag, int start, int end)
         {
-            // 当前数量
-            int num = Convert.ToInt32(txt.Text);
+            // 当前数量 (an emptied field counts as 0)
+            int num;
+            int.TryParse(txt.Text, out num);
 
             string result = string.Empty;
 

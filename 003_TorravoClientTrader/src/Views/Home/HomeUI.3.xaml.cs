@@ -71,6 +71,12 @@ namespace Torravo.Client.Trader.Views.Home
             selectAlert = new AlertResultVO().DataProcess(msg);
             List<AlertResultObjectVO> lstModel = new AlertResultObjectVO().DataProcess();
             int ruleId = lstModel.FindIndex(a => a.RuleId == selectAlert.RuleId);
+            // An alert whose rule is no longer in the rule list, as one just deleted, has no row
+            // to show and is dropped.
+            if (ruleId < 0)
+            {
+                return;
+            }
             if (!dictAlertResult.ContainsKey(selectAlert.RuleId))
             {
                 // dictAlertResult is keyed by the rule's RuleId. It is seeded once with
@@ -124,21 +130,24 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 if (selectAlert.Prompt == 3)
                 {
-                    this.Dispatcher.Invoke(new Action(() =>
+                    // Sending waits on the network, so it runs on a worker thread, with this alert
+                    // kept apart from the next one that selectAlert will hold.
+                    AlertResultVO alert = selectAlert;
+                    System.Threading.Tasks.Task.Run(new Action(() =>
                     {
                         //1.获取未发送列表
                         List<AlertResultObject> alertObjectList = WarnInfoForMailWeChat.GetUnTransmitted();
                         //2.将未发送的加入到列表        
-                        AlertResultObject model = new AlertResultObject(selectAlert.SeqId, selectAlert.Type, selectAlert.UpdateTime, selectAlert.Value, selectAlert.Timer, selectAlert.Condition, selectAlert.RuleId);
+                        AlertResultObject model = new AlertResultObject(alert.SeqId, alert.Type, alert.UpdateTime, alert.Value, alert.Timer, alert.Condition, alert.RuleId);
                         // Earlier unsent alerts go out together with the current one in a single
                         // batch.
                         alertObjectList.Add(model);
                         //3.发送
-                        if (selectAlert.IsEmail == "Y")
+                        if (alert.IsEmail == "Y")
                         {
                             string status = WarnInfoForMailWeChat.SendMail(alertObjectList);
                             WarnInfoForMailWeChat.SaveMsgLog(alertObjectList, status);
-                        } if (selectAlert.IsWinXin == "Y")
+                        } if (alert.IsWinXin == "Y")
                         {
                             // This is a separate if, not an else. When both flags are "Y", the
                             // same list is sent by mail and by WeChat and logged twice, once with

@@ -68,23 +68,23 @@ namespace Torravo.Client.Trader.Views.Home
                 throw (new Exception("Cannot get HwndTarget instance."));
             }
 
-            Matrix WPFMatrix = source.CompositionTarget.TransformFromDevice;
+            Matrix WPFMatrix = source.CompositionTarget.TransformToDevice;
 
             // Get maximun width and height of the work area.
             // 获取最大的宽度和高度
-            Point maxTrackSize = WPFMatrix.Transform(new Point((double)(monitorInfo.rcWork.Right - monitorInfo.rcWork.Left), (double)(monitorInfo.rcWork.Bottom - monitorInfo.rcWork.Top)));
+            Point maxTrackSize = new Point((double)(monitorInfo.rcWork.Right - monitorInfo.rcWork.Left), (double)(monitorInfo.rcWork.Bottom - monitorInfo.rcWork.Top));
             // Get minimun width and height of the window.
             Point minTrackSize = WPFMatrix.Transform(new Point(this.MinWidth, this.MinHeight));
-            // Work area size is turned from device pixels into WPF units, so on a display scaled
-            // above 100% the maximized size is smaller than the raw pixel count.
+            // Windows reads these sizes in device pixels, the unit of the work area, so the
+            // maximized window fills the work area on a display scaled above 100% too.
             mmi.ptMaxSize.x = (int)maxTrackSize.X;
             mmi.ptMaxSize.y = (int)maxTrackSize.Y;
             // Position 0,0 is relative to the monitor, so the maximized window starts at the
             // corner of the work area.
             mmi.ptMaxPosition.x = 0;
             mmi.ptMaxPosition.y = 0;
-            // MinWidth and MinHeight go through the same device-to-WPF matrix before being used as
-            // the smallest size the user can drag to.
+            // MinWidth and MinHeight, in WPF units, go through the WPF-to-device matrix before being
+            // used as the smallest size the user can drag to.
             mmi.ptMinTrackSize.x = (int)minTrackSize.X;
             mmi.ptMinTrackSize.y = (int)minTrackSize.Y;
             // Writes the edited structure back into the buffer the message came with; Windows

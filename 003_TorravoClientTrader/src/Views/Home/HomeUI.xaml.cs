@@ -382,21 +382,28 @@ namespace Torravo.Client.Trader.Views.Home {
 
         /// <summary>
         /// Marks one startup sync slot as done: 0 is account capital and 1 is the history open
-        /// positions. Only the call that finds both slots set runs CloseWindow and turns on order
-        /// error popups. If progressBarDlg is null, the flag is stored but nothing else happens.
+        /// positions. Only the call that sets the last slot runs CloseWindow and turns on order
+        /// error popups; a slot set again, as by later capital updates, changes nothing. The two
+        /// callers run on different threads, so the slots are set under a lock. If progressBarDlg
+        /// is null, the flag is stored but nothing else happens.
         /// </summary>
         private void UpdateCurrentStatus(int index) {
-            currentStatus[index] = true;
-            if (progressBarDlg != null) {
-                int finished = 0;
-                for (int i = 0; i < StatusCount; i++) {
-                    if (currentStatus[i]) {
-                        finished++;
-                    }
+            lock (currentStatus) {
+                if (currentStatus[index]) {
+                    return;
                 }
-                if (finished == StatusCount) {
-                    Dispatcher.Invoke(new Action(CloseWindow));
-                    showOrderErrors = true;
+                currentStatus[index] = true;
+                if (progressBarDlg != null) {
+                    int finished = 0;
+                    for (int i = 0; i < StatusCount; i++) {
+                        if (currentStatus[i]) {
+                            finished++;
+                        }
+                    }
+                    if (finished == StatusCount) {
+                        Dispatcher.Invoke(new Action(CloseWindow));
+                        showOrderErrors = true;
+                    }
                 }
             }
         }

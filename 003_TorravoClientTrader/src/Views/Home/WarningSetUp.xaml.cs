@@ -223,16 +223,8 @@ namespace Torravo.Client.Trader.Views.Home
                     return;
                 }
 
-                // On edit, the old entry is dropped from both the alert manager and the config
-                // before the new one is built. This keeps the duplicate check below from matching
-                // the alert being edited. For a new alert SeqId is 0, Find returns null, and
-                // List.Remove(null) just returns false.
-                AlertManage.Instance().RemovePriceConfig(SeqId);
-                AlertPriceConfigObject removeObject= AppInfo.Instance().AppConfig.PriceAlert.Find(a=>a.SeqId==SeqId);
-                AppInfo.Instance().AppConfig.PriceAlert.Remove(removeObject);
-
                 priceConfig = new AlertPriceConfigObject();
-                // The new id is taken after the edited entry was removed.
+                // The new id is one no alert uses, the one being edited included.
                 priceConfig.SeqId = NextSeqId();//添加一个未使用的SeqID
                 priceConfig.StartTime = Convert.ToDateTime(tStartTime.Time);
                 priceConfig.EndTime = Convert.ToDateTime(tEndTime.Time);
@@ -254,14 +246,21 @@ namespace Torravo.Client.Trader.Views.Home
                 // XAML, and SetPanelData copies the stored Memo into it.
                 priceConfig.Memo = labMemo.Content.ToString();
 
-                // Only one price alert may exist per Symbol and BuySell pair. This check runs
-                // after the new id and fields are filled in, but before Add.
-                AlertPriceConfigObject existItem = AppInfo.Instance().AppConfig.PriceAlert.Find(item => item.Symbol == priceConfig.Symbol && item.BuySell == priceConfig.BuySell);
+                // Only one price alert may exist per Symbol and BuySell pair; the alert being
+                // edited is not counted. This check runs after the new id and fields are filled in,
+                // but before Add.
+                AlertPriceConfigObject existItem = AppInfo.Instance().AppConfig.PriceAlert.Find(item => item.Symbol == priceConfig.Symbol && item.BuySell == priceConfig.BuySell && item.SeqId != SeqId);
                 if (existItem != null)
                 {
                     MessageBox.Show("创建失败：已存在相同产品且相同买卖方向的产品预警，不能重复创建");
                     return;
                 }
+                // On edit, the old entry is dropped from both the alert manager and the config only
+                // now that the new one has passed, so a refused save keeps it. For a new alert
+                // SeqId is 0, Find returns null, and List.Remove(null) just returns false.
+                AlertManage.Instance().RemovePriceConfig(SeqId);
+                AlertPriceConfigObject removeObject= AppInfo.Instance().AppConfig.PriceAlert.Find(a=>a.SeqId==SeqId);
+                AppInfo.Instance().AppConfig.PriceAlert.Remove(removeObject);
                 AppInfo.Instance().AppConfig.PriceAlert.Add(priceConfig);
 
                 AlertManage.Instance().SetPriceConfig(AppInfo.Instance().AppConfig.PriceAlert);
@@ -270,10 +269,6 @@ namespace Torravo.Client.Trader.Views.Home
             }
             else
             {
-                AlertManage.Instance().RemoveAccountConfig(SeqId);
-                AlertAccountConfigObject removeObject = AppInfo.Instance().AppConfig.AccountAlert.Find(a => a.SeqId == SeqId);
-                AppInfo.Instance().AppConfig.AccountAlert.Remove(removeObject);
-
                 List<AlertAccountConfigObject> accounts = new List<AlertAccountConfigObject>();
                 AlertAccountConfigObject accountConfig = null;
                 List<Warning> warnings = GetWarnings();
@@ -304,9 +299,10 @@ namespace Torravo.Client.Trader.Views.Home
                     accountConfig.FrequencyTimes = Convert.ToInt32(cb_FrequencyTimes.Text);
                     accountConfig.Memo = labMemo.Content.ToString();
 
-                    // Only one account alert may exist per Type. The check compares against the
-                    // stored config, not against other entries in accounts.
-                    AlertAccountConfigObject existItem = AppInfo.Instance().AppConfig.AccountAlert.Find(item => item.Type == accountConfig.Type);
+                    // Only one account alert may exist per Type; the alert being edited is not
+                    // counted. The check compares against the stored config, not against other
+                    // entries in accounts.
+                    AlertAccountConfigObject existItem = AppInfo.Instance().AppConfig.AccountAlert.Find(item => item.Type == accountConfig.Type && item.SeqId != SeqId);
                     if (existItem != null)
                     {
                         MessageBox.Show("创建失败：已存在相同类型的风险预警，不能重复创建");
@@ -314,8 +310,11 @@ namespace Torravo.Client.Trader.Views.Home
                     }                  
                     accounts.Add(accountConfig);
                 }
-                // The account alerts are added together, and only once every warning has passed
-                // validation.
+                // The edited alert is removed and the account alerts are added together, only once
+                // every warning has passed validation.
+                AlertManage.Instance().RemoveAccountConfig(SeqId);
+                AlertAccountConfigObject removeObject = AppInfo.Instance().AppConfig.AccountAlert.Find(a => a.SeqId == SeqId);
+                AppInfo.Instance().AppConfig.AccountAlert.Remove(removeObject);
                 AppInfo.Instance().AppConfig.AccountAlert.AddRange(accounts);
 
                 AlertManage.Instance().SetAccountConfig(AppInfo.Instance().AppConfig.AccountAlert);
