@@ -37,8 +37,9 @@ namespace Torravo.Client.Trader.Views.Home {
         /// </summary>
         private int cnt = 4;
         /// <summary>
-        /// This counts how many query threads each search has started. closeThread compares it with
-        /// resetCounter to decide when to close the progress window.
+        /// This is how many query threads the current search starts, counted before any of them
+        /// runs. closeThread compares it with resetCounter to decide when to close the progress
+        /// window.
         /// </summary>
         private int flag = 0;
         /// <summary>
@@ -48,7 +49,8 @@ namespace Torravo.Client.Trader.Views.Home {
         private bool isFirst = true;
         private ProgressBarUI proUI = null;
         /// <summary>
-        /// This counts the query threads that have reached their finally block. See closeThread.
+        /// This counts the query threads of the current search that have reached their finally
+        /// block. btnSearch_Click sets it back to zero. See closeThread.
         /// </summary>
         private int resetCounter = 0;
 
@@ -103,6 +105,15 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
         private void btnSearch_Click(object sender , RoutedEventArgs e) {
+            // The threads are counted before any starts, so closeThread never compares against a
+            // count that is still rising. With no report checked no thread would close the
+            // progress window, so none is shown.
+            flag = 0;
+            resetCounter = 0;
+            foreach (CheckBox cb in new[] { cbBalance , cbCashFlow , cbHoldOrder , cbCloseOrder , cbLimitOrder }) {
+                if (cb.IsChecked == true) flag++;
+            }
+            if (flag == 0) return;
             proUI = new ProgressBarUI();
             proUI.Show();
 
@@ -120,14 +131,15 @@ namespace Torravo.Client.Trader.Views.Home {
             query.EndDate = endDate;
 
             // Each checked report runs on its own background thread, so the five queries run at
-            // the same time. flag is raised on the UI thread after each Start. A thread that
-            // finishes before the last Start can see a flag lower than the final total.
+            // the same time.
             if (cbBalance.IsChecked == true) {
                 //资金状况
                 Thread backgroundThread = new Thread(delegate(object state) {
-                    // The grid is made visible and the failure label hidden before the query, so
-                    // that the result of an earlier failed search is cleared.
+                    // The earlier rows are dropped, the grid is made visible and the failure label
+                    // hidden before the query, so nothing from an earlier search is left behind.
                     Dispatcher.Invoke(new Action(delegate() {
+                        balanceLists = null;
+                        gridBalance.ItemsSource = null;
                         gridBalance.Visibility = System.Windows.Visibility.Visible;
                         labGridBalance.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -155,8 +167,7 @@ namespace Torravo.Client.Trader.Views.Home {
                     }
 
                     // On failure or an empty result the method returns before it assigns
-                    // balanceLists or ItemsSource. The grid keeps whatever it showed before, and
-                    // the export still uses the earlier list.
+                    // balanceLists or ItemsSource, so the grid stays empty and nothing is exported.
                     if (balanceReports == null || balanceReports.ClientBalance.Count == 0) return;
                     int i = 1;
                     balanceLists = new List<ReportBalanceVO>();
@@ -214,13 +225,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbCashFlow.IsChecked == true) {
                 //资金流水
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        cashFlowLists = null;
+                        gridCashFlow.ItemsSource = null;
                         gridCashFlow.Visibility = System.Windows.Visibility.Visible;
                         labCashFlow.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -293,13 +305,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbHoldOrder.IsChecked == true) {
                 //持仓单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        openPositionLists = null;
+                        gridHoldOrder.ItemsSource = null;
                         gridHoldOrder.Visibility = System.Windows.Visibility.Visible;
                         labHoldOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -392,13 +405,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbCloseOrder.IsChecked == true) {
                 //平仓单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        closePositionLists = null;
+                        gridCloseOrder.ItemsSource = null;
                         gridCloseOrder.Visibility = System.Windows.Visibility.Visible;
                         labCloseOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -492,13 +506,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbLimitOrder.IsChecked == true) {
                 //交易单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        limitOrderLists = null;
+                        gridLimitOrder.ItemsSource = null;
                         gridLimitOrder.Visibility = System.Windows.Visibility.Visible;
                         labLimitOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -611,29 +626,22 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
-            // This runs as soon as the threads are started, not when they finish. The user can
-            // search again while the earlier threads are still running.
-            btnSearch.IsEnabled = true;
+            // btnSearch stays disabled until closeThread counts the last thread of this search.
         }
 
         /// <summary>
         /// 关闭进度条
         /// </summary>
         private void closeThread() {
-            // Called once per finished query thread, from that thread, with no lock. The progress
-            // window closes only when this count equals flag, the number of threads started by the
-            // search; resetCounter is never set back to zero here, so on a second search the count
-            // starts from where the first one left off.
-            resetCounter++;
-            // The check is for equality, not "at least". If the counter runs past flag, the
-            // progress window from that search is not closed here and stays open until the close
-            // button is used.
-            if (resetCounter == flag) {
+            // Called once per finished query thread, from that thread. The progress window closes
+            // and search is enabled again when this count reaches flag, the number of threads
+            // started by the search.
+            if (Interlocked.Increment(ref resetCounter) == flag) {
                 if (proUI == null) return;
                 this.Dispatcher.Invoke(new Action(delegate() {
                     proUI.Close();
+                    btnSearch.IsEnabled = true;
                 }), new object[] { });
             }
         }
@@ -734,10 +742,13 @@ namespace Torravo.Client.Trader.Views.Home {
             // During the first ReSet the TextBoxes may not hold parsable dates yet, so validation
             // is skipped.
             if (isFirst) return;
-            // Convert.ToDateTime uses the current culture and throws FormatException on text the
-            // user typed by hand.
-            DateTime start = Convert.ToDateTime(this.StartTime.Text);
-            DateTime end = Convert.ToDateTime(this.EndTime.Text);
+            // The text is read under the current culture; text typed by hand that does not parse
+            // is reported and left for the user to correct.
+            DateTime start, end;
+            if (!DateTime.TryParse(this.StartTime.Text, out start) || !DateTime.TryParse(this.EndTime.Text, out end)) {
+                MessageBox.Show("日期格式不正确");
+                return;
+            }
             if (name == "StartTime") {
                 // A start date that is one day or less before the current time counts as in the
                 // future, so only yesterday or earlier is accepted. For example, at 10:00 a start
@@ -780,7 +791,7 @@ namespace Torravo.Client.Trader.Views.Home {
             if (balanceLists == null && cashFlowLists == null && closePositionLists == null && limitOrderLists == null && openPositionLists == null) return;
 
             SaveFileDialog veriable = new SaveFileDialog();
-            veriable.Filter = "导出文件(*.xlsx)|.xlsx";
+            veriable.Filter = "导出文件(*.xlsx)|*.xlsx";
             veriable.FilterIndex = 0;
             veriable.FileName = "客户报表.xlsx";
             veriable.RestoreDirectory = true;
@@ -792,8 +803,8 @@ namespace Torravo.Client.Trader.Views.Home {
                 try {
                     saveExcel(veriable.FileName);
                 }
-                catch {
-                    return;
+                catch (Exception ex) {
+                    MessageBox.Show("保存Excel数据失败！" + ex.Message , "提示");
                 }
             }
         }
@@ -812,8 +823,14 @@ namespace Torravo.Client.Trader.Views.Home {
             cbLimitOrder.IsChecked = true;
 
             // ReSet is called from Window_Loaded and from the reset button, both on the UI thread,
-            // so this call runs synchronously.
+            // so this call runs synchronously. The lists are dropped with the grids, so the export
+            // cannot write rows that are no longer shown.
             Dispatcher.Invoke(new Action(delegate() {
+                balanceLists = null;
+                cashFlowLists = null;
+                openPositionLists = null;
+                closePositionLists = null;
+                limitOrderLists = null;
                 gridBalance.ItemsSource = null;
                 gridCashFlow.ItemsSource = null;
                 gridCloseOrder.ItemsSource = null;
@@ -957,7 +974,7 @@ namespace Torravo.Client.Trader.Views.Home {
         private void saveExcel(string xlsxPath) {
             FileInfo newFile = new FileInfo(xlsxPath);
             // If the delete fails, the message is shown and the export goes on. SaveAs below will
-            // then most likely fail too, and btnSave_Click swallows that exception.
+            // then most likely fail too, and btnSave_Click shows that error.
             if (newFile.Exists) {
                 try {
                     newFile.Delete();
@@ -968,172 +985,173 @@ namespace Torravo.Client.Trader.Views.Home {
                 }
                 newFile = new FileInfo(xlsxPath);
             }
-            ExcelPackage package = new ExcelPackage();
+            using (ExcelPackage package = new ExcelPackage()) {
 
-            ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("客户报表");
-            // This sets a solid white fill on every column from A to XFD, the last column in the
-            // xlsx format, so the sheet shows no gridlines.
-            var cells = worksheet.Cells["A:XFD"];
-            cells.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            cells.Style.Fill.BackgroundColor.SetColor(Color.White);
-            // Two rows are inserted at the top for the title and the header line.
-            worksheet.InsertRow(1 , 2);
-            worksheet.Cells["E1"].Value = "客户报表";
-            worksheet.Cells["A2"].Value = "交易账号：";
-            // The account shown here comes from AppConfig.Username, while the query used
-            // Login.Username.
-            worksheet.Cells["C2"].Value = AppInfo.Instance().AppConfig.Username;
-            worksheet.Cells["F2"].Value = "结束日期：";
-            worksheet.Cells["H2"].Value = EndTime.Text;
-            worksheet.Cells["J2"].Value = "开始日期：";
-            worksheet.Cells["L2"].Value = StartTime.Text;
-            //设置行首固定
-            worksheet.View.FreezePanes(3 , 1);
+                ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("客户报表");
+                // This sets a solid white fill on every column from A to XFD, the last column in the
+                // xlsx format, so the sheet shows no gridlines.
+                var cells = worksheet.Cells["A:XFD"];
+                cells.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                cells.Style.Fill.BackgroundColor.SetColor(Color.White);
+                // Two rows are inserted at the top for the title and the header line.
+                worksheet.InsertRow(1 , 2);
+                worksheet.Cells["E1"].Value = "客户报表";
+                worksheet.Cells["A2"].Value = "交易账号：";
+                // The account shown here comes from AppConfig.Username, while the query used
+                // Login.Username.
+                worksheet.Cells["C2"].Value = AppInfo.Instance().AppConfig.Username;
+                worksheet.Cells["F2"].Value = "结束日期：";
+                worksheet.Cells["H2"].Value = EndTime.Text;
+                worksheet.Cells["J2"].Value = "开始日期：";
+                worksheet.Cells["L2"].Value = StartTime.Text;
+                //设置行首固定
+                worksheet.View.FreezePanes(3 , 1);
 
-            //日期单元格样式
-            using (ExcelRange StartTimeTitleCell = worksheet.Cells["L2:M2"]) {
-                StartTimeTitleCell.Style.Font.Size = 10;
-                StartTimeTitleCell.Merge = true;
-                StartTimeTitleCell.Style.WrapText = true;
-                StartTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                StartTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            }
-            using (ExcelRange StartTimeCell = worksheet.Cells["J2:K2"]) {
-                StartTimeCell.Style.Font.Size = 10;
-                StartTimeCell.Merge = true;
-                StartTimeCell.Style.WrapText = true;
-                StartTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                StartTimeCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                StartTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            }
+                //日期单元格样式
+                using (ExcelRange StartTimeTitleCell = worksheet.Cells["L2:M2"]) {
+                    StartTimeTitleCell.Style.Font.Size = 10;
+                    StartTimeTitleCell.Merge = true;
+                    StartTimeTitleCell.Style.WrapText = true;
+                    StartTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    StartTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                }
+                using (ExcelRange StartTimeCell = worksheet.Cells["J2:K2"]) {
+                    StartTimeCell.Style.Font.Size = 10;
+                    StartTimeCell.Merge = true;
+                    StartTimeCell.Style.WrapText = true;
+                    StartTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    StartTimeCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                    StartTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                }
 
-            using (ExcelRange EndTimeCell = worksheet.Cells["H2"]) {
-                EndTimeCell.Style.Font.Size = 10;
-                EndTimeCell.Style.WrapText = true;
-                EndTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                EndTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            }
+                using (ExcelRange EndTimeCell = worksheet.Cells["H2"]) {
+                    EndTimeCell.Style.Font.Size = 10;
+                    EndTimeCell.Style.WrapText = true;
+                    EndTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    EndTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                }
 
-            using (ExcelRange EndTimeTitleCell = worksheet.Cells["F2:G2"]) {
-                EndTimeTitleCell.Style.Font.Size = 10;
-                EndTimeTitleCell.Merge = true;
-                EndTimeTitleCell.Style.WrapText = true;
-                EndTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                EndTimeTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                EndTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            }
+                using (ExcelRange EndTimeTitleCell = worksheet.Cells["F2:G2"]) {
+                    EndTimeTitleCell.Style.Font.Size = 10;
+                    EndTimeTitleCell.Merge = true;
+                    EndTimeTitleCell.Style.WrapText = true;
+                    EndTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    EndTimeTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                    EndTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                }
 
-            using (ExcelRange accountTitleCell = worksheet.Cells["A2:B2"]) {
-                accountTitleCell.Style.Font.Size = 10;
-                accountTitleCell.Merge = true;
-                accountTitleCell.Style.WrapText = true;
-                accountTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                accountTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                accountTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                using (ExcelRange accountTitleCell = worksheet.Cells["A2:B2"]) {
+                    accountTitleCell.Style.Font.Size = 10;
+                    accountTitleCell.Merge = true;
+                    accountTitleCell.Style.WrapText = true;
+                    accountTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    accountTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                    accountTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
 
-            }
-            using (ExcelRange accountCell = worksheet.Cells["C2:D2"]) {
-                accountCell.Style.Font.Size = 10;
-                accountCell.Merge = true;
-                accountCell.Style.WrapText = true;
-                accountCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                accountCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-            }
+                }
+                using (ExcelRange accountCell = worksheet.Cells["C2:D2"]) {
+                    accountCell.Style.Font.Size = 10;
+                    accountCell.Merge = true;
+                    accountCell.Style.WrapText = true;
+                    accountCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    accountCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                }
 
-            using (ExcelRange fundTitleCell = worksheet.Cells["E1:I1"]) {
-                fundTitleCell.Style.Font.Bold = true;
-                fundTitleCell.Style.Font.Size = 20;
-                fundTitleCell.Merge = true;
-                fundTitleCell.Style.WrapText = true;
-                fundTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                fundTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
-                fundTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                fundTitleCell.Style.Fill.BackgroundColor.SetColor(Color.White);
-            }
-
-
-            string name = string.Empty;
-            string[] names = null;
-            List<string[]> details = null;
-            string[] detail = null;
-
-            List<Tuple<string , string[] , List<string[]>>> listNamesAndData = getListNamesAndData();
-            for (int j = 0 ; j < listNamesAndData.Count ; j++) {
-                // Two is added between sections. Because cnt stays on the last data row, this
-                // leaves one blank row before the next section's title.
-                if (j > 0) cnt += 2;
-                name = listNamesAndData[j].Item1;
-                names = listNamesAndData[j].Item2;
-                details = listNamesAndData[j].Item3;
-
-                worksheet.Cells["A" + cnt].Value = name;
-
-                using (ExcelRange nameTitleCell = worksheet.Cells["A" + cnt + ":B" + cnt]) {
-                    nameTitleCell.Style.Font.Bold = true;
-                    nameTitleCell.Style.Font.Size = 20;
-                    nameTitleCell.Merge = true;
-                    nameTitleCell.Style.WrapText = true;
-                    nameTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    nameTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                    nameTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                using (ExcelRange fundTitleCell = worksheet.Cells["E1:I1"]) {
+                    fundTitleCell.Style.Font.Bold = true;
+                    fundTitleCell.Style.Font.Size = 20;
+                    fundTitleCell.Merge = true;
+                    fundTitleCell.Style.WrapText = true;
+                    fundTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    fundTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
+                    fundTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                    fundTitleCell.Style.Fill.BackgroundColor.SetColor(Color.White);
                 }
 
 
-                for (int i = 0 ; i < names.Length ; i++) {
-                    // The header row is written on the row just after the section title.
-                    if (i == 0)
-                        cnt = cnt + 1;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Value = names[i];
-                    //设置居中
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Bold = true;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Name = "宋体";
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Size = 10;
-                    //设置边框
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                    //设置填充颜色
-                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(192 , 192 , 192));
-                    // Only the last column of each table is widened to 20. The other columns keep
-                    // the default width.
-                    if (i == names.Length - 1) worksheet.Column(1 + i).Width = 20;
-                }
+                string name = string.Empty;
+                string[] names = null;
+                List<string[]> details = null;
+                string[] detail = null;
 
+                List<Tuple<string , string[] , List<string[]>>> listNamesAndData = getListNamesAndData();
+                for (int j = 0 ; j < listNamesAndData.Count ; j++) {
+                    // Two is added between sections. Because cnt stays on the last data row, this
+                    // leaves one blank row before the next section's title.
+                    if (j > 0) cnt += 2;
+                    name = listNamesAndData[j].Item1;
+                    names = listNamesAndData[j].Item2;
+                    details = listNamesAndData[j].Item3;
 
+                    worksheet.Cells["A" + cnt].Value = name;
 
-                for (int i = 0 ; i < details.Count ; i++) {
-                    // The row cursor moves only for a non-null entry, but the next line reads
-                    // details[i].Length, so a null entry would throw. Every entry built in
-                    // getListNamesAndData is non-null.
-                    if (details[i] != null)
-                        cnt += 1;
-                    for (int j1 = 0 ; j1 < details[i].Length ; j1++) {
-                        // The values are written as strings, so Excel treats the numbers as text.
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Value = details[i][j1];
-                        //设置右对齐
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Name = "宋体";
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Size = 10;
-                        //设置边框
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        //设置填充颜色
-                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Fill.BackgroundColor.SetColor(Color.White);
+                    using (ExcelRange nameTitleCell = worksheet.Cells["A" + cnt + ":B" + cnt]) {
+                        nameTitleCell.Style.Font.Bold = true;
+                        nameTitleCell.Style.Font.Size = 20;
+                        nameTitleCell.Merge = true;
+                        nameTitleCell.Style.WrapText = true;
+                        nameTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                        nameTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                        nameTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
                     }
 
+
+                    for (int i = 0 ; i < names.Length ; i++) {
+                        // The header row is written on the row just after the section title.
+                        if (i == 0)
+                            cnt = cnt + 1;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Value = names[i];
+                        //设置居中
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Bold = true;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Name = "宋体";
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Size = 10;
+                        //设置边框
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        //设置填充颜色
+                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(192 , 192 , 192));
+                        // Only the last column of each table is widened to 20. The other columns keep
+                        // the default width.
+                        if (i == names.Length - 1) worksheet.Column(1 + i).Width = 20;
+                    }
+
+
+
+                    for (int i = 0 ; i < details.Count ; i++) {
+                        // The row cursor moves only for a non-null entry, but the next line reads
+                        // details[i].Length, so a null entry would throw. Every entry built in
+                        // getListNamesAndData is non-null.
+                        if (details[i] != null)
+                            cnt += 1;
+                        for (int j1 = 0 ; j1 < details[i].Length ; j1++) {
+                            // The values are written as strings, so Excel treats the numbers as text.
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Value = details[i][j1];
+                            //设置右对齐
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Name = "宋体";
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Size = 10;
+                            //设置边框
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                            //设置填充颜色
+                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Fill.BackgroundColor.SetColor(Color.White);
+                        }
+
+                    }
+
+
                 }
 
-
+                //save our new workbook and we are done!
+                package.SaveAs(newFile);
             }
-
-            //save our new workbook and we are done!
-            package.SaveAs(newFile);
             MessageBox.Show("保存Excel数据成功！" , "提示");
         }
 
