@@ -247,11 +247,15 @@ namespace Torravo.Client.Trader.Views.Home
                 return false;
             }
 
-            // Convert.ToDateTime reads the text under the current culture, which matches
-            // ToShortDateString output. Text typed by hand that does not parse throws
-            // FormatException, and nothing here catches it.
-            DateTime start = Convert.ToDateTime(startStr);
-            DateTime end = Convert.ToDateTime(endStr);
+            // DateTime.TryParse reads the text under the current culture, which matches
+            // ToShortDateString output. Text typed by hand that does not parse is refused with a
+            // message.
+            DateTime start, end;
+            if (!DateTime.TryParse(startStr, out start) || !DateTime.TryParse(endStr, out end))
+            {
+                MessageBox.Show("日期格式不正确", "提示信息");
+                return false;
+            }
             flag = start > end;
             if (flag)
             {
