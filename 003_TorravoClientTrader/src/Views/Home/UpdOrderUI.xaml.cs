@@ -32,10 +32,16 @@ namespace Torravo.Client.Trader.Views.Home
 
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			// Every quote from the service runs this handler; the dialog must set the callback
-			// before any price limit exists, since openPrice and stopPrice stay 0 until the first
-			// matching quote arrives.
-			DDSService.Instance().OnSubPriceResult1 = new DDSService.SubPriceResult1(PriceList_OnPriceWatchResult);
+			// Every quote from the service runs this handler until the window closes. The limits
+			// are first set from the stored quote of the symbol, so they do not wait for its next
+			// tick.
+			DDSService.Instance().OnSubPriceResult1 += new DDSService.SubPriceResult1(PriceList_OnPriceWatchResult);
+			this.Closed += delegate { DDSService.Instance().OnSubPriceResult1 -= new DDSService.SubPriceResult1(PriceList_OnPriceWatchResult); };
+			SubPriceResultObject lastPrice = PriceList.Instance().GetPrice(OrderBook.RawOrder.StockSymbol);
+			if (lastPrice != null)
+			{
+				PriceList_OnPriceWatchResult(lastPrice);
+			}
 
 			OrderBookObject ob = OrderBook.RawOrder;
 			numQty.IsEnabled = true;
@@ -94,6 +100,8 @@ namespace Torravo.Client.Trader.Views.Home
 			{
 				return;
 			}
+			// An update carries only the fields that changed; the stored quote has it merged in.
+			price = PriceList.Instance().GetPrice(price.StockSymbol) ?? price;
 
 			string priceName = "";
 			string pricePrefix = "";
@@ -197,6 +205,12 @@ namespace Torravo.Client.Trader.Views.Home
 			}
 
 			//提交前价格验证
+			// Without any quote for the symbol there is no limit yet to check the price against.
+			if (PriceList.Instance().GetPrice(ob.StockSymbol) == null)
+			{
+				MessageBox.Show("暂无行情，请稍后再试！", "更新提示");
+				return;
+			}
 			if (this.openCondition == PriceHelper.PriceCondition.Ge)
 			{
 				if (price < this.openPrice)
