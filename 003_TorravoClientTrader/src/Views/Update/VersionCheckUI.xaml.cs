@@ -97,9 +97,10 @@ namespace Torravo.Client.Trader.Views.Update
                         {
                             if (_parentPage == "Login")
                             {
-                                // This Close call runs on the worker thread without the
-                                // Dispatcher, unlike the other Close calls in this method.
-                                this.Close();
+                                this.Dispatcher.Invoke(new Action(delegate
+                                {
+                                    this.Close();
+                                }));
                             }
                             else
                             {
