@@ -985,172 +985,173 @@ namespace Torravo.Client.Trader.Views.Home {
                 }
                 newFile = new FileInfo(xlsxPath);
             }
+            // The package is disposed when the export ends, also when it throws.
             using (ExcelPackage package = new ExcelPackage()) {
 
-                ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("客户报表");
-                // This sets a solid white fill on every column from A to XFD, the last column in the
-                // xlsx format, so the sheet shows no gridlines.
-                var cells = worksheet.Cells["A:XFD"];
-                cells.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                cells.Style.Fill.BackgroundColor.SetColor(Color.White);
-                // Two rows are inserted at the top for the title and the header line.
-                worksheet.InsertRow(1 , 2);
-                worksheet.Cells["E1"].Value = "客户报表";
-                worksheet.Cells["A2"].Value = "交易账号：";
-                // The account shown here comes from AppConfig.Username, while the query used
-                // Login.Username.
-                worksheet.Cells["C2"].Value = AppInfo.Instance().AppConfig.Username;
-                worksheet.Cells["F2"].Value = "结束日期：";
-                worksheet.Cells["H2"].Value = EndTime.Text;
-                worksheet.Cells["J2"].Value = "开始日期：";
-                worksheet.Cells["L2"].Value = StartTime.Text;
-                //设置行首固定
-                worksheet.View.FreezePanes(3 , 1);
+            ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("客户报表");
+            // This sets a solid white fill on every column from A to XFD, the last column in the
+            // xlsx format, so the sheet shows no gridlines.
+            var cells = worksheet.Cells["A:XFD"];
+            cells.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            cells.Style.Fill.BackgroundColor.SetColor(Color.White);
+            // Two rows are inserted at the top for the title and the header line.
+            worksheet.InsertRow(1 , 2);
+            worksheet.Cells["E1"].Value = "客户报表";
+            worksheet.Cells["A2"].Value = "交易账号：";
+            // The account shown here comes from AppConfig.Username, while the query used
+            // Login.Username.
+            worksheet.Cells["C2"].Value = AppInfo.Instance().AppConfig.Username;
+            worksheet.Cells["F2"].Value = "结束日期：";
+            worksheet.Cells["H2"].Value = EndTime.Text;
+            worksheet.Cells["J2"].Value = "开始日期：";
+            worksheet.Cells["L2"].Value = StartTime.Text;
+            //设置行首固定
+            worksheet.View.FreezePanes(3 , 1);
 
-                //日期单元格样式
-                using (ExcelRange StartTimeTitleCell = worksheet.Cells["L2:M2"]) {
-                    StartTimeTitleCell.Style.Font.Size = 10;
-                    StartTimeTitleCell.Merge = true;
-                    StartTimeTitleCell.Style.WrapText = true;
-                    StartTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    StartTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            //日期单元格样式
+            using (ExcelRange StartTimeTitleCell = worksheet.Cells["L2:M2"]) {
+                StartTimeTitleCell.Style.Font.Size = 10;
+                StartTimeTitleCell.Merge = true;
+                StartTimeTitleCell.Style.WrapText = true;
+                StartTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                StartTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            }
+            using (ExcelRange StartTimeCell = worksheet.Cells["J2:K2"]) {
+                StartTimeCell.Style.Font.Size = 10;
+                StartTimeCell.Merge = true;
+                StartTimeCell.Style.WrapText = true;
+                StartTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                StartTimeCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                StartTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            }
+
+            using (ExcelRange EndTimeCell = worksheet.Cells["H2"]) {
+                EndTimeCell.Style.Font.Size = 10;
+                EndTimeCell.Style.WrapText = true;
+                EndTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                EndTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            }
+
+            using (ExcelRange EndTimeTitleCell = worksheet.Cells["F2:G2"]) {
+                EndTimeTitleCell.Style.Font.Size = 10;
+                EndTimeTitleCell.Merge = true;
+                EndTimeTitleCell.Style.WrapText = true;
+                EndTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                EndTimeTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                EndTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            }
+
+            using (ExcelRange accountTitleCell = worksheet.Cells["A2:B2"]) {
+                accountTitleCell.Style.Font.Size = 10;
+                accountTitleCell.Merge = true;
+                accountTitleCell.Style.WrapText = true;
+                accountTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                accountTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                accountTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+
+            }
+            using (ExcelRange accountCell = worksheet.Cells["C2:D2"]) {
+                accountCell.Style.Font.Size = 10;
+                accountCell.Merge = true;
+                accountCell.Style.WrapText = true;
+                accountCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                accountCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+            }
+
+            using (ExcelRange fundTitleCell = worksheet.Cells["E1:I1"]) {
+                fundTitleCell.Style.Font.Bold = true;
+                fundTitleCell.Style.Font.Size = 20;
+                fundTitleCell.Merge = true;
+                fundTitleCell.Style.WrapText = true;
+                fundTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                fundTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
+                fundTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
+                fundTitleCell.Style.Fill.BackgroundColor.SetColor(Color.White);
+            }
+
+
+            string name = string.Empty;
+            string[] names = null;
+            List<string[]> details = null;
+            string[] detail = null;
+
+            List<Tuple<string , string[] , List<string[]>>> listNamesAndData = getListNamesAndData();
+            for (int j = 0 ; j < listNamesAndData.Count ; j++) {
+                // Two is added between sections. Because cnt stays on the last data row, this
+                // leaves one blank row before the next section's title.
+                if (j > 0) cnt += 2;
+                name = listNamesAndData[j].Item1;
+                names = listNamesAndData[j].Item2;
+                details = listNamesAndData[j].Item3;
+
+                worksheet.Cells["A" + cnt].Value = name;
+
+                using (ExcelRange nameTitleCell = worksheet.Cells["A" + cnt + ":B" + cnt]) {
+                    nameTitleCell.Style.Font.Bold = true;
+                    nameTitleCell.Style.Font.Size = 20;
+                    nameTitleCell.Merge = true;
+                    nameTitleCell.Style.WrapText = true;
+                    nameTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    nameTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                    nameTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
                 }
-                using (ExcelRange StartTimeCell = worksheet.Cells["J2:K2"]) {
-                    StartTimeCell.Style.Font.Size = 10;
-                    StartTimeCell.Merge = true;
-                    StartTimeCell.Style.WrapText = true;
-                    StartTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    StartTimeCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                    StartTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                }
 
-                using (ExcelRange EndTimeCell = worksheet.Cells["H2"]) {
-                    EndTimeCell.Style.Font.Size = 10;
-                    EndTimeCell.Style.WrapText = true;
-                    EndTimeCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    EndTimeCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                }
 
-                using (ExcelRange EndTimeTitleCell = worksheet.Cells["F2:G2"]) {
-                    EndTimeTitleCell.Style.Font.Size = 10;
-                    EndTimeTitleCell.Merge = true;
-                    EndTimeTitleCell.Style.WrapText = true;
-                    EndTimeTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    EndTimeTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                    EndTimeTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                }
-
-                using (ExcelRange accountTitleCell = worksheet.Cells["A2:B2"]) {
-                    accountTitleCell.Style.Font.Size = 10;
-                    accountTitleCell.Merge = true;
-                    accountTitleCell.Style.WrapText = true;
-                    accountTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    accountTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                    accountTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-
-                }
-                using (ExcelRange accountCell = worksheet.Cells["C2:D2"]) {
-                    accountCell.Style.Font.Size = 10;
-                    accountCell.Merge = true;
-                    accountCell.Style.WrapText = true;
-                    accountCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    accountCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                }
-
-                using (ExcelRange fundTitleCell = worksheet.Cells["E1:I1"]) {
-                    fundTitleCell.Style.Font.Bold = true;
-                    fundTitleCell.Style.Font.Size = 20;
-                    fundTitleCell.Merge = true;
-                    fundTitleCell.Style.WrapText = true;
-                    fundTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                    fundTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
-                    fundTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                    fundTitleCell.Style.Fill.BackgroundColor.SetColor(Color.White);
+                for (int i = 0 ; i < names.Length ; i++) {
+                    // The header row is written on the row just after the section title.
+                    if (i == 0)
+                        cnt = cnt + 1;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Value = names[i];
+                    //设置居中
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Bold = true;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Name = "宋体";
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Size = 10;
+                    //设置边框
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                    //设置填充颜色
+                    worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(192 , 192 , 192));
+                    // Only the last column of each table is widened to 20. The other columns keep
+                    // the default width.
+                    if (i == names.Length - 1) worksheet.Column(1 + i).Width = 20;
                 }
 
 
-                string name = string.Empty;
-                string[] names = null;
-                List<string[]> details = null;
-                string[] detail = null;
 
-                List<Tuple<string , string[] , List<string[]>>> listNamesAndData = getListNamesAndData();
-                for (int j = 0 ; j < listNamesAndData.Count ; j++) {
-                    // Two is added between sections. Because cnt stays on the last data row, this
-                    // leaves one blank row before the next section's title.
-                    if (j > 0) cnt += 2;
-                    name = listNamesAndData[j].Item1;
-                    names = listNamesAndData[j].Item2;
-                    details = listNamesAndData[j].Item3;
-
-                    worksheet.Cells["A" + cnt].Value = name;
-
-                    using (ExcelRange nameTitleCell = worksheet.Cells["A" + cnt + ":B" + cnt]) {
-                        nameTitleCell.Style.Font.Bold = true;
-                        nameTitleCell.Style.Font.Size = 20;
-                        nameTitleCell.Merge = true;
-                        nameTitleCell.Style.WrapText = true;
-                        nameTitleCell.Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                        nameTitleCell.Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                        nameTitleCell.Style.Fill.PatternType = OfficeOpenXml.Style.ExcelFillStyle.Solid;
-                    }
-
-
-                    for (int i = 0 ; i < names.Length ; i++) {
-                        // The header row is written on the row just after the section title.
-                        if (i == 0)
-                            cnt = cnt + 1;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Value = names[i];
-                        //设置居中
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Center;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Bold = true;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Name = "宋体";
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Font.Size = 10;
+                for (int i = 0 ; i < details.Count ; i++) {
+                    // The row cursor moves only for a non-null entry, but the next line reads
+                    // details[i].Length, so a null entry would throw. Every entry built in
+                    // getListNamesAndData is non-null.
+                    if (details[i] != null)
+                        cnt += 1;
+                    for (int j1 = 0 ; j1 < details[i].Length ; j1++) {
+                        // The values are written as strings, so Excel treats the numbers as text.
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Value = details[i][j1];
+                        //设置右对齐
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Name = "宋体";
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Size = 10;
                         //设置边框
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
                         //设置填充颜色
-                        worksheet.Cells[cnt , 1 + i , cnt , 1 + i].Style.Fill.BackgroundColor.SetColor(Color.FromArgb(192 , 192 , 192));
-                        // Only the last column of each table is widened to 20. The other columns keep
-                        // the default width.
-                        if (i == names.Length - 1) worksheet.Column(1 + i).Width = 20;
+                        worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Fill.BackgroundColor.SetColor(Color.White);
                     }
-
-
-
-                    for (int i = 0 ; i < details.Count ; i++) {
-                        // The row cursor moves only for a non-null entry, but the next line reads
-                        // details[i].Length, so a null entry would throw. Every entry built in
-                        // getListNamesAndData is non-null.
-                        if (details[i] != null)
-                            cnt += 1;
-                        for (int j1 = 0 ; j1 < details[i].Length ; j1++) {
-                            // The values are written as strings, so Excel treats the numbers as text.
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Value = details[i][j1];
-                            //设置右对齐
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.HorizontalAlignment = OfficeOpenXml.Style.ExcelHorizontalAlignment.Right;
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.VerticalAlignment = OfficeOpenXml.Style.ExcelVerticalAlignment.Center;
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Name = "宋体";
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Font.Size = 10;
-                            //设置边框
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Top.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Bottom.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Left.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Border.Right.Style = OfficeOpenXml.Style.ExcelBorderStyle.Medium;
-                            //设置填充颜色
-                            worksheet.Cells[cnt , 1 + j1 , cnt , 1 + j1].Style.Fill.BackgroundColor.SetColor(Color.White);
-                        }
-
-                    }
-
 
                 }
 
-                //save our new workbook and we are done!
-                package.SaveAs(newFile);
+
+            }
+
+            //save our new workbook and we are done!
+            package.SaveAs(newFile);
             }
             MessageBox.Show("保存Excel数据成功！" , "提示");
         }
