@@ -37,8 +37,9 @@ namespace Torravo.Client.Trader.Views.Home {
         /// </summary>
         private int cnt = 4;
         /// <summary>
-        /// This counts how many query threads each search has started. closeThread compares it with
-        /// resetCounter to decide when to close the progress window.
+        /// This is how many query threads the current search starts, counted before any of them
+        /// runs. closeThread compares it with resetCounter to decide when to close the progress
+        /// window.
         /// </summary>
         private int flag = 0;
         /// <summary>
@@ -48,7 +49,8 @@ namespace Torravo.Client.Trader.Views.Home {
         private bool isFirst = true;
         private ProgressBarUI proUI = null;
         /// <summary>
-        /// This counts the query threads that have reached their finally block. See closeThread.
+        /// This counts the query threads of the current search that have reached their finally
+        /// block. btnSearch_Click sets it back to zero. See closeThread.
         /// </summary>
         private int resetCounter = 0;
 
@@ -103,6 +105,15 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
         private void btnSearch_Click(object sender , RoutedEventArgs e) {
+            // The threads are counted before any starts, so closeThread never compares against a
+            // count that is still rising. With no report checked no thread would close the
+            // progress window, so none is shown.
+            flag = 0;
+            resetCounter = 0;
+            foreach (CheckBox cb in new[] { cbBalance , cbCashFlow , cbHoldOrder , cbCloseOrder , cbLimitOrder }) {
+                if (cb.IsChecked == true) flag++;
+            }
+            if (flag == 0) return;
             proUI = new ProgressBarUI();
             proUI.Show();
 
@@ -120,14 +131,15 @@ namespace Torravo.Client.Trader.Views.Home {
             query.EndDate = endDate;
 
             // Each checked report runs on its own background thread, so the five queries run at
-            // the same time. flag is raised on the UI thread after each Start. A thread that
-            // finishes before the last Start can see a flag lower than the final total.
+            // the same time.
             if (cbBalance.IsChecked == true) {
                 //资金状况
                 Thread backgroundThread = new Thread(delegate(object state) {
-                    // The grid is made visible and the failure label hidden before the query, so
-                    // that the result of an earlier failed search is cleared.
+                    // The earlier rows are dropped, the grid is made visible and the failure label
+                    // hidden before the query, so nothing from an earlier search is left behind.
                     Dispatcher.Invoke(new Action(delegate() {
+                        balanceLists = null;
+                        gridBalance.ItemsSource = null;
                         gridBalance.Visibility = System.Windows.Visibility.Visible;
                         labGridBalance.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -155,8 +167,7 @@ namespace Torravo.Client.Trader.Views.Home {
                     }
 
                     // On failure or an empty result the method returns before it assigns
-                    // balanceLists or ItemsSource. The grid keeps whatever it showed before, and
-                    // the export still uses the earlier list.
+                    // balanceLists or ItemsSource, so the grid stays empty and nothing is exported.
                     if (balanceReports == null || balanceReports.ClientBalance.Count == 0) return;
                     int i = 1;
                     balanceLists = new List<ReportBalanceVO>();
@@ -214,13 +225,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbCashFlow.IsChecked == true) {
                 //资金流水
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        cashFlowLists = null;
+                        gridCashFlow.ItemsSource = null;
                         gridCashFlow.Visibility = System.Windows.Visibility.Visible;
                         labCashFlow.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -293,13 +305,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbHoldOrder.IsChecked == true) {
                 //持仓单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        openPositionLists = null;
+                        gridHoldOrder.ItemsSource = null;
                         gridHoldOrder.Visibility = System.Windows.Visibility.Visible;
                         labHoldOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -392,13 +405,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbCloseOrder.IsChecked == true) {
                 //平仓单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        closePositionLists = null;
+                        gridCloseOrder.ItemsSource = null;
                         gridCloseOrder.Visibility = System.Windows.Visibility.Visible;
                         labCloseOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -492,13 +506,14 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
 
             if (cbLimitOrder.IsChecked == true) {
                 //交易单
                 Thread backgroundThread = new Thread(delegate(object state) {
                     Dispatcher.Invoke(new Action(delegate() {
+                        limitOrderLists = null;
+                        gridLimitOrder.ItemsSource = null;
                         gridLimitOrder.Visibility = System.Windows.Visibility.Visible;
                         labLimitOrder.Visibility = System.Windows.Visibility.Hidden;
                     }), new object[] { });
@@ -611,29 +626,22 @@ namespace Torravo.Client.Trader.Views.Home {
                 backgroundThread.SetApartmentState(ApartmentState.STA);
                 backgroundThread.IsBackground = true;
                 backgroundThread.Start(query);
-                flag++;
             }
-            // This runs as soon as the threads are started, not when they finish. The user can
-            // search again while the earlier threads are still running.
-            btnSearch.IsEnabled = true;
+            // btnSearch stays disabled until closeThread counts the last thread of this search.
         }
 
         /// <summary>
         /// 关闭进度条
         /// </summary>
         private void closeThread() {
-            // Called once per finished query thread, from that thread, with no lock. The progress
-            // window closes only when this count equals flag, the number of threads started by the
-            // search; resetCounter is never set back to zero here, so on a second search the count
-            // starts from where the first one left off.
-            resetCounter++;
-            // The check is for equality, not "at least". If the counter runs past flag, the
-            // progress window from that search is not closed here and stays open until the close
-            // button is used.
-            if (resetCounter == flag) {
+            // Called once per finished query thread, from that thread. The progress window closes
+            // and search is enabled again when this count reaches flag, the number of threads
+            // started by the search.
+            if (Interlocked.Increment(ref resetCounter) == flag) {
                 if (proUI == null) return;
                 this.Dispatcher.Invoke(new Action(delegate() {
                     proUI.Close();
+                    btnSearch.IsEnabled = true;
                 }), new object[] { });
             }
         }
@@ -734,10 +742,13 @@ namespace Torravo.Client.Trader.Views.Home {
             // During the first ReSet the TextBoxes may not hold parsable dates yet, so validation
             // is skipped.
             if (isFirst) return;
-            // Convert.ToDateTime uses the current culture and throws FormatException on text the
-            // user typed by hand.
-            DateTime start = Convert.ToDateTime(this.StartTime.Text);
-            DateTime end = Convert.ToDateTime(this.EndTime.Text);
+            // The text is read under the current culture; text typed by hand that does not parse
+            // is reported and left for the user to correct.
+            DateTime start, end;
+            if (!DateTime.TryParse(this.StartTime.Text, out start) || !DateTime.TryParse(this.EndTime.Text, out end)) {
+                MessageBox.Show("日期格式不正确");
+                return;
+            }
             if (name == "StartTime") {
                 // A start date that is one day or less before the current time counts as in the
                 // future, so only yesterday or earlier is accepted. For example, at 10:00 a start
@@ -780,7 +791,7 @@ namespace Torravo.Client.Trader.Views.Home {
             if (balanceLists == null && cashFlowLists == null && closePositionLists == null && limitOrderLists == null && openPositionLists == null) return;
 
             SaveFileDialog veriable = new SaveFileDialog();
-            veriable.Filter = "导出文件(*.xlsx)|.xlsx";
+            veriable.Filter = "导出文件(*.xlsx)|*.xlsx";
             veriable.FilterIndex = 0;
             veriable.FileName = "客户报表.xlsx";
             veriable.RestoreDirectory = true;
@@ -792,8 +803,8 @@ namespace Torravo.Client.Trader.Views.Home {
                 try {
                     saveExcel(veriable.FileName);
                 }
-                catch {
-                    return;
+                catch (Exception ex) {
+                    MessageBox.Show("保存Excel数据失败！" + ex.Message , "提示");
                 }
             }
         }
@@ -812,8 +823,14 @@ namespace Torravo.Client.Trader.Views.Home {
             cbLimitOrder.IsChecked = true;
 
             // ReSet is called from Window_Loaded and from the reset button, both on the UI thread,
-            // so this call runs synchronously.
+            // so this call runs synchronously. The lists are dropped with the grids, so the export
+            // cannot write rows that are no longer shown.
             Dispatcher.Invoke(new Action(delegate() {
+                balanceLists = null;
+                cashFlowLists = null;
+                openPositionLists = null;
+                closePositionLists = null;
+                limitOrderLists = null;
                 gridBalance.ItemsSource = null;
                 gridCashFlow.ItemsSource = null;
                 gridCloseOrder.ItemsSource = null;
@@ -957,7 +974,7 @@ namespace Torravo.Client.Trader.Views.Home {
         private void saveExcel(string xlsxPath) {
             FileInfo newFile = new FileInfo(xlsxPath);
             // If the delete fails, the message is shown and the export goes on. SaveAs below will
-            // then most likely fail too, and btnSave_Click swallows that exception.
+            // then most likely fail too, and btnSave_Click shows that error.
             if (newFile.Exists) {
                 try {
                     newFile.Delete();
@@ -968,7 +985,8 @@ namespace Torravo.Client.Trader.Views.Home {
                 }
                 newFile = new FileInfo(xlsxPath);
             }
-            ExcelPackage package = new ExcelPackage();
+            // The package is disposed when the export ends, also when it throws.
+            using (ExcelPackage package = new ExcelPackage()) {
 
             ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("客户报表");
             // This sets a solid white fill on every column from A to XFD, the last column in the
@@ -1134,6 +1152,7 @@ namespace Torravo.Client.Trader.Views.Home {
 
             //save our new workbook and we are done!
             package.SaveAs(newFile);
+            }
             MessageBox.Show("保存Excel数据成功！" , "提示");
         }
 
