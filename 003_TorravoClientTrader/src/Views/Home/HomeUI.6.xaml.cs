@@ -376,13 +376,11 @@ namespace Torravo.Client.Trader.Views.Home
                 {
                     PopupUIHelper.Instance().AddMessage(msg);
 
+                    WarnDataBind();
                 });
             }
             else
             {
-
-                PopupUIHelper.Instance().AddMessage(msg);
-
                 MethodInvoker CrossControl = delegate()
     {
         PopupUIHelper.Instance().AddMessage(msg);
@@ -531,6 +529,11 @@ namespace Torravo.Client.Trader.Views.Home
             // A major tick every 2 units on the X axis.
             chartArea1.AxisX.MajorTickMark.Interval = 2;
             chart1.ChartAreas.Add(chartArea1);
+            // Series 0 is the last price, 1 to 5 buy one to five, 6 to 10 sell one to five.
+            for (int i = 0; i <= 10; i++)
+            {
+                chart1.Series.Add("Series" + i).ChartArea = chartArea1.Name;
+            }
             chart1.Titles.Clear();
             chart1.Titles.Add(subPriceResultObject.CommodityName);
             chart1.Titles[0].ForeColor = System.Drawing.Color.DimGray;
@@ -641,6 +644,7 @@ namespace Torravo.Client.Trader.Views.Home
 
             };
             #endregion
+            chart1.Tag = System.Windows.Forms.DialogResult.Yes;
             // ShowDialog blocks the caller until the chart window is closed. The timer keeps
             // ticking meanwhile because the modal loop still pumps messages.
             chartWindow.ShowDialog();
@@ -671,7 +675,7 @@ namespace Torravo.Client.Trader.Views.Home
                 {
                     this.Dispatcher.BeginInvoke(new MethodInvoker(delegate()
                     {
-                        PopupUIHelper.Instance().AddMessage(Str.OutOfTradingTime);
+                        PopupUIHelper.Instance().AddMessage(TipDetailInfo);
                     }));
                 }
                 else
@@ -770,7 +774,6 @@ namespace Torravo.Client.Trader.Views.Home
                             float displayPrice = Convert.ToSingle(buyorsell ? curSubPriceResult.Buy : curSubPriceResult.Sell);//根据方向动态变化五档价格
                             Dispatcher.Invoke(DispatcherPriority.Normal, (MethodInvoker)delegate()
                             {
-                                jc_numAdjust.Number = restrictPrice;
                                 jc_tradePrice.Content = pricePrefix + restrictPrice;//当前价格更改
                                 // DecimalNum is set before Number on each input, so the new price
                                 // is formatted with the instrument's precision.
@@ -796,7 +799,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 catch (Exception ex)
                 {
-
+                    logger.Error("行情推送更新交易面板", ex);
                 }
             }
         }
@@ -1161,9 +1164,8 @@ namespace Torravo.Client.Trader.Views.Home
                     {
                         // The end date is extended by one day so orders on the chosen end day are
                         // included. For example, an end date of the 10th keeps QuoteTime values up
-                        // to midnight starting the 11th. If only one of the two dates is set, the
-                        // cast throws and the empty catch leaves the grid unchanged.
-                        return (DateTime.Compare((DateTime)this.start_date.SelectedDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), ((DateTime)this.end_date.SelectedDate).AddDays(1)) <= 0);
+                        // to midnight starting the 11th. A date not set reads as CurrentDate.
+                        return (DateTime.Compare(this.StartDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), this.EndDate.AddDays(1)) <= 0);
                     }
                 }).ToList();
 
@@ -1196,7 +1198,7 @@ namespace Torravo.Client.Trader.Views.Home
                     else
                     {
                         // Same date window as the combined filter, without the status condition.
-                        return (DateTime.Compare((DateTime)this.start_date.SelectedDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), ((DateTime)this.end_date.SelectedDate).AddDays(1)) <= 0);
+                        return (DateTime.Compare(this.StartDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), this.EndDate.AddDays(1)) <= 0);
                     }
                 }).ToList();
                 dg_EntrustTrading.ItemsSource = lod;
