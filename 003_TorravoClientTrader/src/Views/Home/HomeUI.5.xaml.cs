@@ -365,7 +365,8 @@ namespace Torravo.Client.Trader.Views.Home
             dt.Rows.Clear();
             SubPriceResultObject price = PriceList.Instance().GetPrice(baseProduct);
             double lowY =price.Low;
-            // The last point in the curve is assumed to exist, so an empty price list throws here.
+            // The last point in the curve exists: FillTechnicalMidData calls this only for a
+            // product with a quote, and every quote stored adds a point.
             float lowAvgY = priceUnitList[priceUnitList.Count - 1].Sell;
             // The Y axis floor is the lower of the day low and the latest sell price, so the
             // newest point is never drawn below the chart.

@@ -912,10 +912,10 @@ namespace Torravo.Client.Trader.Views.Home
                 // blank hand number therefore fails the "<= 0" check.
                 string ReCount = jc_numReBuy.Text == "" ? "1" : jc_numReBuy.Text;
                 string sHandNumber = jc_numAdjust.Text == "" ? "0" : jc_numAdjust.Text;
-                // Zero or negative lot sizes are rejected before any thread is started.
-                // Non-numeric text makes Convert.ToInt32 throw, and that exception is not caught
-                // here.
-                if (sHandNumber == "" || Convert.ToInt32(sHandNumber.Substring(0).Equals(".") ? sHandNumber.TrimStart('.') : sHandNumber) <= 0)//判断手数为空的情况
+                // Zero or negative lot sizes, and text that is no whole number such as "1.5", are
+                // rejected before any thread is started.
+                int nHandNumber;
+                if (sHandNumber == "" || !int.TryParse(sHandNumber.Substring(0).Equals(".") ? sHandNumber.TrimStart('.') : sHandNumber, out nHandNumber) || nHandNumber <= 0)//判断手数为空的情况
                 {
                     PopupUIHelper.Instance().AddMessage(Str.JC_HandNumberIsInvalid);
                     return;
