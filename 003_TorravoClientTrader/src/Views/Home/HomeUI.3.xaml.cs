@@ -83,10 +83,7 @@ namespace Torravo.Client.Trader.Views.Home
                 // FrequencyTimes, so a rule can raise at most that many alerts.
                 dictAlertResult.Add(selectAlert.RuleId, lstModel[ruleId].FrequencyTimes);
             }
-            if (ruleId >= 0)
-            {
-                lstModel[ruleId].LastTime = selectAlert.UpdateTime;
-            }
+            lstModel[ruleId].LastTime = selectAlert.UpdateTime;
             // Once the count for a rule reaches zero, later alerts for it are dropped without
             // comment: no history row, no grid refresh and no popup, sound or message. Other
             // alerts still decrement the count.

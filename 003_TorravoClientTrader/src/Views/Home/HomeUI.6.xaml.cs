@@ -920,7 +920,7 @@ namespace Torravo.Client.Trader.Views.Home
                     PopupUIHelper.Instance().AddMessage(Str.JC_HandNumberIsInvalid);
                     return;
                 }
-                UInt32 handNumber = Convert.ToUInt32(sHandNumber.Substring(0).Equals(".") ? sHandNumber.TrimStart('.') : sHandNumber);
+                UInt32 handNumber = (UInt32)nHandNumber;
                 // The trace direction sent is the opposite of the selected one: "1" becomes "2"
                 // and anything else becomes "1".
                 string traceDirection = "1".Equals(pc_traceDirection.SelectedValue) ? "2" : "1";//追价方向显示，如果买入2：卖出；如果卖出1：买入；
