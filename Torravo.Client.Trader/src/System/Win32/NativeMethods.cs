@@ -17,10 +17,8 @@ namespace System.Win32
         [DllImport("user32.dll")]
         public static extern bool GetMonitorInfo(HandleRef hmonitor, [In, Out] MONITORINFO info);
 
-        // Fields
         public const int WM_GETMINMAXINFO = 0x24;
 
-        // Nested Types
         [StructLayout(LayoutKind.Sequential)]
         public class MONITORINFO
         {
@@ -28,7 +26,7 @@ namespace System.Win32
             /// GetMonitorInfo reads cbSize to know which structure it was given, so it must hold
             /// this class's marshalled size.
             /// </summary>
-            public int cbSize = ((int) Marshal.SizeOf(typeof(NativeMethods.MONITORINFO)));
+            public int cbSize = Marshal.SizeOf(typeof(MONITORINFO));
             public RECT monitor;
             public RECT rcWork;
             public int flags;
@@ -56,11 +54,11 @@ namespace System.Win32
         /// </summary>
         public struct MINMAXINFO
         {
-            public NativeMethods.POINT ptReserved;
-            public NativeMethods.POINT ptMaxSize;
-            public NativeMethods.POINT ptMaxPosition;
-            public NativeMethods.POINT ptMinTrackSize;
-            public NativeMethods.POINT ptMaxTrackSize;
+            public POINT ptReserved;
+            public POINT ptMaxSize;
+            public POINT ptMaxPosition;
+            public POINT ptMinTrackSize;
+            public POINT ptMaxTrackSize;
         }
 
         public struct RECT
