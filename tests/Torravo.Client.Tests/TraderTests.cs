@@ -70,7 +70,7 @@ namespace Torravo.Client.Tests
             Assert.Equal("15.00", Common.FormatToData(12.5 + 2.5));
             Assert.Equal("-3.20", Common.FormatToData(0 - 3.2f));
             Assert.Equal("3521", Common.FormatToPrice(3521.4f, 0));
-            Assert.Equal(3520f, Convert.ToSingle(Common.AddParentheses(3521f - 1f)));
+            Assert.Equal(3520f, Convert.ToSingle(Common.DropFloatNoise(3521f - 1f)));
         }
 
         [Fact]

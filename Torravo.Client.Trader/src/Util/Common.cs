@@ -55,7 +55,7 @@ namespace Torravo.Client.Trader.Util
         /// <summary>
         /// Drops the float noise of a price computed by subtraction: 3521 - 1 gives "3520".
         /// </summary>
-        public static string AddParentheses(float value)
+        public static string DropFloatNoise(float value)
         {
             return value.ToString();
         }

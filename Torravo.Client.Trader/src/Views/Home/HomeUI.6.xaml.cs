@@ -765,9 +765,9 @@ namespace Torravo.Client.Trader.Views.Home
 
                             // The default limit price is one minimum tick below the best buy
                             // price. For example, with Buy = 3521 and MinMovePrice = 1 it is 3520.
-                            float restrictPrice = Convert.ToSingle(Common.AddParentheses(curSubPriceResult.Buy - _product.MinMovePrice));//限价当前价格
-                            float stopGainPrice = Convert.ToSingle(Common.AddParentheses(curSubPriceResult.Sell));//止盈当前价格
-                            float stopLossPrice = Convert.ToSingle(Common.AddParentheses(curSubPriceResult.Buy));//止损当前价格
+                            float restrictPrice = Convert.ToSingle(Common.DropFloatNoise(curSubPriceResult.Buy - _product.MinMovePrice));//限价当前价格
+                            float stopGainPrice = Convert.ToSingle(Common.DropFloatNoise(curSubPriceResult.Sell));//止盈当前价格
+                            float stopLossPrice = Convert.ToSingle(Common.DropFloatNoise(curSubPriceResult.Buy));//止损当前价格
                             float upDownPrice = Convert.ToSingle("1".Equals(pc_traceDirection.SelectedValue) ? Math.Round(curSubPriceResult.Buy, curSubPriceResult.DecimalNum) : Math.Round(curSubPriceResult.Sell, curSubPriceResult.DecimalNum));
                             // Values are converted to float before the UI delegate runs, so the
                             // delegate only assigns precomputed numbers.
