@@ -102,7 +102,7 @@ namespace Torravo.Client.Tests
         {
             Quote q = servers.Board.Find("AG");
             PriceList.Instance().AddPrice(new SubPriceResultObject { StockSymbol = "AG", NameCN = "白银", Buy = q.Buy, Sell = q.Sell });
-            Placed(() => Assert.Equal(Str.PlaceOrderSucc, HomeCommand.Instance().GetShortcutKey("白银", "1", "1", 1, "1", "2")),
+            Placed(() => Assert.Equal(Str.PlaceOrderSucc, HomeCommand.Instance().PlaceShortcutOrder("白银", "1", "1", 1, "1", "2")),
                 o => o.StockSymbol == "AG" && o.DealType == EDealType.MarketOrder && o.Status == EOrderStatus.Completed);
         }
 

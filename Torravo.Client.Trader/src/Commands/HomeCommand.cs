@@ -31,7 +31,7 @@ namespace Torravo.Client.Trader.Commands
         /// "2" sell / close). The product is given by its symbol or by the name the product list
         /// shows. Returns Str.PlaceOrderSucc once they are sent, else the reason.
         /// </summary>
-        public string GetShortcutKey(string stockSymbol, string buyOrSell, string openOrClose, uint handNumber, string reCount, string traceDirection)
+        public string PlaceShortcutOrder(string stockSymbol, string buyOrSell, string openOrClose, uint handNumber, string reCount, string traceDirection)
         {
             SubPriceResultObject price = PriceList.Instance().GetPrice(stockSymbol) ?? PriceList.Instance().GetSymbolList()
                 .Select(symbol => PriceList.Instance().GetPrice(symbol)).FirstOrDefault(p => p.NameCN == stockSymbol);

@@ -934,7 +934,7 @@ namespace Torravo.Client.Trader.Views.Home
                 // the round trip. Its result message is shown from that thread.
                 Thread thread = new Thread(new ThreadStart(() =>
                 {
-                    string result = HomeCommand.Instance().GetShortcutKey(StockSymbol, BuyOrSell, OpenOrClose, handNumber, ReCount, traceDirection);
+                    string result = HomeCommand.Instance().PlaceShortcutOrder(StockSymbol, BuyOrSell, OpenOrClose, handNumber, ReCount, traceDirection);
                     if (result != null)
                     {
                         // Success is detected by comparing the returned text with
