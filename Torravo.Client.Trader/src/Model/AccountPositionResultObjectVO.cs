@@ -61,14 +61,14 @@ namespace Torravo.Client.Trader.Model
             int accountId = 0;
             AccountPositionResultObjectVO obj = null;
             SubPriceResultObject spModel = null;
-            float presentPrice;
+            float floatingProfit;
 
             if (lstModel == null || lstModel.Count <= 0)
             {
                 return null;
             }
 
-            presentPrice = 0;
+            floatingProfit = 0;
             for (int i = 0; i < lstModel.Count; i++)
             {
                 if (lstModel[i].ShortPosition > 0)
@@ -94,9 +94,9 @@ namespace Torravo.Client.Trader.Model
                     // AvgPrice is parsed back from its two-decimal string, so the profit uses the
                     // rounded average, e.g. 12.345 becomes 12.35 or 12.34 depending on
                     // FormatToPrice.
-                    presentPrice = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(presentPrice);
+                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
 
                     obj.Name = spModel == null ? null : spModel.NameCN;
                     lResult.Add(obj);
@@ -119,9 +119,9 @@ namespace Torravo.Client.Trader.Model
                     spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
                     obj.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
                     obj.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
-                    presentPrice = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(presentPrice);
+                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
 
                     obj.Name = spModel == null ? null : spModel.NameCN;
                     lResult.Add(obj);
