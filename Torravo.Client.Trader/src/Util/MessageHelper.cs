@@ -14,18 +14,18 @@ namespace Torravo.Client.Trader.Util
 
         private List<Msg> list;
 
-        DispatcherTimer MDt = null;
-        Msg m;
+        DispatcherTimer timer = null;
+        Msg next;
         Msg msg;
         //比较数量
-        List<WindowType> WindowCount = new List<WindowType>();
-        List<WindowType> MessageCount = null;
+        List<WindowType> windowTypes = new List<WindowType>();
+        List<WindowType> sharedWindowTypes = null;
 
         int indexNumber = 0;
 
         int count = 0;
 
-        bool tbool = true;
+        bool timerStopped = true;
 
         public MessageHelper()
         {
@@ -45,60 +45,60 @@ namespace Torravo.Client.Trader.Util
         }
 
         /// <summary>
-        /// Each message gets a matching WindowType at the same index, so list and WindowCount must
+        /// Each message gets a matching WindowType at the same index, so list and windowTypes must
         /// stay the same length. This shared list is also published through AppInfo, so outside
         /// code can mark entries as shown or ended.
         /// </summary>
-        public void AddMessage(string tmsg, string bmsg)
+        public void AddMessage(string title, string body)
         {
             msg = new Msg();
-            msg.TMsg = tmsg;
-            msg.BMsg = bmsg;
+            msg.TMsg = title;
+            msg.BMsg = body;
             list.Add(msg);
-            WindowCount.Add(new WindowType()
+            windowTypes.Add(new WindowType()
             {
                 Index = indexNumber,
                 IShow = false,
                 IShowEnd = false
             });
             indexNumber++;
-            AppInfo.Instance().WindowTypes = WindowCount;
-            // A single 600 ms timer is created once and reused. tbool records whether it is
+            AppInfo.Instance().WindowTypes = windowTypes;
+            // A single 600 ms timer is created once and reused. timerStopped records whether it is
             // stopped, so adding messages while it runs does not restart it.
-            if (MDt == null)
+            if (timer == null)
             {
-                MDt = new DispatcherTimer();
-                MDt.Interval = TimeSpan.FromMilliseconds(600);
-                MDt.Tick += new EventHandler(MDt_Tick);
+                timer = new DispatcherTimer();
+                timer.Interval = TimeSpan.FromMilliseconds(600);
+                timer.Tick += new EventHandler(Timer_Tick);
             }
-            if (tbool)
+            if (timerStopped)
             {
-                MDt.Start();
-                tbool = false;
+                timer.Start();
+                timerStopped = false;
             }
 
         }
 
-        void MDt_Tick(object sender, EventArgs e)
+        void Timer_Tick(object sender, EventArgs e)
         {
-            MessageCount = AppInfo.Instance().WindowTypes;
+            sharedWindowTypes = AppInfo.Instance().WindowTypes;
             // Once every queued entry has been handled, the timer stops. A later AddMessage starts
             // it again, and the index continues from count.
-            if (count >= MessageCount.Count)
+            if (count >= sharedWindowTypes.Count)
             {
-                MDt.Stop();
-                tbool = true;
+                timer.Stop();
+                timerStopped = true;
             }
             else
             {
                 // The helper moves on from an entry only after it is both shown and marked ended.
                 // Since only IShow is set here, IShowEnd has to be set somewhere else for the
                 // queue to move forward.
-                if (MessageCount[count].IShow)
+                if (sharedWindowTypes[count].IShow)
                 {
-                    if (MessageCount[count].IShowEnd)
+                    if (sharedWindowTypes[count].IShowEnd)
                     {
-                        MessageCount[count].IShowEnd = true;
+                        sharedWindowTypes[count].IShowEnd = true;
                         count++;
                     }
                 }
@@ -106,11 +106,11 @@ namespace Torravo.Client.Trader.Util
                 {
                     // The list position is used as the z-index, so later pop-ups have higher
                     // values.
-                    m = list[count];
-                    m.ZIndex = count;
-                    if (m != null)
-                        Views.Home.MessageUI.Instance(m).PopPrompts();
-                    MessageCount[count].IShow = true;
+                    next = list[count];
+                    next.ZIndex = count;
+                    if (next != null)
+                        Views.Home.MessageUI.Instance(next).PopPrompts();
+                    sharedWindowTypes[count].IShow = true;
                 }
                
             }
@@ -155,11 +155,11 @@ namespace Torravo.Client.Trader.Util
             get { return iShow; }
             set { iShow = value; }
         }
-        bool iHideEnd;
+        bool iShowEnd;
         public bool IShowEnd
         {
-            get { return iHideEnd; }
-            set { iHideEnd = value; }
+            get { return iShowEnd; }
+            set { iShowEnd = value; }
         }
     }
 }
