@@ -59,7 +59,7 @@ namespace Torravo.Client.Trader.Model
         public List<AccountPositionResultObjectVO> DataProcess(List<AccountPositionResultObject> lstModel)
         {
             int accountId = 0;
-            AccountPositionResultObjectVO obj = null;
+            AccountPositionResultObjectVO row = null;
             SubPriceResultObject spModel = null;
             float floatingProfit;
 
@@ -75,56 +75,56 @@ namespace Torravo.Client.Trader.Model
                 {
                     //持仓总量
                     accountId++;
-                    obj = new AccountPositionResultObjectVO();
-                    obj.AccountId = accountId;
-                    obj.Product = lstModel[i].Symbol;
-                    obj.Direction = "卖出";
-                    obj.Unique = obj.Product + obj.Direction;
-                    obj.TotalHoldings = lstModel[i].ShortPosition;
-                    obj.PositionNumber = lstModel[i].TodayOpenShortQty;
+                    row = new AccountPositionResultObjectVO();
+                    row.AccountId = accountId;
+                    row.Product = lstModel[i].Symbol;
+                    row.Direction = "卖出";
+                    row.Unique = row.Product + row.Direction;
+                    row.TotalHoldings = lstModel[i].ShortPosition;
+                    row.PositionNumber = lstModel[i].TodayOpenShortQty;
 
                     // Example: BOD short 10, current short 6, opened today 3 gives 10 - 6 + 3 = 7.
-                    obj.NumberPositions = lstModel[i].BODShortPosition - lstModel[i].ShortPosition + lstModel[i].TodayOpenShortQty;
-                    obj.CanLiquidated = lstModel[i].ShortPosition;
+                    row.NumberPositions = lstModel[i].BODShortPosition - lstModel[i].ShortPosition + lstModel[i].TodayOpenShortQty;
+                    row.CanLiquidated = lstModel[i].ShortPosition;
                     spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
                     // Shorts are shown at the Buy quote and longs at the Sell quote, the side each
                     // would close against; without a quote the price shows as "0".
-                    obj.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Buy, spModel.DecimalNum);
-                    obj.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].ShortAvgPrice, 2);
+                    row.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Buy, spModel.DecimalNum);
+                    row.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].ShortAvgPrice, 2);
                     // AvgPrice is parsed back from its two-decimal string, so the profit uses the
                     // rounded average, e.g. 12.345 becomes 12.35 or 12.34 depending on
                     // FormatToPrice.
-                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, row.TotalHoldings, float.Parse(row.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
+                    row.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
 
-                    obj.Name = spModel == null ? null : spModel.NameCN;
-                    lResult.Add(obj);
+                    row.Name = spModel == null ? null : spModel.NameCN;
+                    lResult.Add(row);
                 }
 
                 if (lstModel[i].LongPosition > 0)
                 {
                     //持仓总量
                     accountId++;
-                    obj = new AccountPositionResultObjectVO();
-                    obj.AccountId = accountId;
-                    obj.Product = lstModel[i].Symbol;
-                    obj.Direction = "买入";
-                    obj.Unique = obj.Product + obj.Direction;
-                    obj.TotalHoldings = lstModel[i].LongPosition;
-                    obj.PositionNumber = lstModel[i].TodayOpenLongQty;
+                    row = new AccountPositionResultObjectVO();
+                    row.AccountId = accountId;
+                    row.Product = lstModel[i].Symbol;
+                    row.Direction = "买入";
+                    row.Unique = row.Product + row.Direction;
+                    row.TotalHoldings = lstModel[i].LongPosition;
+                    row.PositionNumber = lstModel[i].TodayOpenLongQty;
 
-                    obj.NumberPositions = lstModel[i].BODLongPosition - lstModel[i].LongPosition + lstModel[i].TodayOpenLongQty;
-                    obj.CanLiquidated = lstModel[i].LongPosition;
+                    row.NumberPositions = lstModel[i].BODLongPosition - lstModel[i].LongPosition + lstModel[i].TodayOpenLongQty;
+                    row.CanLiquidated = lstModel[i].LongPosition;
                     spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
-                    obj.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
-                    obj.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
-                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, obj.TotalHoldings, float.Parse(obj.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
+                    row.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
+                    row.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
+                    floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, row.TotalHoldings, float.Parse(row.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    obj.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
+                    row.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
 
-                    obj.Name = spModel == null ? null : spModel.NameCN;
-                    lResult.Add(obj);
+                    row.Name = spModel == null ? null : spModel.NameCN;
+                    lResult.Add(row);
                 }
             }
 
