@@ -89,14 +89,14 @@ namespace Torravo.Client.Trader.Model
                     spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
                     // Shorts are shown at the Buy quote and longs at the Sell quote, the side each
                     // would close against; without a quote the price shows as "0".
-                    row.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Buy, spModel.DecimalNum);
-                    row.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].ShortAvgPrice, 2);
+                    row.PresentPrice = spModel == null ? "0" : Util.Common.FormatToPrice(spModel.Buy, spModel.DecimalNum);
+                    row.AvgPrice = Util.Common.FormatToPrice(lstModel[i].ShortAvgPrice, 2);
                     // AvgPrice is parsed back from its two-decimal string, so the profit uses the
                     // rounded average, e.g. 12.345 becomes 12.35 or 12.34 depending on
                     // FormatToPrice.
                     floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Sell, row.TotalHoldings, float.Parse(row.AvgPrice.ToString()), (spModel==null?0:spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    row.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
+                    row.FloatingProfit = Util.Common.FormatToData(floatingProfit);
 
                     row.Name = spModel == null ? null : spModel.NameCN;
                     lResult.Add(row);
@@ -117,11 +117,11 @@ namespace Torravo.Client.Trader.Model
                     row.NumberPositions = lstModel[i].BODLongPosition - lstModel[i].LongPosition + lstModel[i].TodayOpenLongQty;
                     row.CanLiquidated = lstModel[i].LongPosition;
                     spModel = PriceList.Instance().GetPrice(lstModel[i].Symbol);
-                    row.PresentPrice = spModel == null ? "0" : Torravo.Client.Trader.Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
-                    row.AvgPrice = Torravo.Client.Trader.Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
+                    row.PresentPrice = spModel == null ? "0" : Util.Common.FormatToPrice(spModel.Sell, spModel == null ? 0 : spModel.DecimalNum);
+                    row.AvgPrice = Util.Common.FormatToPrice(lstModel[i].LongAvgPrice, 2);
                     floatingProfit = PriceHelper.CalcFloatPL(lstModel[i].Symbol, EBuySell.Buy, row.TotalHoldings, float.Parse(row.AvgPrice.ToString()), (spModel == null ? 0 : spModel.Buy), (spModel == null ? 0 : spModel.Sell));
 
-                    row.FloatingProfit = Torravo.Client.Trader.Util.Common.FormatToData(floatingProfit);
+                    row.FloatingProfit = Util.Common.FormatToData(floatingProfit);
 
                     row.Name = spModel == null ? null : spModel.NameCN;
                     lResult.Add(row);
