@@ -324,82 +324,82 @@ namespace Torravo.Client.Trader.Model
         public List<OrderBooksResultObjectVO> DataProcess(List<OrderBookObject> lstModel)
         {
             List<OrderBooksResultObjectVO> lstResult = null;
-            OrderBooksResultObjectVO temp = null;
+            OrderBooksResultObjectVO row = null;
             Torravo.Client.Common.Model.SubPriceResultObject oPrice = null;
             if (lstModel != null)
             {
                 lstResult = new List<OrderBooksResultObjectVO>();
                 for (int i = 0; i < lstModel.Count; i++)
                 {
-                    temp = new OrderBooksResultObjectVO();
-                    temp.DelegateNumber = lstModel[i].OrderId;
-                    temp.Product = lstModel[i].StockSymbol;
+                    row = new OrderBooksResultObjectVO();
+                    row.DelegateNumber = lstModel[i].OrderId;
+                    row.Product = lstModel[i].StockSymbol;
                     // The price lookup can return null for a symbol it does not know. In that case
                     // the name stays null and every price below is formatted with 2 decimals.
                     // Otherwise the quote's DecimalNum is used for all four prices.
                     oPrice = PriceList.Instance().GetPrice(lstModel[i].StockSymbol);
-                    temp.Name = (oPrice == null ? null : oPrice.NameCN);
-                    temp.ClinchDeal = lstModel[i].TranscationNumber;
+                    row.Name = (oPrice == null ? null : oPrice.NameCN);
+                    row.ClinchDeal = lstModel[i].TranscationNumber;
 
                     // Any value other than Sell, including an unset value, is shown as a buy. A
                     // sell is labelled as cash in and a buy as cash out.
                     if (lstModel[i].BuySell == EBuySell.Sell)
                     {
-                        temp.Direction = "卖出";
-                        temp.CashInOutOpt = "入金";
+                        row.Direction = "卖出";
+                        row.CashInOutOpt = "入金";
                     }
                     else
                     {
-                        temp.Direction = "买入";
-                        temp.CashInOutOpt = "出金";
+                        row.Direction = "买入";
+                        row.CashInOutOpt = "出金";
                     }
 
                     // Any value other than Open is shown as a close.
                     if (lstModel[i].OpenClose == EOpenClose.Open)
                     {
-                        temp.OpenClose = "建仓";
+                        row.OpenClose = "建仓";
                     }
                     else
                     {
-                        temp.OpenClose = "平仓";
+                        row.OpenClose = "平仓";
                     }
 
                     // Statuses not listed here show "未知" instead of throwing an error.
                     if (lstModel[i].Status == EOrderStatus.Cancel)
                     {
-                        temp.Status = "取消";
+                        row.Status = "取消";
                     }
                     else if (lstModel[i].Status == EOrderStatus.Complete)
                     {
-                        temp.Status = "完成";
+                        row.Status = "完成";
                     }
                     else if (lstModel[i].Status == EOrderStatus.Pending)
                     {
-                        temp.Status = "等待";
+                        row.Status = "等待";
                     }
                     else if (lstModel[i].Status == EOrderStatus.Reject)
                     {
-                        temp.Status = "拒绝";
+                        row.Status = "拒绝";
                     }
                     else
                     {
-                        temp.Status = "未知";
+                        row.Status = "未知";
                     }
 
-                    temp.Number = lstModel[i].Qty;
-                    temp.DelegatePrice = Util.Common.FormatToPrice(lstModel[i].DelegatePrice, oPrice == null ? 2 : oPrice.DecimalNum);
+                    row.Number = lstModel[i].Qty;
+                    row.DelegatePrice = Util.Common.FormatToPrice(lstModel[i].DelegatePrice, oPrice == null ? 2 : oPrice.DecimalNum);
                     // CheckPrice is filled from StopGainPrice, not from any price named for
                     // approval.
-                    temp.CheckPrice = Util.Common.FormatToPrice(lstModel[i].StopGainPrice, oPrice == null ? 2 : oPrice.DecimalNum);
-                    temp.StopLossPrice = Util.Common.FormatToPrice(lstModel[i].StopLossPrice, oPrice == null ? 2 : oPrice.DecimalNum);
-                    temp.Price = Util.Common.FormatToPrice(lstModel[i].Price, oPrice == null ? 2 : oPrice.DecimalNum);
-                    temp.TranType = GetTransType(lstModel[i].OpenClose, lstModel[i].DealType);
-                    temp.CancelIds = lstModel[i].CancelIds;
-                    temp.ClinchTime = lstModel[i].OrderTime;
-                    temp.GlobalId = lstModel[i].OrderNumber;
-                    temp.Remark = lstModel[i].Memo;
+                    row.CheckPrice = Util.Common.FormatToPrice(lstModel[i].StopGainPrice, oPrice == null ? 2 : oPrice.DecimalNum);
+                    row.StopLossPrice = Util.Common.FormatToPrice(lstModel[i].StopLossPrice, oPrice == null ? 2 : oPrice.DecimalNum);
+                    row.Price = Util.Common.FormatToPrice(lstModel[i].Price, oPrice == null ? 2 : oPrice.DecimalNum);
+                    row.TranType = GetTransType(lstModel[i].OpenClose, lstModel[i].DealType);
+                    row.CancelIds = lstModel[i].CancelIds;
+                    row.ClinchTime = lstModel[i].OrderTime;
+                    row.GlobalId = lstModel[i].OrderNumber;
+                    row.Remark = lstModel[i].Memo;
                     // The cash amount always uses 2 decimals, whatever the product's precision.
-                    temp.CashAmount = Util.Common.FormatToData(lstModel[i].CashAmount, 2);
+                    row.CashAmount = Util.Common.FormatToData(lstModel[i].CashAmount, 2);
 
                     // Price change is hidden in two cases: for CloseLossPositionOrder, and for an
                     // opening order whose deal type is StopWin. GetTransType labels that second
@@ -409,17 +409,17 @@ namespace Torravo.Client.Trader.Model
                         (lstModel[i].OpenClose != EOpenClose.Open || lstModel[i].DealType != EDealType.StopWin)
                         )
                     {
-                        temp.CanUpdateOrder = Visibility.Visible;
+                        row.CanUpdateOrder = Visibility.Visible;
                     }
                     else
                     {
-                        temp.CanUpdateOrder = Visibility.Collapsed;
+                        row.CanUpdateOrder = Visibility.Collapsed;
                     }
 
                     // The source record is kept so later actions can use the fields this row
                     // formats away.
-                    temp.RawOrder = lstModel[i];
-                    lstResult.Add(temp);
+                    row.RawOrder = lstModel[i];
+                    lstResult.Add(row);
                 }
             }
             return lstResult;
