@@ -325,7 +325,7 @@ namespace Torravo.Client.Trader.Model
         {
             List<OrderBooksResultObjectVO> lstResult = null;
             OrderBooksResultObjectVO row = null;
-            Torravo.Client.Common.Model.SubPriceResultObject oPrice = null;
+            SubPriceResultObject oPrice = null;
             if (lstModel != null)
             {
                 lstResult = new List<OrderBooksResultObjectVO>();
