@@ -340,20 +340,19 @@ namespace Torravo.Client.Trader.Model
                     o.FrequencyTimes = this.AlertAccountList[i].FrequencyTimes;
                     o.Memo = this.AlertAccountList[i].Memo;
 
-                    // Type 1, 2 and 3 pick the label; any other Type leaves it empty. The variable
-                    // name is reused from the price block.
-                    String sBuySell = string.Empty;
+                    // Type 1, 2 and 3 pick the label; any other Type leaves it empty.
+                    String sTypeName = string.Empty;
                     if (this.AlertAccountList[i].Type == 1)
                     {
-                        sBuySell = "风险率";
+                        sTypeName = "风险率";
                     }
                     else if (this.AlertAccountList[i].Type == 2)
                     {
-                        sBuySell = "当前权益";
+                        sTypeName = "当前权益";
                     }
                     else if (this.AlertAccountList[i].Type == 3)
                     {
-                        sBuySell = "盈亏";
+                        sTypeName = "盈亏";
                     }
                     o.Condition1 = this.AlertAccountList[i].Condition1;
                     o.Value1 = this.AlertAccountList[i].Value1;
@@ -369,11 +368,11 @@ namespace Torravo.Client.Trader.Model
                     {
                         if (this.AlertAccountList[i].Type == 1)
                         {
-                            o.AlertConditions = sBuySell + "≥" + this.AlertAccountList[i].Value1 + "%";
+                            o.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1 + "%";
                         }
                         else
                         {
-                            o.AlertConditions = sBuySell + "≥" + this.AlertAccountList[i].Value1;
+                            o.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1;
                         }
                     }
                     if (this.AlertAccountList[i].Condition2 == 1)
@@ -384,11 +383,11 @@ namespace Torravo.Client.Trader.Model
                         }
                         if (this.AlertAccountList[i].Type == 1)
                         {
-                            o.AlertConditions += sBuySell + "≤" + this.AlertAccountList[i].Value2 + "%";
+                            o.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2 + "%";
                         }
                         else
                         {
-                            o.AlertConditions += sBuySell + "≤" + this.AlertAccountList[i].Value2;
+                            o.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2;
                         }
                     }
                     if (this.AlertAccountList[i].AlertPop == 1)
