@@ -248,7 +248,7 @@ namespace Torravo.Client.Trader.Model
             // Price rows always come before account rows, each group in the manager's list order.
             // Both lists empty or null gives an empty list, never null.
             List<AlertResultObjectVO> oData = new List<AlertResultObjectVO>();
-            AlertResultObjectVO o = null;
+            AlertResultObjectVO oRow = null;
             
             if (this.AlertPriceList!= null && this.AlertPriceList.Count > 0)
             {
@@ -257,14 +257,14 @@ namespace Torravo.Client.Trader.Model
                 {
                     // Every new row runs the constructor, which reloads the config into
                     // AlertManage again, so building N rows repeats that load N times.
-                    o = new AlertResultObjectVO();
+                    oRow = new AlertResultObjectVO();
 
-                    o.SeqId = this.AlertPriceList[i].SeqId;
-                    o.AlertType = "行情预警";
-                    o.AlertObject = this.AlertPriceList[i].Symbol;
-                    o.FrequencySecond = this.AlertPriceList[i].FrequencySecond;
-                    o.FrequencyTimes = this.AlertPriceList[i].FrequencyTimes;
-                    o.Memo = this.AlertPriceList[i].Memo;
+                    oRow.SeqId = this.AlertPriceList[i].SeqId;
+                    oRow.AlertType = "行情预警";
+                    oRow.AlertObject = this.AlertPriceList[i].Symbol;
+                    oRow.FrequencySecond = this.AlertPriceList[i].FrequencySecond;
+                    oRow.FrequencyTimes = this.AlertPriceList[i].FrequencyTimes;
+                    oRow.Memo = this.AlertPriceList[i].Memo;
                     // A BuySell value other than 1 or 2 leaves the label empty, so the condition
                     // reads like "≥12.5" with no side named.
                     String sBuySell = string.Empty;
@@ -276,52 +276,52 @@ namespace Torravo.Client.Trader.Model
                     {
                         sBuySell = "卖出价";
                     }
-                    o.BuySell = this.AlertPriceList[i].BuySell;
-                    o.Condition1 = this.AlertPriceList[i].Condition1;
-                    o.Value1 = this.AlertPriceList[i].Value1;
-                    o.Condition2 = this.AlertPriceList[i].Condition2;
-                    o.Value2 = this.AlertPriceList[i].Value2;
+                    oRow.BuySell = this.AlertPriceList[i].BuySell;
+                    oRow.Condition1 = this.AlertPriceList[i].Condition1;
+                    oRow.Value1 = this.AlertPriceList[i].Value1;
+                    oRow.Condition2 = this.AlertPriceList[i].Condition2;
+                    oRow.Value2 = this.AlertPriceList[i].Value2;
                     // Only a flag of exactly 1 enables a bound. With both set, the text joins
                     // them, e.g. "买入价≥12.5、买入价≤10"; with neither, AlertConditions stays null.
                     if (this.AlertPriceList[i].Condition1 == 1)
                     {
-                        o.AlertConditions = sBuySell + "≥" + this.AlertPriceList[i].Value1;
+                        oRow.AlertConditions = sBuySell + "≥" + this.AlertPriceList[i].Value1;
                     }
                     if (this.AlertPriceList[i].Condition2 == 1)
                     {
                         // The separator is added only when an upper-bound clause already exists,
                         // so a lone lower bound has no leading "、".
-                        if (!string.IsNullOrEmpty(o.AlertConditions))
+                        if (!string.IsNullOrEmpty(oRow.AlertConditions))
                         {
-                            o.AlertConditions += "、";
+                            oRow.AlertConditions += "、";
                         }
-                        o.AlertConditions += sBuySell + "≤" + this.AlertPriceList[i].Value2;
+                        oRow.AlertConditions += sBuySell + "≤" + this.AlertPriceList[i].Value2;
                     }
                     // Pop and sound combine into "信息", "声音" or "信息、声音"; with neither flag AlertWay
                     // stays null.
                     if (this.AlertPriceList[i].AlertPop == 1)
                     {
-                        o.AlertWay = "信息";
+                        oRow.AlertWay = "信息";
                     }
                     if (this.AlertPriceList[i].AlertSound == 1)
                     {
-                        if (string.IsNullOrEmpty(o.AlertWay))
+                        if (string.IsNullOrEmpty(oRow.AlertWay))
                         {
-                            o.AlertWay = "声音";
+                            oRow.AlertWay = "声音";
                         }
                         else
                         {
-                            o.AlertWay += "、声音";
+                            oRow.AlertWay += "、声音";
                         }
                     }
                     // Time of day only, e.g. "09:30:00--15:00:00"; dates on StartTime and EndTime
                     // are dropped.
-                    o.EffectiveTime = this.AlertPriceList[i].StartTime.ToString("HH:mm:ss") + "--" + this.AlertPriceList[i].EndTime.ToString("HH:mm:ss");
+                    oRow.EffectiveTime = this.AlertPriceList[i].StartTime.ToString("HH:mm:ss") + "--" + this.AlertPriceList[i].EndTime.ToString("HH:mm:ss");
                     // Every row is marked running and has no last alert time; neither comes from
                     // the config.
-                    o.Status = "运行中";
-                    o.LastTime = null;
-                    oData.Add(o);
+                    oRow.Status = "运行中";
+                    oRow.LastTime = null;
+                    oData.Add(oRow);
                 }
             }
             if (this.AlertAccountList != null && this.AlertAccountList.Count > 0)
@@ -329,16 +329,16 @@ namespace Torravo.Client.Trader.Model
 
                 for (int i = 0; i < this.AlertAccountList.Count; i++)
                 {
-                    o = new AlertResultObjectVO();
+                    oRow = new AlertResultObjectVO();
 
-                    o.SeqId = this.AlertAccountList[i].SeqId;
-                    o.AlertType = "风险预警";
+                    oRow.SeqId = this.AlertAccountList[i].SeqId;
+                    oRow.AlertType = "风险预警";
                     // Risk alerts target the logged-in account, so the user name from the app
                     // config stands in for a symbol.
-                    o.AlertObject = AppInfo.Instance().AppConfig.Username;
-                    o.FrequencySecond = this.AlertAccountList[i].FrequencySecond;
-                    o.FrequencyTimes = this.AlertAccountList[i].FrequencyTimes;
-                    o.Memo = this.AlertAccountList[i].Memo;
+                    oRow.AlertObject = AppInfo.Instance().AppConfig.Username;
+                    oRow.FrequencySecond = this.AlertAccountList[i].FrequencySecond;
+                    oRow.FrequencyTimes = this.AlertAccountList[i].FrequencyTimes;
+                    oRow.Memo = this.AlertAccountList[i].Memo;
 
                     // Type 1, 2 and 3 pick the label; any other Type leaves it empty.
                     String sTypeName = string.Empty;
@@ -354,13 +354,13 @@ namespace Torravo.Client.Trader.Model
                     {
                         sTypeName = "盈亏";
                     }
-                    o.Condition1 = this.AlertAccountList[i].Condition1;
-                    o.Value1 = this.AlertAccountList[i].Value1;
-                    o.Condition2 = this.AlertAccountList[i].Condition2;
-                    o.Value2 = this.AlertAccountList[i].Value2;
+                    oRow.Condition1 = this.AlertAccountList[i].Condition1;
+                    oRow.Value1 = this.AlertAccountList[i].Value1;
+                    oRow.Condition2 = this.AlertAccountList[i].Condition2;
+                    oRow.Value2 = this.AlertAccountList[i].Value2;
                     // Condition keeps the raw account Type so the label and the percent rule can
                     // be rebuilt from the row.
-                    o.Condition = this.AlertAccountList[i].Type;
+                    oRow.Condition = this.AlertAccountList[i].Type;
 
                     // Only Type 1 values get a "%" suffix, e.g. "风险率≥80%"; equity and profit
                     // values print as plain numbers.
@@ -368,47 +368,47 @@ namespace Torravo.Client.Trader.Model
                     {
                         if (this.AlertAccountList[i].Type == 1)
                         {
-                            o.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1 + "%";
+                            oRow.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1 + "%";
                         }
                         else
                         {
-                            o.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1;
+                            oRow.AlertConditions = sTypeName + "≥" + this.AlertAccountList[i].Value1;
                         }
                     }
                     if (this.AlertAccountList[i].Condition2 == 1)
                     {
-                        if (!string.IsNullOrEmpty(o.AlertConditions))
+                        if (!string.IsNullOrEmpty(oRow.AlertConditions))
                         {
-                            o.AlertConditions += "、";
+                            oRow.AlertConditions += "、";
                         }
                         if (this.AlertAccountList[i].Type == 1)
                         {
-                            o.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2 + "%";
+                            oRow.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2 + "%";
                         }
                         else
                         {
-                            o.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2;
+                            oRow.AlertConditions += sTypeName + "≤" + this.AlertAccountList[i].Value2;
                         }
                     }
                     if (this.AlertAccountList[i].AlertPop == 1)
                     {
-                        o.AlertWay = "信息";
+                        oRow.AlertWay = "信息";
                     }
                     if (this.AlertAccountList[i].AlertSound == 1)
                     {
-                        if (string.IsNullOrEmpty(o.AlertWay))
+                        if (string.IsNullOrEmpty(oRow.AlertWay))
                         {
-                            o.AlertWay = "声音";
+                            oRow.AlertWay = "声音";
                         }
                         else
                         {
-                            o.AlertWay += "、声音";
+                            oRow.AlertWay += "、声音";
                         }
                     }
-                    o.EffectiveTime = this.AlertAccountList[i].StartTime.ToString("HH:mm:ss") + "--" + this.AlertAccountList[i].EndTime.ToString("HH:mm:ss");
-                    o.Status = "运行中";
-                    o.LastTime = null;
-                    oData.Add(o);
+                    oRow.EffectiveTime = this.AlertAccountList[i].StartTime.ToString("HH:mm:ss") + "--" + this.AlertAccountList[i].EndTime.ToString("HH:mm:ss");
+                    oRow.Status = "运行中";
+                    oRow.LastTime = null;
+                    oData.Add(oRow);
 
                 }
             }
