@@ -19,14 +19,14 @@ namespace Torravo.Client.Trader.Util
         public string SoftServer
         {
             get { return softServer; }
-            set { this.softServer = value; }
+            set { softServer = value; }
         }
 
         private string softVersion;
         public string SoftVersion
         {
             get { return softVersion; }
-            set { this.softVersion = value; }
+            set { softVersion = value; }
         }
 
         /// <summary>
