@@ -90,11 +90,11 @@ namespace Torravo.Client.Tests
         }
 
         [Fact]
-        public void RemoveStrDropsTrailingZerosOnce()
+        public void TrailingZerosAreDroppedOnce()
         {
-            Assert.Equal("0.1", Common.RemoveStr("0.1000"));
-            Assert.Equal("5", Common.RemoveStr(Common.RemoveStr("5.00")));
-            Assert.Equal("100", Common.RemoveStr("100"));
+            Assert.Equal("0.1", Common.TrimTrailingZeros("0.1000"));
+            Assert.Equal("5", Common.TrimTrailingZeros(Common.TrimTrailingZeros("5.00")));
+            Assert.Equal("100", Common.TrimTrailingZeros("100"));
         }
 
         [Fact]

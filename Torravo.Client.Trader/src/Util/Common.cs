@@ -45,7 +45,7 @@ namespace Torravo.Client.Trader.Util
         /// <summary>
         /// Drops the trailing zeros of a decimal text: "0.1000" gives "0.1", "5.00" gives "5".
         /// </summary>
-        public static string RemoveStr(string value)
+        public static string TrimTrailingZeros(string value)
         {
             if (value == null || value.IndexOf('.') < 0)
                 return value;

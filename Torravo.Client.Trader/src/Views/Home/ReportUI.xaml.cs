@@ -370,7 +370,7 @@ namespace Torravo.Client.Trader.Views.Home {
                         posOrderVO.CurrentPrice = Common.FormatToData(report.CurrentPrice);
                         posOrderVO.FloatPL = Common.FormatToData(report.FloatPL);
                         posOrderVO.Interest = Common.FormatToData(report.Interest);
-                        posOrderVO.MarginRatio = Common.RemoveStr(report.MarginRatio);
+                        posOrderVO.MarginRatio = Common.TrimTrailingZeros(report.MarginRatio);
                         posOrderVO.MarginUsed = Common.FormatToData(report.MarginUsed);
 
                         openPositionLists.Add(posOrderVO);
@@ -908,7 +908,7 @@ namespace Torravo.Client.Trader.Views.Home {
                                       openPositionLists[i].CurrentPrice == null ? null:openPositionLists[i].CurrentPrice.ToString(),
                                       openPositionLists[i].FloatPL == null ? null:openPositionLists[i].FloatPL.ToString(),
                                       openPositionLists[i].Interest == null ? null:openPositionLists[i].Interest.ToString(),
-                                      Common.RemoveStr(openPositionLists[i].MarginRatio),
+                                      Common.TrimTrailingZeros(openPositionLists[i].MarginRatio),
                                       openPositionLists[i].MarginUsed == null ? null:openPositionLists[i].MarginUsed.ToString()};
                     details.Add(detail);
                 }
