@@ -112,7 +112,7 @@ namespace Torravo.Client.Trader.Model
             // seconds; splitting on '.' drops them, e.g. 09:31:05.250 becomes "09:31:05".
             oData.UpdateTime = oAlertResult.UpdateTime.TimeOfDay.ToString().Split('.')[0];
             oData.Value = oAlertResult.Value;
-            String sBuySell = string.Empty;
+            String sLabel = string.Empty;
             if (oAlertResult.Type == AlertResultObject.AlertType.Price)
             {
                 oData.Type = "行情预警";
@@ -120,24 +120,24 @@ namespace Torravo.Client.Trader.Model
                 oData.RuleId = oData.SeqId;
                 if (oAlertResult.PriceConfig.BuySell == 1)
                 {
-                    sBuySell = "买入价";
+                    sLabel = "买入价";
                 }
                 else if (oAlertResult.PriceConfig.BuySell == 2)
                 {
-                    sBuySell = "卖出价";
+                    sLabel = "卖出价";
                 }
 
                 if (oAlertResult.PriceConfig.Condition1 == 1)
                 {
                     // Each clause ends with three spaces instead of a separator, so two clauses
                     // read "买入价≥12.5   买入价≤10   " with trailing spaces left in.
-                    oData.Condition = sBuySell + "≥" + oAlertResult.PriceConfig.Value1 + "   ";
+                    oData.Condition = sLabel + "≥" + oAlertResult.PriceConfig.Value1 + "   ";
                 }
                 if (oAlertResult.PriceConfig.Condition2 == 1)
                 {
                     // If only the lower bound is set, Condition is null before this, and
                     // concatenating null yields just the second clause.
-                    oData.Condition =  oData.Condition + sBuySell + "≤" + oAlertResult.PriceConfig.Value2 + "   ";
+                    oData.Condition =  oData.Condition + sLabel + "≤" + oAlertResult.PriceConfig.Value2 + "   ";
                 }
                 // Prompt codes: 0 none, 1 message, 2 sound, 3 both. Sound after a message raises 1
                 // to 3, and sound alone gives 2.
@@ -164,26 +164,26 @@ namespace Torravo.Client.Trader.Model
                 oData.RuleId = oData.SeqId;
                 if (oAlertResult.AccountConfig.Type == 1)
                 {
-                    sBuySell = "风险率";
+                    sLabel = "风险率";
                 }
                 else if (oAlertResult.AccountConfig.Type == 2)
                 {
-                    sBuySell = "当前权益";
+                    sLabel = "当前权益";
                 }
                 else if (oAlertResult.AccountConfig.Type == 3)
                 {
-                    sBuySell = "盈亏";
+                    sLabel = "盈亏";
                 }
                 if (oAlertResult.AccountConfig.Condition1 == 1)
                 {
                     if (oAlertResult.AccountConfig.Type == 1)
                     {
                         // As in the config rows, only risk rate (Type 1) gets the "%" suffix.
-                        oData.Condition = sBuySell + "≥" + oAlertResult.AccountConfig.Value1 + "%   ";
+                        oData.Condition = sLabel + "≥" + oAlertResult.AccountConfig.Value1 + "%   ";
                     }
                     else
                     {
-                        oData.Condition = sBuySell + "≥" + oAlertResult.AccountConfig.Value1 + "   ";
+                        oData.Condition = sLabel + "≥" + oAlertResult.AccountConfig.Value1 + "   ";
                     }
                 }
                 if (oAlertResult.AccountConfig.Condition2 == 1)
@@ -191,11 +191,11 @@ namespace Torravo.Client.Trader.Model
 
                     if (oAlertResult.AccountConfig.Type == 1)
                     {
-                        oData.Condition = oData.Condition + sBuySell + "≤" + oAlertResult.AccountConfig.Value2 + "%   ";
+                        oData.Condition = oData.Condition + sLabel + "≤" + oAlertResult.AccountConfig.Value2 + "%   ";
                     }
                     else
                     {
-                        oData.Condition = oData.Condition + sBuySell + "≤" + oAlertResult.AccountConfig.Value2 + "   ";
+                        oData.Condition = oData.Condition + sLabel + "≤" + oAlertResult.AccountConfig.Value2 + "   ";
                     }
                 }
                 if (oAlertResult.AccountConfig.AlertPop == 1)
