@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Torravo.Client.Common.Base;
-using System.Runtime.CompilerServices;
 
 namespace Torravo.Client.Common.Model
 {
@@ -59,157 +58,118 @@ namespace Torravo.Client.Common.Model
         #region Public Functions
         public string StockSymbol
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _StockSymbol; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _StockSymbol = value; }
         }
 
         public float LimitedPrice
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _LimitedPrice; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _LimitedPrice = value; }
         }
 
         public Int32 Qty
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Quantity; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _Quantity = value; }
         }
 
         public string AccountId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AccountId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _AccountId = value; }
         }
 
         public string AccountPassword
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AccountPassword; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _AccountPassword = value; }
         }
 
         public EBuySell BuySell
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _BuySell; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _BuySell = value; }
         }
 
         public Int32 SubmitType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _SubmitType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _SubmitType = value; }
         }
 
         public float Price
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Price; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _Price = value; }
         }
 
         public float AvgPrice
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _AvgPrice; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _AvgPrice = value; }
         }
 
         public string Memo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Memo; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _Memo = value; }
         }
 
         public string ShortSellingFlag
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _ShortSellingFlag; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _ShortSellingFlag = value; }
         }
 
         public EOpenClose OpenClose
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _OpenClose; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _OpenClose = value; }
         }
 
         public string GroupId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _GroupId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _GroupId = value; }
         }
 
         public bool CombinedOrder
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CombinedOrder; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _CombinedOrder = value; }
         }
 
         public string SessionKey
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _SessionKey; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _SessionKey = value; }
         }
 
         public string PopupId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _PopupId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _PopupId = value; }
         }
 
         public string CounterParty
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CounterParty; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _CounterParty = value; }
         }
 
         public int CombinedTypeBit
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _CombinedTypeBit; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _CombinedTypeBit = value; }
         }
 
         public string InternalTxId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _InternalTxId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _InternalTxId = value; }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
             MessageTO oMsg = new MessageTO();
@@ -265,7 +225,6 @@ namespace Torravo.Client.Common.Model
         /// <summary>
         /// Clone
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public OrderObject Clone()
         {
             // A shallow copy. Every field is a value type or an immutable string, so changing the

@@ -1,6 +1,5 @@
 using System;
 using Torravo.Client.Common.Base;
-using System.Runtime.CompilerServices;
 using log4net;
 using Torravo.Client.Common.Model;
 
@@ -103,7 +102,6 @@ namespace Torravo.Client.Common.Service
         public delegate void SubAnnouncementResult(SubAnnouncementResultObject oSubAnnouncementResult);
         public SubAnnouncementResult OnSubAnnouncementResult = null;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DDSService()
         {
             // The handler is attached before any Connect call, so the Connected event that
@@ -112,13 +110,11 @@ namespace Torravo.Client.Common.Service
             _Connector.OnMessage += new Connector.MessageEvent(connector_OnMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DDSService Instance()
         {
             return DDSService.DDS;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Login(string ip, int port, LoginResultObject oUser)
         {
             if (_IsConnected)
@@ -136,7 +132,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Connect(ip, port);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Disconnect()
         {
             // Only acts while connected. The flag is cleared here, so a later Login can connect
@@ -149,7 +144,6 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubPrice(string symbol)
         {
             SubPriceObject oPriceList = new SubPriceObject();
@@ -163,7 +157,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubPriceList()
         {
             SubPriceListObject oSubPriceListObject = new SubPriceListObject();
@@ -176,7 +169,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubExchangeOrder(string exchangeName)
         {
             SubExOrderObject oSubExOrderObject = new SubExOrderObject();
@@ -190,7 +182,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SubExchangeTrade(string exchangeName){
 			SubExTradeObject oSubExTradeObject = new SubExTradeObject ();
 			oSubExTradeObject.ExchangeName = exchangeName;
@@ -201,7 +192,6 @@ namespace Torravo.Client.Common.Service
 			_Connector.Send (sMessage);
 		}
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubAnnouncement()
         {
             SubAnnouncementObject oSubAnnouncementObject = new SubAnnouncementObject();
@@ -212,7 +202,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubNews()
         {
             SubNewsObject oSubNewsObject = new SubNewsObject();
@@ -223,7 +212,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendVerify()
         {
             VerifyObject oVerifyObject = new VerifyObject();
@@ -235,7 +223,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleEvent(string vsMessage)
         {
             string sCommand = MessageParser.ParseCommand(vsMessage);
@@ -309,7 +296,6 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void connector_OnMessage(ConnectorData vData)
         {
             switch (vData.Event)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using log4net;
 using Torravo.Client.Common.Base;
@@ -62,7 +61,6 @@ namespace Torravo.Client.Common.Service
         public delegate void AnnouncementResult(QueryAnnounceResultObject oAnnouncementResult);
         public AnnouncementResult OnAnnouncementResult = null;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ITSService()
         {
             // The handler is attached before any Connect call, so the Connected event that
@@ -71,13 +69,11 @@ namespace Torravo.Client.Common.Service
             _Connector.OnMessage += new Connector.MessageEvent(connector_OnMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ITSService Instance()
         {
             return ITSService.ITS;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Login(string ip, int port, LoginResultObject oUser)
         {
             if (_IsConnected)
@@ -90,7 +86,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Connect(ip, port);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Disconnect()
         {
             if (_IsConnected)
@@ -105,7 +100,6 @@ namespace Torravo.Client.Common.Service
         /// Sends a heartbeat with the session at half the timeout (in seconds), so one late beat
         /// does not let the session lapse. A second call replaces the running heartbeat.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartHeartbeat(int timeout, string session, string username)
         {
             MessageTO oMsg = new MessageTO();
@@ -121,7 +115,6 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopHeartbeat()
         {
             lock (_HeartbeatSync)
@@ -165,7 +158,6 @@ namespace Torravo.Client.Common.Service
         /// <summary>
         /// An empty range is not applied. Each announcement found comes back as its own reply.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void QueryAnnouncement(string counterParty, string publishStart, string publishEnd, string expireStart, string expireEnd)
         {
             MessageTO oMsg = new MessageTO();
@@ -178,7 +170,6 @@ namespace Torravo.Client.Common.Service
             Send(MessageComposer.Compose(oMsg));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void PlaceOrder(OrderObject oOrder)
         {
             string sMessage = oOrder.ToString();
@@ -200,14 +191,12 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CancelOrder(OrderCancelOrder oCancelOrder)
         {
             Logger.InfoFormat("Cancel order {0}", oCancelOrder.OrderNumber);
             _Connector.Send(oCancelOrder.ToString());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ChangeOrder(OrderChangeObject oChangeObject)
         {
             Logger.InfoFormat("Change order {0}: {1} x {2}", oChangeObject.OrderNumber, oChangeObject.LimitedPrice, oChangeObject.Qty);
@@ -228,7 +217,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendVerify()
         {
             VerifyObject oVerifyObject = new VerifyObject();
@@ -239,7 +227,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(oVerifyObject.ToString());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleEvent(string vsMessage)
         {
             string sCommand = MessageParser.ParseCommand(vsMessage);
@@ -307,7 +294,6 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void connector_OnMessage(ConnectorData vData)
         {
             switch (vData.Event)
