@@ -17,6 +17,10 @@ namespace Torravo.Client.Common.Util
     public class OrderBooks
     {
         private static readonly ILog mlogger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private const int Combined = (int)OrderObject.CombinedType.Combined;
+        private const int StopGain = (int)OrderObject.CombinedType.StopGain;
+        private const int StopLoss = (int)OrderObject.CombinedType.StopLoss;
+        private const int Order2Trace = (int)OrderObject.CombinedType.Order2Trace;
         
         /// <summary>
         /// Created eagerly so Instance() never returns null.
@@ -112,11 +116,11 @@ namespace Torravo.Client.Common.Util
         /// </summary>
         private void ParseOrderType(OrderBookObject n)
         {
-            if (n.SubmitType == 1)
+            if (n.SubmitType == (int)OrderObject.OrderInstruction.MarketOrder)
             {
                 n.DealType = EDealType.MarketOrder;
             }
-            else if ((n.CombinedTypeBit & 0x1000000) == 0x1000000)
+            else if ((n.CombinedTypeBit & Order2Trace) == Order2Trace)
             {
                 n.DealType = EDealType.TraceOrder;
             }
@@ -124,15 +128,15 @@ namespace Torravo.Client.Common.Util
             {
                 n.DealType = EDealType.StopGainLossOrder;
             }
-            else if ((n.CombinedTypeBit & 0x00080000) == 0x00080000)
+            else if ((n.CombinedTypeBit & StopGain) == StopGain)
             {
                 n.DealType = EDealType.StopGainOrder;
             }
-            else if ((n.CombinedTypeBit & 0x00100000) == 0x00100000)
+            else if ((n.CombinedTypeBit & StopLoss) == StopLoss)
             {
                 n.DealType = EDealType.StopLossOrder;
             }
-            else if (n.SubmitType == 0)
+            else if (n.SubmitType == (int)OrderObject.OrderInstruction.LimitOrder)
             {
                 n.DealType = EDealType.LimitOrder;
             }
@@ -289,15 +293,15 @@ namespace Torravo.Client.Common.Util
                 {
                     if (szSection.StartsWith("OAO:"))
                     {
-                        if ((r.CombinedTypeBit & 0x00080000) == 0x00080000)
+                        if ((r.CombinedTypeBit & StopGain) == StopGain)
                         {
                             n.StopGainPrice = r.LimitedPrice;
                         }
-                        else if ((r.CombinedTypeBit & 0x00900000) == 0x00900000)
+                        else if ((r.CombinedTypeBit & (Combined | StopLoss)) == (Combined | StopLoss))
                         {
                             n.StopLossPrice = r.LimitedPrice;
                         }
-                        else if ((r.CombinedTypeBit & 0x00800000) == 0x00800000)
+                        else if ((r.CombinedTypeBit & Combined) == Combined)
                         {
                             n.LimitedPrice = r.LimitedPrice;
                         }
@@ -334,12 +338,12 @@ namespace Torravo.Client.Common.Util
                         int nIndex = "OCO:OCOGroup=".Length;
                         szOCO = szSection.Substring(nIndex);
 
-                        if ((r.CombinedTypeBit & 0x00080000) == 0x00080000)
+                        if ((r.CombinedTypeBit & StopGain) == StopGain)
                         {
                             n.StopGainPrice = r.LimitedPrice;
                             n.StopGainOrderNumber = r.OrderNumber;
                         }
-                        else if ((r.CombinedTypeBit & 0x00100000) == 0x00100000)
+                        else if ((r.CombinedTypeBit & StopLoss) == StopLoss)
                         {
                             n.StopLossPrice = r.LimitedPrice;
                             n.StopLossOrderNumber = r.OrderNumber;
@@ -386,12 +390,12 @@ namespace Torravo.Client.Common.Util
                 {
                     foreach (OrderBookObject r in n.AllOrder.Values)
                     {
-                        if ((r.CombinedTypeBit & 0x00080000) == 0x00080000)
+                        if ((r.CombinedTypeBit & StopGain) == StopGain)
                         {
                             n.DealType = EDealType.StopGainOrder;
                             n.OrderNumber = r.OrderNumber;
                         }
-                        else if ((r.CombinedTypeBit & 0x00100000) == 0x00100000)
+                        else if ((r.CombinedTypeBit & StopLoss) == StopLoss)
                         {
                             n.DealType = EDealType.StopLossOrder;
                             n.OrderNumber = r.OrderNumber;
