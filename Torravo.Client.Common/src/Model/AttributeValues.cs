@@ -9,21 +9,21 @@ namespace Torravo.Client.Common.Model
     /// </summary>
     public static class AttributeValues
     {
-        public static string Text(this Dictionary<int, string> a, int number)
+        public static string Text(this Dictionary<int, string> attributes, int number)
         {
             string value;
-            return a.TryGetValue(number, out value) && value.Length > 0 ? value : null;
+            return attributes.TryGetValue(number, out value) && value.Length > 0 ? value : null;
         }
 
-        public static int Int(this Dictionary<int, string> a, int number)
+        public static int Int(this Dictionary<int, string> attributes, int number)
         {
-            string value = a.Text(number);
+            string value = attributes.Text(number);
             return value == null ? 0 : int.Parse(value, CultureInfo.InvariantCulture);
         }
 
-        public static float Float(this Dictionary<int, string> a, int number)
+        public static float Float(this Dictionary<int, string> attributes, int number)
         {
-            string value = a.Text(number);
+            string value = attributes.Text(number);
             return value == null ? 0f : float.Parse(value, CultureInfo.InvariantCulture);
         }
 

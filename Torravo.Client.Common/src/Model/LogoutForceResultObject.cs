@@ -14,9 +14,9 @@ namespace Torravo.Client.Common.Model
         /// <summary>
         /// True when the notice is for the given session.
         /// </summary>
-        public static bool ForceLogout(string session, LogoutForceResultObject o)
+        public static bool ForceLogout(string session, LogoutForceResultObject notice)
         {
-            return o != null && !string.IsNullOrEmpty(session) && o.Session == session;
+            return notice != null && !string.IsNullOrEmpty(session) && notice.Session == session;
         }
 
         public override string ToString()

@@ -134,28 +134,28 @@ namespace Torravo.Client.Common.Util
         /// <summary>
         /// A window whose end is before its start runs over midnight.
         /// </summary>
-        private bool Fire(AlertConfigObject c, float value)
+        private bool Fire(AlertConfigObject config, float value)
         {
             DateTime now = DateTime.Now;
-            TimeSpan t = now.TimeOfDay, start = c.StartTime.TimeOfDay, end = c.EndTime.TimeOfDay;
+            TimeSpan t = now.TimeOfDay, start = config.StartTime.TimeOfDay, end = config.EndTime.TimeOfDay;
             bool inside = start <= end ? t >= start && t <= end : t >= start || t <= end;
-            bool met = (c.Condition1 == 1 && value >= c.Value1) || (c.Condition2 == 1 && value <= c.Value2);
+            bool met = (config.Condition1 == 1 && value >= config.Value1) || (config.Condition2 == 1 && value <= config.Value2);
             int count;
             DateTime last;
-            mCounts.TryGetValue(c, out count);
-            if (!inside || !met || count >= c.FrequencyTimes || (mLastTimes.TryGetValue(c, out last) && (now - last).TotalSeconds < c.FrequencySecond))
+            mCounts.TryGetValue(config, out count);
+            if (!inside || !met || count >= config.FrequencyTimes || (mLastTimes.TryGetValue(config, out last) && (now - last).TotalSeconds < config.FrequencySecond))
             {
                 return false;
             }
-            mCounts[c] = count + 1;
-            mLastTimes[c] = now;
+            mCounts[config] = count + 1;
+            mLastTimes[config] = now;
             return true;
         }
 
-        private bool Forget(AlertConfigObject c)
+        private bool Forget(AlertConfigObject config)
         {
-            mCounts.Remove(c);
-            mLastTimes.Remove(c);
+            mCounts.Remove(config);
+            mLastTimes.Remove(config);
             return true;
         }
 

@@ -28,44 +28,44 @@ namespace Torravo.Client.Common.Util
             return mInstance;
         }
 
-        public void AddOrderBook(OrderBookObject o)
+        public void AddOrderBook(OrderBookObject order)
         {
-            if (o == null || o.StockSymbol == "CNY" || (o.Status != EOrderStatus.Completed && o.Status != EOrderStatus.eOrderStatus_Accepted))
+            if (order == null || order.StockSymbol == "CNY" || (order.Status != EOrderStatus.Completed && order.Status != EOrderStatus.eOrderStatus_Accepted))
             {
                 return;
             }
             lock (mGroups)
             {
-                if (!mCounted.Add(o.OrderNumber))
+                if (!mCounted.Add(order.OrderNumber))
                 {
                     return;
                 }
-                string group = o.GroupId != null && o.GroupId.StartsWith("OAO:") ? o.GroupId.Split(',')[0] : null;
-                if (o.OpenClose == EOpenClose.Open)
+                string group = order.GroupId != null && order.GroupId.StartsWith("OAO:") ? order.GroupId.Split(',')[0] : null;
+                if (order.OpenClose == EOpenClose.Open)
                 {
                     if (group != null)
                     {
-                        mGroupOpenings[group] = o.OrderNumber;
+                        mGroupOpenings[group] = order.OrderNumber;
                     }
                     HoldDetailGroupObject g = new HoldDetailGroupObject();
-                    g.TranscationNumber = o.TranscationNumber;
-                    g.StockSymbol = o.StockSymbol;
-                    g.InternalId = o.OrderNumber;
-                    g.CreateTime = o.CreationTime ?? o.OrderTime;
-                    g.BuySell = o.BuySell;
-                    g.HoldQty = o.Qty;
-                    g.Price = o.Price;
+                    g.TranscationNumber = order.TranscationNumber;
+                    g.StockSymbol = order.StockSymbol;
+                    g.InternalId = order.OrderNumber;
+                    g.CreateTime = order.CreationTime ?? order.OrderTime;
+                    g.BuySell = order.BuySell;
+                    g.HoldQty = order.Qty;
+                    g.Price = order.Price;
                     mGroups.Add(g);
                     return;
                 }
 
-                string closeId = CloseId(o.Memo);
+                string closeId = CloseId(order.Memo);
                 if (closeId == null && group != null)
                 {
                     mGroupOpenings.TryGetValue(group, out closeId);
                 }
-                List<HoldDetailGroupObject> held = mGroups.Where(g => g.StockSymbol == o.StockSymbol && g.BuySell != o.BuySell).OrderBy(g => g.InternalId == closeId ? 0 : 1).ToList();
-                int qty = o.Qty;
+                List<HoldDetailGroupObject> held = mGroups.Where(g => g.StockSymbol == order.StockSymbol && g.BuySell != order.BuySell).OrderBy(g => g.InternalId == closeId ? 0 : 1).ToList();
+                int qty = order.Qty;
                 foreach (HoldDetailGroupObject g in held)
                 {
                     int take = System.Math.Min(qty, g.HoldQty);
