@@ -119,8 +119,8 @@ namespace Torravo.Client.Common.Util
                 {
                     foreach (AlertAccountConfigObject c in mAccountConfigs)
                     {
-                        float value = c.Type == 1 ? (float)account.RiskRatio * 100 : c.Type == 2 ? (float)account.NetEquity : (float)account.UnRealPL;
-                        bool valid = c.Type != 1 || (float)account.MntMargin + (float)account.FrozenMargin != 0;
+                        float value = c.Type == 1 ? account.RiskRatio * 100 : c.Type == 2 ? account.NetEquity : account.UnRealPL;
+                        bool valid = c.Type != 1 || account.MntMargin + account.FrozenMargin != 0;
                         if (valid && Fire(c, value))
                         {
                             results.Add(new AlertResultObject() { Type = AlertResultObject.AlertType.Account, UpdateTime = DateTime.Now, Value = value, AccountConfig = c });

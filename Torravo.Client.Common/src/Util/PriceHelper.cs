@@ -46,7 +46,7 @@ namespace Torravo.Client.Common.Util
             {
                 return maxQty;
             }
-            return Math.Max(0, Math.Min(maxQty, (int)((float)account.TradeLimit / margin)));
+            return Math.Max(0, Math.Min(maxQty, (int)(account.TradeLimit / margin)));
         }
 
         /// <summary>
