@@ -263,8 +263,7 @@ namespace Torravo.Client.Common.Service
                                 _GroupHandle = oSubPriceListResult.NextGroup;
                                 SubPriceListObject oSubPriceListObject = new SubPriceListObject();
                                 oSubPriceListObject.GroupName = _GroupHandle;
-                                string sMessage = oSubPriceListObject.ToString();
-                                _Connector.Send(sMessage);
+                                _Connector.Send(oSubPriceListObject.ToString());
                             }
                         }
                         else if (sHeadArg == _AnnouncementHandle)

@@ -85,9 +85,8 @@ namespace Torravo.Client.Common.Service {
             oPassword.Username = username;
             oPassword.OldPassword = oldPassword;
             oPassword.NewPassword = newPassword;
-            String sEventString = oPassword.ToString();
 
-            oConnector.Send(sEventString);
+            oConnector.Send(oPassword.ToString());
 
             // The clone is masked after the real request string was already built from oPassword,
             // so the masking only affects what is logged.
@@ -102,9 +101,8 @@ namespace Torravo.Client.Common.Service {
             oPassword.Username = username;
             oPassword.OldPassword = oldPassword;
             oPassword.NewPassword = newPassword;
-            String sEventString = oPassword.ToString();
 
-            oConnector.Send(sEventString);
+            oConnector.Send(oPassword.ToString());
 
             Model.ChangeCashPasswordObject oTmp = oPassword.Clone();
             oTmp.OldPassword = "******";
@@ -121,8 +119,7 @@ namespace Torravo.Client.Common.Service {
             oLogin.TargetPort = oConnectionData.getPort().ToString();
             oLogin.LocalIP = oConnectionData.getLocalIP();
 
-            String sEventLoginString = oLogin.ToString();
-            oConnector.Send(sEventLoginString);
+            oConnector.Send(oLogin.ToString());
 
             // The clone is masked after sending, so the request that went out still carries the
             // real password.
