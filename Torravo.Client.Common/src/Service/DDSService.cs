@@ -37,32 +37,32 @@ namespace Torravo.Client.Common.Service
 
             public string GetHostName()
             {
-                return this.HostName;
+                return HostName;
             }
 
             public void SetHostName(string value)
             {
-                this.HostName = value;
+                HostName = value;
             }
 
             public int GetPort()
             {
-                return this.Port;
+                return Port;
             }
 
             public void SetPort(int value)
             {
-                this.Port = value;
+                Port = value;
             }
 
             public LoginResultObject GetUser()
             {
-                return this.User;
+                return User;
             }
 
             public void SetUser(LoginResultObject value)
             {
-                this.User = value;
+                User = value;
             }
         }
 
