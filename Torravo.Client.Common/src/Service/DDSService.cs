@@ -72,7 +72,7 @@ namespace Torravo.Client.Common.Service
         /// Each price subscription handle is this prefix plus the symbol, for example "hdl_" +
         /// "ABC" gives "hdl_ABC". HandleEvent recognises price messages by this prefix alone.
         /// </summary>
-        private string _PriceListHandle = "hdl_";
+        private string _PriceHandlePrefix = "hdl_";
         /// <summary>
         /// Starts as the first group name and is overwritten by NextGroup while the paged price
         /// list comes in, so it always holds the last group requested.
@@ -146,12 +146,12 @@ namespace Torravo.Client.Common.Service
 
         public void SubPrice(string symbol)
         {
-            SubPriceObject oPriceList = new SubPriceObject();
-            oPriceList.Symbol = symbol;
+            SubPriceObject oSubPriceObject = new SubPriceObject();
+            oSubPriceObject.Symbol = symbol;
             // The server echoes this handle in its image and update replies, and HandleEvent
             // routes them by the prefix.
-            oPriceList.Handle = _PriceListHandle + symbol;
-            string sMessage = oPriceList.ToString();
+            oSubPriceObject.Handle = _PriceHandlePrefix + symbol;
+            string sMessage = oSubPriceObject.ToString();
             Logger.Info(sMessage);
 
             _Connector.Send(sMessage);
@@ -236,7 +236,7 @@ namespace Torravo.Client.Common.Service
                         sHeadArg = MessageParser.ParseFirstArgument(vsMessage);
                         // Compared by prefix, not by equality, so every per-symbol price handle
                         // matches.
-                        if (sHeadArg.StartsWith(_PriceListHandle))
+                        if (sHeadArg.StartsWith(_PriceHandlePrefix))
                         {
                             if (OnSubPriceResult != null)
                             {
@@ -279,7 +279,7 @@ namespace Torravo.Client.Common.Service
                 case "update":
                     {
                         sHeadArg = MessageParser.ParseFirstArgument(vsMessage);
-                        if (sHeadArg.StartsWith(_PriceListHandle))
+                        if (sHeadArg.StartsWith(_PriceHandlePrefix))
                         {
                             if (OnSubPriceResult != null)
                             {
