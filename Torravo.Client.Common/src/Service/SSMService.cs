@@ -73,10 +73,10 @@ namespace Torravo.Client.Common.Service {
             String sCheckPasswordString = oCheck.ToString();
             // A separate object with the password masked is built for the log, because the real
             // request string carries the password in clear text.
-            Model.CheckPasswordObject oTmp = new Model.CheckPasswordObject();
-            oTmp.Username = oConnectionData.getUsername();
-            oTmp.Password = "******";
-            logger.Info(oTmp.ToString());
+            Model.CheckPasswordObject oLog = new Model.CheckPasswordObject();
+            oLog.Username = oConnectionData.getUsername();
+            oLog.Password = "******";
+            logger.Info(oLog.ToString());
             oConnector.Send(sCheckPasswordString);
         }
 
@@ -90,10 +90,10 @@ namespace Torravo.Client.Common.Service {
 
             // The clone is masked after the real request string was already built from oPassword,
             // so the masking only affects what is logged.
-            Model.ChangePasswordObject oTmp = oPassword.Clone();
-            oTmp.OldPassword = "******";
-            oTmp.NewPassword = "******";
-            logger.Info(oTmp.ToString());
+            Model.ChangePasswordObject oLog = oPassword.Clone();
+            oLog.OldPassword = "******";
+            oLog.NewPassword = "******";
+            logger.Info(oLog.ToString());
         }
 
         public void ChangeCashPassword(String username, String oldPassword, String newPassword) {
@@ -104,10 +104,10 @@ namespace Torravo.Client.Common.Service {
 
             oConnector.Send(oPassword.ToString());
 
-            Model.ChangeCashPasswordObject oTmp = oPassword.Clone();
-            oTmp.OldPassword = "******";
-            oTmp.NewPassword = "******";
-            logger.Info(oTmp.ToString());
+            Model.ChangeCashPasswordObject oLog = oPassword.Clone();
+            oLog.OldPassword = "******";
+            oLog.NewPassword = "******";
+            logger.Info(oLog.ToString());
         }
 
         private void sendLogin() {
@@ -123,9 +123,9 @@ namespace Torravo.Client.Common.Service {
 
             // The clone is masked after sending, so the request that went out still carries the
             // real password.
-            Model.LoginObject oTmp = oLogin.Clone();
-            oTmp.Password = "******";
-            logger.Info(oTmp.ToString());
+            Model.LoginObject oLog = oLogin.Clone();
+            oLog.Password = "******";
+            logger.Info(oLog.ToString());
         }
 
         public void Disconnect() {
