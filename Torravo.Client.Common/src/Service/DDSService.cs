@@ -1,6 +1,5 @@
 using System;
 using Torravo.Client.Common.Base;
-using System.Runtime.CompilerServices;
 using log4net;
 using Torravo.Client.Common.Model;
 
@@ -38,32 +37,32 @@ namespace Torravo.Client.Common.Service
 
             public string GetHostName()
             {
-                return this.HostName;
+                return HostName;
             }
 
             public void SetHostName(string value)
             {
-                this.HostName = value;
+                HostName = value;
             }
 
             public int GetPort()
             {
-                return this.Port;
+                return Port;
             }
 
             public void SetPort(int value)
             {
-                this.Port = value;
+                Port = value;
             }
 
             public LoginResultObject GetUser()
             {
-                return this.User;
+                return User;
             }
 
             public void SetUser(LoginResultObject value)
             {
-                this.User = value;
+                User = value;
             }
         }
 
@@ -73,7 +72,7 @@ namespace Torravo.Client.Common.Service
         /// Each price subscription handle is this prefix plus the symbol, for example "hdl_" +
         /// "ABC" gives "hdl_ABC". HandleEvent recognises price messages by this prefix alone.
         /// </summary>
-        private string _PriceListHandle = "hdl_";
+        private string _PriceHandlePrefix = "hdl_";
         /// <summary>
         /// Starts as the first group name and is overwritten by NextGroup while the paged price
         /// list comes in, so it always holds the last group requested.
@@ -103,7 +102,6 @@ namespace Torravo.Client.Common.Service
         public delegate void SubAnnouncementResult(SubAnnouncementResultObject oSubAnnouncementResult);
         public SubAnnouncementResult OnSubAnnouncementResult = null;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DDSService()
         {
             // The handler is attached before any Connect call, so the Connected event that
@@ -112,13 +110,11 @@ namespace Torravo.Client.Common.Service
             _Connector.OnMessage += new Connector.MessageEvent(connector_OnMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DDSService Instance()
         {
             return DDSService.DDS;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Login(string ip, int port, LoginResultObject oUser)
         {
             if (_IsConnected)
@@ -136,7 +132,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Connect(ip, port);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Disconnect()
         {
             // Only acts while connected. The flag is cleared here, so a later Login can connect
@@ -149,21 +144,19 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubPrice(string symbol)
         {
-            SubPriceObject oPriceList = new SubPriceObject();
-            oPriceList.Symbol = symbol;
+            SubPriceObject oSubPriceObject = new SubPriceObject();
+            oSubPriceObject.Symbol = symbol;
             // The server echoes this handle in its image and update replies, and HandleEvent
             // routes them by the prefix.
-            oPriceList.Handle = _PriceListHandle + symbol;
-            string sMessage = oPriceList.ToString();
+            oSubPriceObject.Handle = _PriceHandlePrefix + symbol;
+            string sMessage = oSubPriceObject.ToString();
             Logger.Info(sMessage);
 
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubPriceList()
         {
             SubPriceListObject oSubPriceListObject = new SubPriceListObject();
@@ -176,7 +169,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubExchangeOrder(string exchangeName)
         {
             SubExOrderObject oSubExOrderObject = new SubExOrderObject();
@@ -190,7 +182,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SubExchangeTrade(string exchangeName){
 			SubExTradeObject oSubExTradeObject = new SubExTradeObject ();
 			oSubExTradeObject.ExchangeName = exchangeName;
@@ -201,7 +192,6 @@ namespace Torravo.Client.Common.Service
 			_Connector.Send (sMessage);
 		}
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubAnnouncement()
         {
             SubAnnouncementObject oSubAnnouncementObject = new SubAnnouncementObject();
@@ -212,7 +202,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SubNews()
         {
             SubNewsObject oSubNewsObject = new SubNewsObject();
@@ -223,7 +212,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SendVerify()
         {
             VerifyObject oVerifyObject = new VerifyObject();
@@ -235,7 +223,6 @@ namespace Torravo.Client.Common.Service
             _Connector.Send(sMessage);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleEvent(string vsMessage)
         {
             string sCommand = MessageParser.ParseCommand(vsMessage);
@@ -249,7 +236,7 @@ namespace Torravo.Client.Common.Service
                         sHeadArg = MessageParser.ParseFirstArgument(vsMessage);
                         // Compared by prefix, not by equality, so every per-symbol price handle
                         // matches.
-                        if (sHeadArg.StartsWith(_PriceListHandle))
+                        if (sHeadArg.StartsWith(_PriceHandlePrefix))
                         {
                             if (OnSubPriceResult != null)
                             {
@@ -276,8 +263,7 @@ namespace Torravo.Client.Common.Service
                                 _GroupHandle = oSubPriceListResult.NextGroup;
                                 SubPriceListObject oSubPriceListObject = new SubPriceListObject();
                                 oSubPriceListObject.GroupName = _GroupHandle;
-                                string sMessage = oSubPriceListObject.ToString();
-                                _Connector.Send(sMessage);
+                                _Connector.Send(oSubPriceListObject.ToString());
                             }
                         }
                         else if (sHeadArg == _AnnouncementHandle)
@@ -293,7 +279,7 @@ namespace Torravo.Client.Common.Service
                 case "update":
                     {
                         sHeadArg = MessageParser.ParseFirstArgument(vsMessage);
-                        if (sHeadArg.StartsWith(_PriceListHandle))
+                        if (sHeadArg.StartsWith(_PriceHandlePrefix))
                         {
                             if (OnSubPriceResult != null)
                             {
@@ -309,7 +295,6 @@ namespace Torravo.Client.Common.Service
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void connector_OnMessage(ConnectorData vData)
         {
             switch (vData.Event)
