@@ -37,7 +37,7 @@ namespace Torravo.Client.Trader.Views.Update
         private UpdateConfigObject _updateConfig = null;
 
         private string _parentPage = string.Empty;
-        private bool _isContinueLogin = false;
+        private bool _keepOpenIfCurrent = false;
 
 
         /// <summary>
@@ -49,11 +49,11 @@ namespace Torravo.Client.Trader.Views.Update
             this.Topmost = true;
         }
 
-        public VersionCheckUI(string type, bool flag)
+        public VersionCheckUI(string parentPage, bool keepOpenIfCurrent)
         {
             InitializeComponent();
-            this._parentPage = type;
-            this._isContinueLogin = flag;
+            this._parentPage = parentPage;
+            this._keepOpenIfCurrent = keepOpenIfCurrent;
             this.Topmost = true;
         }
 
@@ -138,9 +138,9 @@ namespace Torravo.Client.Trader.Views.Update
                         {
                             this.labMessage.Text = NotNewVersionTip;
                             // When no update is needed, the window stays open showing the message
-                            // only if the caller passed true for flag; otherwise it closes at
+                            // only if the caller passed true for keepOpenIfCurrent; otherwise it closes at
                             // once.
-                            if (!_isContinueLogin)
+                            if (!_keepOpenIfCurrent)
                             {
                                 Close();
                             }
