@@ -219,10 +219,10 @@ namespace Torravo.Client.Trader.Views.Update
             // argument.
             System.Diagnostics.Process.Start("Updater.exe", _updateConfig.SoftServer);
             // The client shuts itself down right after starting the updater.
-            Environment(); 
+            ExitApplication(); 
         }
 
-        private void Environment()
+        private void ExitApplication()
         {
             // Heartbeat stops before the session is logged out and connections are dropped, then
             // the process exits with code 0.
