@@ -34,7 +34,7 @@ namespace Torravo.Client.Trader.UserControls
         /// <summary>
         ///  当前输入控件（1:小时 2:分钟 3:秒）
         /// </summary>        
-        int flag = 1;
+        int currentField = 1;
 
         /// <summary>
         ///  当前时间（小时:分钟:秒）
@@ -93,19 +93,19 @@ namespace Torravo.Client.Trader.UserControls
 
                 #region 设置当前输入控件
 
-                // flag decides which field the +/- buttons step, so it follows the last focused
+                // currentField decides which field the +/- buttons step, so it follows the last focused
                 // box, not the box under the mouse.
                 if (txtBox.Tag.ToString() == HOURS)
                 {
-                    flag = 1;
+                    currentField = 1;
                 }
                 else if (txtBox.Tag.ToString() == MINUTES)
                 {
-                    flag = 2;
+                    currentField = 2;
                 }
                 else if (txtBox.Tag.ToString() == SECONDS)
                 {
-                    flag = 3;
+                    currentField = 3;
                 }
 
                 #endregion
@@ -278,8 +278,8 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e">事件种类</param>
         void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            // flag starts at 1, so before any field is focused the buttons step the hour.
-            switch (flag)
+            // currentField starts at 1, so before any field is focused the buttons step the hour.
+            switch (currentField)
             {
                 case 1:
                     FillTime(txtHour, ADD, 0, 23);
@@ -302,7 +302,7 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e">事件种类</param>
         void btnReduction_Click(object sender, RoutedEventArgs e)
         {
-            switch (flag)
+            switch (currentField)
             {
                 case 1:
                     FillTime(txtHour, REDUCTION, 0, 23);
