@@ -326,10 +326,10 @@ namespace Torravo.Client.Trader.UserControls
         ///  加减数值（超出规定范围则循环）
         /// </summary>
         /// <param name="txt">文本框对象</param>
-        /// <param name="flag">加减区分标志位</param>
+        /// <param name="button">加减区分标志位</param>
         /// <param name="start">最小值</param>
         /// <param name="end">最大值</param>
-        void FillTime(TextBox txt, string flag, int start, int end)
+        void FillTime(TextBox txt, string button, int start, int end)
         {
             // 当前数量 (an emptied field counts as 0)
             int num;
@@ -338,7 +338,7 @@ namespace Torravo.Client.Trader.UserControls
             string result = string.Empty;
 
             // 加减数量则自动加减
-            if (flag == ADD)
+            if (button == ADD)
             {
                 // Wraps at the limits: 23 + 1 becomes 0 for hours, 59 + 1 becomes 0 for minutes
                 // and seconds.
