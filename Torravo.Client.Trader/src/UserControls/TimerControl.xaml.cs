@@ -391,19 +391,19 @@ namespace Torravo.Client.Trader.UserControls
         /// <returns>补零后的文本</returns>
         string FillZero(int num)
         {
-            string result2 = string.Empty;
+            string result = string.Empty;
 
             // Same two-digit padding as the stepping code; negative values are not padded.
             if (num < 10)
             {
-                result2 = "0" + num;
+                result = "0" + num;
             }
             else
             {
-                result2 = num.ToString();
+                result = num.ToString();
             }
 
-            return result2;
+            return result;
         }
 
         /// <summary>
