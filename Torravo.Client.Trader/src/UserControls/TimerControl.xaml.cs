@@ -162,7 +162,7 @@ namespace Torravo.Client.Trader.UserControls
                 }
 
                 // 文本不为数字则删除最后输入的字符
-                if (!TextBox_PreviewTextInput(txt))
+                if (!CheckNumber(txt))
                 {
                     // The removal above raises TextChanged again, so the shortened text is checked
                     // on that nested call.
@@ -174,22 +174,22 @@ namespace Torravo.Client.Trader.UserControls
                 if (txt.Tag.ToString() == HOURS)
                 {
                     // Range checks run only after the digit check, so Convert.ToInt32 in
-                    // TextBox_TextChanged only sees numeric text.
-                    if (!TextBox_TextChanged(txt, 0, 23))
+                    // CheckRange only sees numeric text.
+                    if (!CheckRange(txt, 0, 23))
                     {
                         return;
                     }
                 }
                 else if (txt.Tag.ToString() == MINUTES)
                 {
-                    if (!TextBox_TextChanged(txt, 0, 59))
+                    if (!CheckRange(txt, 0, 59))
                     {
                         return;
                     }
                 }
                 else if (txt.Tag.ToString() == SECONDS)
                 {
-                    if (!TextBox_TextChanged(txt, 0, 59))
+                    if (!CheckRange(txt, 0, 59))
                     {
                         return;
                     }
@@ -203,7 +203,7 @@ namespace Torravo.Client.Trader.UserControls
         ///  文本更改 - 文本不为数字则删除最后输入的字符
         /// </summary>
         /// <param name="txt">文本对象</param>
-        bool TextBox_PreviewTextInput(TextBox txt)
+        bool CheckNumber(TextBox txt)
         {
             if (!string.IsNullOrEmpty(txt.Text))
             {
@@ -241,7 +241,7 @@ namespace Torravo.Client.Trader.UserControls
         ///  文本更改 - 验证输入的数值是否在规定范围内
         /// </summary>
         /// <param name="txt">文本对象</param>
-        bool TextBox_TextChanged(TextBox txt, int start, int end)
+        bool CheckRange(TextBox txt, int start, int end)
         {
             if (!string.IsNullOrEmpty(txt.Text))
             {
