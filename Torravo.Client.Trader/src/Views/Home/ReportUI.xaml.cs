@@ -41,7 +41,7 @@ namespace Torravo.Client.Trader.Views.Home {
         /// runs. closeThread compares it with resetCounter to decide when to close the progress
         /// window.
         /// </summary>
-        private int flag = 0;
+        private int startedThreads = 0;
         /// <summary>
         /// While this is true, checkTime skips validation. It is cleared at the end of ReSet, so
         /// the dates that ReSet writes itself are not checked.
@@ -108,12 +108,12 @@ namespace Torravo.Client.Trader.Views.Home {
             // The threads are counted before any starts, so closeThread never compares against a
             // count that is still rising. With no report checked no thread would close the
             // progress window, so none is shown.
-            flag = 0;
+            startedThreads = 0;
             resetCounter = 0;
             foreach (CheckBox cb in new[] { cbBalance , cbCashFlow , cbHoldOrder , cbCloseOrder , cbLimitOrder }) {
-                if (cb.IsChecked == true) flag++;
+                if (cb.IsChecked == true) startedThreads++;
             }
-            if (flag == 0) return;
+            if (startedThreads == 0) return;
             proUI = new ProgressBarUI();
             proUI.Show();
 
@@ -635,9 +635,9 @@ namespace Torravo.Client.Trader.Views.Home {
         /// </summary>
         private void closeThread() {
             // Called once per finished query thread, from that thread. The progress window closes
-            // and search is enabled again when this count reaches flag, the number of threads
+            // and search is enabled again when this count reaches startedThreads, the number of threads
             // started by the search.
-            if (Interlocked.Increment(ref resetCounter) == flag) {
+            if (Interlocked.Increment(ref resetCounter) == startedThreads) {
                 if (proUI == null) return;
                 this.Dispatcher.Invoke(new Action(delegate() {
                     proUI.Close();
