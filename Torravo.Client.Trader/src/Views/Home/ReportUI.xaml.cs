@@ -790,18 +790,18 @@ namespace Torravo.Client.Trader.Views.Home {
             // only after a successful, non-empty query.
             if (balanceLists == null && cashFlowLists == null && closePositionLists == null && limitOrderLists == null && openPositionLists == null) return;
 
-            SaveFileDialog veriable = new SaveFileDialog();
-            veriable.Filter = "导出文件(*.xlsx)|*.xlsx";
-            veriable.FilterIndex = 0;
-            veriable.FileName = "客户报表.xlsx";
-            veriable.RestoreDirectory = true;
-            veriable.Title = "导出文件保存路径";
-            if (veriable.ShowDialog() == true) {
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = "导出文件(*.xlsx)|*.xlsx";
+            dialog.FilterIndex = 0;
+            dialog.FileName = "客户报表.xlsx";
+            dialog.RestoreDirectory = true;
+            dialog.Title = "导出文件保存路径";
+            if (dialog.ShowDialog() == true) {
                 // The row cursor is reset before each export because saveExcel moves cnt forward
                 // as it writes.
                 cnt = 4;
                 try {
-                    saveExcel(veriable.FileName);
+                    saveExcel(dialog.FileName);
                 }
                 catch (Exception ex) {
                     MessageBox.Show("保存Excel数据失败！" + ex.Message , "提示");
