@@ -19,8 +19,8 @@ namespace Torravo.Client.Trader.Views.Home
     public partial class WarningSetUp : System.Windows.Window
     {
         List<string> types = new List<string>() { "行情预警", "风险预警" };
-        List<string> seconds = new List<string>() { "1","3"};
-        List<string> times = new List<string>() { "10" };
+        List<string> frequencyTimes = new List<string>() { "1","3"};
+        List<string> frequencySeconds = new List<string>() { "10" };
 
         int SeqId = 0;
         public WarningSetUp()
@@ -50,10 +50,10 @@ namespace Torravo.Client.Trader.Views.Home
             List<string> prods = PriceList.Instance().GetSymbolList();
             cb_ProductList.ItemsSource = prods;
 
-            // cb_FrequencySecond is bound to the list named times, and cb_FrequencyTimes to the
-            // list named seconds.
-            cb_FrequencySecond.ItemsSource = times;
-            cb_FrequencyTimes.ItemsSource = seconds;
+            // cb_FrequencySecond offers the seconds between two alerts, and cb_FrequencyTimes how
+            // many times an alert is raised.
+            cb_FrequencySecond.ItemsSource = frequencySeconds;
+            cb_FrequencyTimes.ItemsSource = frequencyTimes;
 
 
             // This selects the first symbol. If GetSymbolList returns an empty list, nothing is
