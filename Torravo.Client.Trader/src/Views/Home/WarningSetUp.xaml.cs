@@ -65,20 +65,20 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
 
-        private void SetPanelData(AlertResultObjectVO a)
+        private void SetPanelData(AlertResultObjectVO alert)
         {
-            SeqId = a.SeqId;
+            SeqId = alert.SeqId;
             // EffectiveTime is read as "start-end". Splitting on '-' with empty entries removed
             // must give at least two parts for temps[1].
-            string[] temps = a.EffectiveTime.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] temps = alert.EffectiveTime.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
             tStartTime.Time= temps[0];
             tEndTime.Time= temps[1];
 
-            if (a.AlertType == "行情预警")
+            if (alert.AlertType == "行情预警")
             {
                 WarningCategories.Text = "行情预警";
-                cb_ProductList.Text = a.AlertObject;
-                if (a.BuySell == 1)
+                cb_ProductList.Text = alert.AlertObject;
+                if (alert.BuySell == 1)
                 {
                     rBuyPrice.IsChecked = true;
                 }
@@ -86,76 +86,76 @@ namespace Torravo.Client.Trader.Views.Home
                 {
                     rSellPrice.IsChecked = true;
                 }
-                if (a.Condition1 == 1)
+                if (alert.Condition1 == 1)
                 {
                     cbGreaterEqual.IsChecked = true;
-                    GreaterValue.Number = a.Value1.ToString();
+                    GreaterValue.Number = alert.Value1.ToString();
                 }
-                if (a.Condition2 == 1)
+                if (alert.Condition2 == 1)
                 {
                     cbLossEqual.IsChecked = true;
-                    LossValue.Number = a.Value2.ToString();
+                    LossValue.Number = alert.Value2.ToString();
                 }
             }
-            else if (a.AlertType == "风险预警")
+            else if (alert.AlertType == "风险预警")
             {
                 WarningCategories.Text = "风险预警";
 
-                if (a.Condition == 1)
+                if (alert.Condition == 1)
                 {
                     cb_Risk.IsChecked = true;
-                    if (a.Condition1 == 1)
+                    if (alert.Condition1 == 1)
                     {
                         cb_RiskBig.IsChecked = true;
-                        _RiskBigValue.Number = a.Value1.ToString();
+                        _RiskBigValue.Number = alert.Value1.ToString();
                     }
-                    if (a.Condition2 == 1)
+                    if (alert.Condition2 == 1)
                     {
                         cb_RiskSmall.IsChecked = true;
                         // A lower bound (Condition2 == 1) is read from Value2. An upper bound is
                         // read from Value1.
-                        _RiskSmallValue.Number = a.Value2.ToString();
+                        _RiskSmallValue.Number = alert.Value2.ToString();
                     }
 
                 }
-                else if (a.Condition == 2)
+                else if (alert.Condition == 2)
                 {
                     cb_CurrentInterest.IsChecked = true;
-                    if (a.Condition1 == 1)
+                    if (alert.Condition1 == 1)
                     {
                         cb_CurrentInterestBig.IsChecked = true;
-                        _CurrentInterestBigValue.Number = a.Value1.ToString();
+                        _CurrentInterestBigValue.Number = alert.Value1.ToString();
                     }
-                    if (a.Condition2 == 1)
+                    if (alert.Condition2 == 1)
                     {
                         cb_CurrentInterestSmall.IsChecked = true;
-                        _CurrentInterestSmallValue.Number = a.Value2.ToString();
+                        _CurrentInterestSmallValue.Number = alert.Value2.ToString();
                     }
 
                 }
-                else if (a.Condition == 3)
+                else if (alert.Condition == 3)
                 {
                     cb_Profit.IsChecked = true;
-                    if (a.Condition1 == 1)
+                    if (alert.Condition1 == 1)
                     {
                         cb_ProfitBig.IsChecked = true;
-                        _ProfitBigValue.Number = a.Value1.ToString();
+                        _ProfitBigValue.Number = alert.Value1.ToString();
                     }
-                    if (a.Condition2 == 1)
+                    if (alert.Condition2 == 1)
                     {
                         cb_ProfitSmall.IsChecked = true;
-                        _ProfitSmallValue.Number = a.Value2.ToString();
+                        _ProfitSmallValue.Number = alert.Value2.ToString();
                     }
                 }
             }
 
 
-            if (!string.IsNullOrEmpty(a.AlertWay))
+            if (!string.IsNullOrEmpty(alert.AlertWay))
             {
                 // AlertWay holds "信息", "声音" or both joined by "、" (AlertResultObjectVO). With
                 // two parts pop-up is checked and the second part decides sound. With one part,
                 // "信息" selects pop-up and anything else selects sound.
-                string[] s = a.AlertWay.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] s = alert.AlertWay.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
                 if (s.Length == 2)
                 {
                     cb_IsPop.IsChecked = true;
@@ -181,11 +181,11 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 // Frequency values are restored only when AlertWay is non-empty. Otherwise the
                 // defaults from InitPanel remain.
-                cb_FrequencySecond.Text = a.FrequencySecond.ToString();
-                cb_FrequencyTimes.Text = a.FrequencyTimes.ToString();
+                cb_FrequencySecond.Text = alert.FrequencySecond.ToString();
+                cb_FrequencyTimes.Text = alert.FrequencyTimes.ToString();
             }
 
-            labMemo.Content = a.Memo;
+            labMemo.Content = alert.Memo;
         }
 
         private void Border_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
