@@ -91,8 +91,8 @@ namespace Torravo.Client.Trader.Views.Home
         {
             // IsChecked.Value throws if the check box is ever in the indeterminate (null) state.
             // The calendar opens only while its check box is ticked.
-            bool flag = cbPublishDate.IsChecked.Value;
-            if (!flag)
+            bool isChecked = cbPublishDate.IsChecked.Value;
+            if (!isChecked)
             {
                 return;
             }
@@ -112,8 +112,8 @@ namespace Torravo.Client.Trader.Views.Home
         /// <param name="e"></param>
         private void txtPublishDateEnd_GotFocus(object sender, RoutedEventArgs e)
         {
-            bool flag = cbPublishDate.IsChecked.Value;
-            if (!flag)
+            bool isChecked = cbPublishDate.IsChecked.Value;
+            if (!isChecked)
             {
                 return;
             }
@@ -132,8 +132,8 @@ namespace Torravo.Client.Trader.Views.Home
         /// <param name="e"></param>
         private void txtExpireDateStart_GotFocus(object sender, RoutedEventArgs e)
         {
-            bool flag = cbExpireDate.IsChecked.Value;
-            if (!flag)
+            bool isChecked = cbExpireDate.IsChecked.Value;
+            if (!isChecked)
             {
                 return;
             }
@@ -152,8 +152,8 @@ namespace Torravo.Client.Trader.Views.Home
         /// <param name="e"></param>
         private void txtExpireDateEnd_GotFocus(object sender, RoutedEventArgs e)
         {
-            bool flag = cbExpireDate.IsChecked.Value;
-            if (!flag)
+            bool isChecked = cbExpireDate.IsChecked.Value;
+            if (!isChecked)
             {
                 return;
             }
@@ -241,8 +241,8 @@ namespace Torravo.Client.Trader.Views.Home
         {
             // Verify returns false without a message when either text is empty, so btnSearch_Click
             // checks for empty fields first and shows its own prompt.
-            bool flag = !string.IsNullOrEmpty(startStr) && !string.IsNullOrEmpty(endStr);
-            if (!flag)
+            bool bothGiven = !string.IsNullOrEmpty(startStr) && !string.IsNullOrEmpty(endStr);
+            if (!bothGiven)
             {
                 return false;
             }
@@ -256,8 +256,8 @@ namespace Torravo.Client.Trader.Views.Home
                 MessageBox.Show("日期格式不正确", "提示信息");
                 return false;
             }
-            flag = start > end;
-            if (flag)
+            bool startAfterEnd = start > end;
+            if (startAfterEnd)
             {
                 MessageBox.Show("开始日期不能大于结束日期", "提示信息");
                 return false;
@@ -270,8 +270,8 @@ namespace Torravo.Client.Trader.Views.Home
             ts = ts.Subtract(new TimeSpan(start.Ticks));
             int dateDiff = ts.Days;
 
-            flag = dateDiff <= 31;
-            if (!flag)
+            bool withinMonth = dateDiff <= 31;
+            if (!withinMonth)
             {
                 MessageBox.Show("查询间隔日期不能超过1个月", "提示信息");
                 return false;
@@ -283,32 +283,32 @@ namespace Torravo.Client.Trader.Views.Home
         {
             // The order of checks matters. The empty-field checks come before Verify, because
             // Verify would return false on empty text without telling the user why.
-            bool flag = cbExpireDate.IsChecked.Value || cbPublishDate.IsChecked.Value;
-            if (!flag)
+            bool anyChecked = cbExpireDate.IsChecked.Value || cbPublishDate.IsChecked.Value;
+            if (!anyChecked)
             {
                 MessageBox.Show("请选择查询条件", "提示信息");
                 return;
             }
-            flag = cbPublishDate.IsChecked.Value && (string.IsNullOrEmpty(txtPublishDateStart.Text) || string.IsNullOrEmpty(txtPublishDateEnd.Text));
-            if (flag)
+            bool publishDatesMissing = cbPublishDate.IsChecked.Value && (string.IsNullOrEmpty(txtPublishDateStart.Text) || string.IsNullOrEmpty(txtPublishDateEnd.Text));
+            if (publishDatesMissing)
             {
                 MessageBox.Show("请选择发布日期的开始日期和结束日期", "提示信息");
                 return;
             }
-            flag = cbExpireDate.IsChecked.Value && (string.IsNullOrEmpty(txtExpireDateStart.Text) || string.IsNullOrEmpty(txtExpireDateEnd.Text));
-            if (flag)
+            bool expireDatesMissing = cbExpireDate.IsChecked.Value && (string.IsNullOrEmpty(txtExpireDateStart.Text) || string.IsNullOrEmpty(txtExpireDateEnd.Text));
+            if (expireDatesMissing)
             {
                 MessageBox.Show("请选择过期日期的开始日期和结束日期", "提示信息");
                 return;
             }
 
-            flag = cbPublishDate.IsChecked.Value && !Verify(txtPublishDateStart.Text, txtPublishDateEnd.Text);
-            if (flag)
+            bool publishRangeRefused = cbPublishDate.IsChecked.Value && !Verify(txtPublishDateStart.Text, txtPublishDateEnd.Text);
+            if (publishRangeRefused)
             {
                 return;
             }
-            flag = cbExpireDate.IsChecked.Value && !Verify(txtExpireDateStart.Text, txtExpireDateEnd.Text);
-            if (flag)
+            bool expireRangeRefused = cbExpireDate.IsChecked.Value && !Verify(txtExpireDateStart.Text, txtExpireDateEnd.Text);
+            if (expireRangeRefused)
             {
                 return;
             }
