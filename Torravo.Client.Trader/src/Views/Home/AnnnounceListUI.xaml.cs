@@ -29,20 +29,20 @@ namespace Torravo.Client.Trader.Views.Home
         {
             // The default range runs from the same day last month to today. That range is at most
             // 31 days, so it passes the one-month rule in Verify.
-            string dateStr = "", date2Str = "";
+            string startStr = "", endStr = "";
             DateTime date = DateTime.Now;
 
             date = date.AddMonths(-1);
-            dateStr = date.ToShortDateString();
+            startStr = date.ToShortDateString();
 
             date = DateTime.Now;
-            date2Str = date.ToShortDateString();
+            endStr = date.ToShortDateString();
 
-            txtExpireDateStart.Text = dateStr;
-            txtExpireDateEnd.Text = date2Str;
+            txtExpireDateStart.Text = startStr;
+            txtExpireDateEnd.Text = endStr;
 
-            txtPublishDateStart.Text = dateStr;
-            txtPublishDateEnd.Text = date2Str;
+            txtPublishDateStart.Text = startStr;
+            txtPublishDateEnd.Text = endStr;
 
             // Search only sends dates for ranges whose check box is ticked. The check boxes have
             // no IsChecked value in the XAML, so the first load normally sends empty ranges.
