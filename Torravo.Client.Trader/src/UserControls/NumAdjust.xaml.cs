@@ -111,7 +111,7 @@ namespace Torravo.Client.Trader.UserControls
                 int i = txtValue.Text[txtValue.Text.Length - 1];
 
                 //ascii码 数字为48-57 小数点为46，非数字字符 删除
-                if (!(!((i >= 48 && i <= 57) || (i == 46))) && txtValue.Text.Split('.').Length <= 2)
+                if (((i >= 48 && i <= 57) || (i == 46)) && txtValue.Text.Split('.').Length <= 2)
                 {
                     return;
                 }
