@@ -108,10 +108,10 @@ namespace Torravo.Client.Trader.UserControls
             {
                 // Only the last character is checked, since typing usually appends; text with a
                 // second decimal point, which Convert.ToSingle cannot parse, loses it the same way.
-                int i = txtValue.Text[txtValue.Text.Length - 1];
+                int lastChar = txtValue.Text[txtValue.Text.Length - 1];
 
                 //ascii码 数字为48-57 小数点为46，非数字字符 删除
-                if (((i >= 48 && i <= 57) || (i == 46)) && txtValue.Text.Split('.').Length <= 2)
+                if (((lastChar >= 48 && lastChar <= 57) || (lastChar == 46)) && txtValue.Text.Split('.').Length <= 2)
                 {
                     return;
                 }
