@@ -189,10 +189,10 @@ namespace Torravo.Client.Trader.UserControls
             {
                 return false;
             }
-            float Zero = 0; //0
+            float value = 0;
             try
             {
-                Zero = Convert.ToSingle(txtValue.Text);
+                value = Convert.ToSingle(txtValue.Text);
             }
             catch
             {
@@ -200,7 +200,7 @@ namespace Torravo.Client.Trader.UserControls
             }
             // Only the subtract button is refused at zero or below; adding is always allowed for a
             // parseable value.
-            if (Zero <= 0 && type == 1)
+            if (value <= 0 && type == 1)
             {
                 return false;
             }
