@@ -35,8 +35,8 @@ namespace Torravo.Client.Trader.Views.Home
             // accepted.
             AppInfo.Instance().AppConfig.IsReadRisk = true;
             AppInfo.Instance().AppConfig.Save();
-            LoginUI log = new LoginUI();
-            log.Show();
+            LoginUI login = new LoginUI();
+            login.Show();
             // The login window is shown before this one closes, so the application still has an
             // open window.
             this.Close();
