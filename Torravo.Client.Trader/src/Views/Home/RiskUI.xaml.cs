@@ -39,7 +39,7 @@ namespace Torravo.Client.Trader.Views.Home
             login.Show();
             // The login window is shown before this one closes, so the application still has an
             // open window.
-            this.Close();
+            Close();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Torravo.Client.Trader.Views.Home
             // MouseDown fires for every button, and DragMove only works while the left one is
             // held.
             if (e.LeftButton == MouseButtonState.Pressed)
-                this.DragMove();
+                DragMove();
         }
         #endregion
     }
