@@ -13,7 +13,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             InitializeComponent();
             // Kept above other windows so progress stays visible while work runs.
-            this.Topmost = true;
+            Topmost = true;
 
         }
     }
