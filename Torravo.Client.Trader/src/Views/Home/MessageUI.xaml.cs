@@ -13,18 +13,18 @@ namespace Torravo.Client.Trader.Views.Home
     {
         private readonly Msg msg;
 
-        private MessageUI(Msg m)
+        private MessageUI(Msg message)
         {
             InitializeComponent();
-            msg = m;
-            txtTitle.Text = m.TMsg;
-            txtBody.Text = m.BMsg;
+            msg = message;
+            txtTitle.Text = message.TMsg;
+            txtBody.Text = message.BMsg;
             Closed += (s, e) => AppInfo.Instance().WindowTypes[msg.ZIndex].IShowEnd = true;
         }
 
-        public static MessageUI Instance(Msg m)
+        public static MessageUI Instance(Msg message)
         {
-            return new MessageUI(m);
+            return new MessageUI(message);
         }
 
         public void PopPrompts()
