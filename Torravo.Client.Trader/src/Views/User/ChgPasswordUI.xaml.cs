@@ -12,16 +12,16 @@ namespace Torravo.Client.Trader.Views.User
     /// </summary>
     public partial class ChgPasswordUI : Window
     {
-        private readonly SSMService.ErrorResult lastErrorResult;
+        private readonly SSMService.ErrorResult previousErrorHandler;
 
         public ChgPasswordUI()
         {
             InitializeComponent();
             SSMService ssm = SSMService.Instance();
-            lastErrorResult = ssm.OnErrorResult;
+            previousErrorHandler = ssm.OnErrorResult;
             ssm.OnChangePasswordResult = OnChangePasswordResult;
             ssm.OnErrorResult = e => ShowMessage(ITSErrorHelper.GetMessage(e.ErrorCode) ?? "修改失败，错误码：" + e.ErrorCode);
-            Closed += (s, e) => { ssm.OnChangePasswordResult = null; ssm.OnErrorResult = lastErrorResult; };
+            Closed += (s, e) => { ssm.OnChangePasswordResult = null; ssm.OnErrorResult = previousErrorHandler; };
         }
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
