@@ -155,11 +155,11 @@ namespace Torravo.Client.Trader.Views.Home
                 // AlertWay holds "信息", "声音" or both joined by "、" (AlertResultObjectVO). With
                 // two parts pop-up is checked and the second part decides sound. With one part,
                 // "信息" selects pop-up and anything else selects sound.
-                string[] s = alert.AlertWay.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
-                if (s.Length == 2)
+                string[] ways = alert.AlertWay.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries);
+                if (ways.Length == 2)
                 {
                     cb_IsPop.IsChecked = true;
-                    if (s[1] == "声音")
+                    if (ways[1] == "声音")
                     {
                         cb_IsSound.IsChecked = true;
                     }
@@ -170,7 +170,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 else
                 {
-                    if (s[0] == "信息")
+                    if (ways[0] == "信息")
                     {
                         cb_IsPop.IsChecked = true;
                     }
