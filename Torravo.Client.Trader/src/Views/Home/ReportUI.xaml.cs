@@ -650,23 +650,23 @@ namespace Torravo.Client.Trader.Views.Home {
         /// 是否显示列表
         /// </summary>
         private void cb_Checked(object sender , RoutedEventArgs e) {
-            CheckBox s = sender as CheckBox;
-            if (s == null) return;
+            CheckBox checkBox = sender as CheckBox;
+            if (checkBox == null) return;
             // The checkbox is matched by its caption text, not by its name. Renaming the Content
             // in the XAML without changing the field here will silently break the match.
-            if (s.Content.ToString() == balanceName) {
+            if (checkBox.Content.ToString() == balanceName) {
                 wrpBalance.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == cashFlowName) {
+            else if (checkBox.Content.ToString() == cashFlowName) {
                 wrpCashFlow.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == holdOrderName) {
+            else if (checkBox.Content.ToString() == holdOrderName) {
                 wrpHoldOrder.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == closeOrderName) {
+            else if (checkBox.Content.ToString() == closeOrderName) {
                 wrpCloseOrder.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == limitOrderName) {
+            else if (checkBox.Content.ToString() == limitOrderName) {
                 wrpLimitOrder.Visibility = System.Windows.Visibility.Visible;
             }
         }
@@ -675,27 +675,27 @@ namespace Torravo.Client.Trader.Views.Home {
         /// 是否隐藏列表
         /// </summary>
         private void cb_Unchecked(object sender , RoutedEventArgs e) {
-            CheckBox s = sender as CheckBox;
-            if (s == null) return;
-            if (s.Content.ToString() == balanceName) {
+            CheckBox checkBox = sender as CheckBox;
+            if (checkBox == null) return;
+            if (checkBox.Content.ToString() == balanceName) {
                 wrpBalance.Visibility = System.Windows.Visibility.Collapsed;
                 // Setting the list to null keeps an unchecked table out of the export. It is not
                 // brought back when the box is checked again; a new search is needed.
                 balanceLists = null;
             }
-            else if (s.Content.ToString() == cashFlowName) {
+            else if (checkBox.Content.ToString() == cashFlowName) {
                 wrpCashFlow.Visibility = System.Windows.Visibility.Collapsed;
                 cashFlowLists = null;
             }
-            else if (s.Content.ToString() == holdOrderName) {
+            else if (checkBox.Content.ToString() == holdOrderName) {
                 wrpHoldOrder.Visibility = System.Windows.Visibility.Collapsed;
                 openPositionLists = null;
             }
-            else if (s.Content.ToString() == closeOrderName) {
+            else if (checkBox.Content.ToString() == closeOrderName) {
                 wrpCloseOrder.Visibility = System.Windows.Visibility.Collapsed;
                 closePositionLists = null;
             }
-            else if (s.Content.ToString() == limitOrderName) {
+            else if (checkBox.Content.ToString() == limitOrderName) {
                 wrpLimitOrder.Visibility = System.Windows.Visibility.Collapsed;
                 limitOrderLists = null;
             }
