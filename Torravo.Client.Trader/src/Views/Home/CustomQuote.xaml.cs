@@ -75,7 +75,7 @@ namespace Torravo.Client.Trader.Views.Home
                     {
                         // Only the first instrument with this symbol is taken, and the saved order
                         // decides the order on the right.
-                        SubPriceResultObjectVO found = SubPriceList.Find(obj => obj.StockSymbol == item);
+                        SubPriceResultObjectVO found = SubPriceList.Find(quote => quote.StockSymbol == item);
                         if (found != null)
                             DataList.Add(found);
                     }
