@@ -67,7 +67,7 @@ namespace Torravo.Client.Trader.Views.Home
             // Results can arrive on a thread other than the UI thread. The ObservableCollection
             // bound to the grid must only be changed through the Dispatcher. Items that are not
             // Valid are dropped.
-            this.Dispatcher.Invoke(new Action(delegate
+            Dispatcher.Invoke(new Action(delegate
             {
                 if (oAnnouncement.Valid)
                 {
@@ -78,7 +78,7 @@ namespace Torravo.Client.Trader.Views.Home
 
         private void CloseButton_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            this.Close();
+            Close();
         }
 
 
