@@ -130,15 +130,15 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e"></param>
         private void lblAdd_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            string[] temp = txtValue.Text.Split('.');
+            string[] parts = txtValue.Text.Split('.');
             // Increments use the precision already typed: "1.5" goes up by 0.1 to "1.60", "1.25"
             // by 0.01 to "1.26", "3" by 1 to "4".
             if (checkNum(2))
             {
                 float value = Convert.ToSingle(txtValue.Text);
-                if (temp.Length > 1)
+                if (parts.Length > 1)
                 {
-                    value = value + (float)(1 / (Math.Pow(10, temp[1].Length)));
+                    value = value + (float)(1 / (Math.Pow(10, parts[1].Length)));
                     txtValue.Text = value.ToString("0.00");
                 }
                 else
@@ -156,16 +156,16 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e"></param>
         private void lblSubtract_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            string[] temp = txtValue.Text.Split('.');
+            string[] parts = txtValue.Text.Split('.');
             // Passing 1 stops decrements once the value is at or below zero.
             if (checkNum(1))
             {
                 float value = Convert.ToSingle(txtValue.Text);
-                if (temp.Length > 1)
+                if (parts.Length > 1)
                 {
                     // Same step rule as adding: "0.05" minus 0.01 gives "0.04"; the result is
                     // always shown with two decimals.
-                    value = value - (float)(1 / (Math.Pow(10, temp[1].Length)));
+                    value = value - (float)(1 / (Math.Pow(10, parts[1].Length)));
                     txtValue.Text = value.ToString("0.00");
                 }
                 else
