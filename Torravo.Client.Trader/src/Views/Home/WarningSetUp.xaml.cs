@@ -69,10 +69,10 @@ namespace Torravo.Client.Trader.Views.Home
         {
             SeqId = alert.SeqId;
             // EffectiveTime is read as "start-end". Splitting on '-' with empty entries removed
-            // must give at least two parts for temps[1].
-            string[] temps = alert.EffectiveTime.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-            tStartTime.Time= temps[0];
-            tEndTime.Time= temps[1];
+            // must give at least two parts for times[1].
+            string[] times = alert.EffectiveTime.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            tStartTime.Time= times[0];
+            tEndTime.Time= times[1];
 
             if (alert.AlertType == "行情预警")
             {
