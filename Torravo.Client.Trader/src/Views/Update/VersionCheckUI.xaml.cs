@@ -163,10 +163,10 @@ namespace Torravo.Client.Trader.Views.Update
         {
             if (_updateConfig == null) return false;
 
-            // The current client version is the literal "1.0.18"; an identical string means no
+            // The current client version is ConstsTrader.Version; an identical string means no
             // update and skips the numeric compare.
-            if ("1.0.18" == _updateConfig.SoftVersion) return false;
-            string[] currentVersion = "1.0.18".Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+            if (ConstsTrader.Version == _updateConfig.SoftVersion) return false;
+            string[] currentVersion = ConstsTrader.Version.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
             // The remote version must have at least three numeric parts; fewer parts or
             // non-numeric text make the lookups or Convert.ToInt32 throw.
