@@ -34,7 +34,7 @@ namespace Torravo.Client.Trader.UserControls
         /// <summary>
         ///  当前输入控件（1:小时 2:分钟 3:秒）
         /// </summary>        
-        int flag = 1;
+        int currentField = 1;
 
         /// <summary>
         ///  当前时间（小时:分钟:秒）
@@ -93,19 +93,19 @@ namespace Torravo.Client.Trader.UserControls
 
                 #region 设置当前输入控件
 
-                // flag decides which field the +/- buttons step, so it follows the last focused
+                // currentField decides which field the +/- buttons step, so it follows the last focused
                 // box, not the box under the mouse.
                 if (txtBox.Tag.ToString() == HOURS)
                 {
-                    flag = 1;
+                    currentField = 1;
                 }
                 else if (txtBox.Tag.ToString() == MINUTES)
                 {
-                    flag = 2;
+                    currentField = 2;
                 }
                 else if (txtBox.Tag.ToString() == SECONDS)
                 {
-                    flag = 3;
+                    currentField = 3;
                 }
 
                 #endregion
@@ -162,7 +162,7 @@ namespace Torravo.Client.Trader.UserControls
                 }
 
                 // 文本不为数字则删除最后输入的字符
-                if (!TextBox_PreviewTextInput(txt))
+                if (!CheckNumber(txt))
                 {
                     // The removal above raises TextChanged again, so the shortened text is checked
                     // on that nested call.
@@ -174,22 +174,22 @@ namespace Torravo.Client.Trader.UserControls
                 if (txt.Tag.ToString() == HOURS)
                 {
                     // Range checks run only after the digit check, so Convert.ToInt32 in
-                    // TextBox_TextChanged only sees numeric text.
-                    if (!TextBox_TextChanged(txt, 0, 23))
+                    // CheckRange only sees numeric text.
+                    if (!CheckRange(txt, 0, 23))
                     {
                         return;
                     }
                 }
                 else if (txt.Tag.ToString() == MINUTES)
                 {
-                    if (!TextBox_TextChanged(txt, 0, 59))
+                    if (!CheckRange(txt, 0, 59))
                     {
                         return;
                     }
                 }
                 else if (txt.Tag.ToString() == SECONDS)
                 {
-                    if (!TextBox_TextChanged(txt, 0, 59))
+                    if (!CheckRange(txt, 0, 59))
                     {
                         return;
                     }
@@ -203,7 +203,7 @@ namespace Torravo.Client.Trader.UserControls
         ///  文本更改 - 文本不为数字则删除最后输入的字符
         /// </summary>
         /// <param name="txt">文本对象</param>
-        bool TextBox_PreviewTextInput(TextBox txt)
+        bool CheckNumber(TextBox txt)
         {
             if (!string.IsNullOrEmpty(txt.Text))
             {
@@ -241,7 +241,7 @@ namespace Torravo.Client.Trader.UserControls
         ///  文本更改 - 验证输入的数值是否在规定范围内
         /// </summary>
         /// <param name="txt">文本对象</param>
-        bool TextBox_TextChanged(TextBox txt, int start, int end)
+        bool CheckRange(TextBox txt, int start, int end)
         {
             if (!string.IsNullOrEmpty(txt.Text))
             {
@@ -278,8 +278,8 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e">事件种类</param>
         void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            // flag starts at 1, so before any field is focused the buttons step the hour.
-            switch (flag)
+            // currentField starts at 1, so before any field is focused the buttons step the hour.
+            switch (currentField)
             {
                 case 1:
                     FillTime(txtHour, ADD, 0, 23);
@@ -302,7 +302,7 @@ namespace Torravo.Client.Trader.UserControls
         /// <param name="e">事件种类</param>
         void btnReduction_Click(object sender, RoutedEventArgs e)
         {
-            switch (flag)
+            switch (currentField)
             {
                 case 1:
                     FillTime(txtHour, REDUCTION, 0, 23);
@@ -326,10 +326,10 @@ namespace Torravo.Client.Trader.UserControls
         ///  加减数值（超出规定范围则循环）
         /// </summary>
         /// <param name="txt">文本框对象</param>
-        /// <param name="flag">加减区分标志位</param>
+        /// <param name="button">加减区分标志位</param>
         /// <param name="start">最小值</param>
         /// <param name="end">最大值</param>
-        void FillTime(TextBox txt, string flag, int start, int end)
+        void FillTime(TextBox txt, string button, int start, int end)
         {
             // 当前数量 (an emptied field counts as 0)
             int num;
@@ -338,7 +338,7 @@ namespace Torravo.Client.Trader.UserControls
             string result = string.Empty;
 
             // 加减数量则自动加减
-            if (flag == ADD)
+            if (button == ADD)
             {
                 // Wraps at the limits: 23 + 1 becomes 0 for hours, 59 + 1 becomes 0 for minutes
                 // and seconds.
@@ -391,19 +391,19 @@ namespace Torravo.Client.Trader.UserControls
         /// <returns>补零后的文本</returns>
         string FillZero(int num)
         {
-            string result2 = string.Empty;
+            string result = string.Empty;
 
             // Same two-digit padding as the stepping code; negative values are not padded.
             if (num < 10)
             {
-                result2 = "0" + num;
+                result = "0" + num;
             }
             else
             {
-                result2 = num.ToString();
+                result = num.ToString();
             }
 
-            return result2;
+            return result;
         }
 
         /// <summary>

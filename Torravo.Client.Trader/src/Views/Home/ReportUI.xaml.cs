@@ -41,7 +41,7 @@ namespace Torravo.Client.Trader.Views.Home {
         /// runs. closeThread compares it with resetCounter to decide when to close the progress
         /// window.
         /// </summary>
-        private int flag = 0;
+        private int startedThreads = 0;
         /// <summary>
         /// While this is true, checkTime skips validation. It is cleared at the end of ReSet, so
         /// the dates that ReSet writes itself are not checked.
@@ -108,12 +108,12 @@ namespace Torravo.Client.Trader.Views.Home {
             // The threads are counted before any starts, so closeThread never compares against a
             // count that is still rising. With no report checked no thread would close the
             // progress window, so none is shown.
-            flag = 0;
+            startedThreads = 0;
             resetCounter = 0;
             foreach (CheckBox cb in new[] { cbBalance , cbCashFlow , cbHoldOrder , cbCloseOrder , cbLimitOrder }) {
-                if (cb.IsChecked == true) flag++;
+                if (cb.IsChecked == true) startedThreads++;
             }
-            if (flag == 0) return;
+            if (startedThreads == 0) return;
             proUI = new ProgressBarUI();
             proUI.Show();
 
@@ -635,9 +635,9 @@ namespace Torravo.Client.Trader.Views.Home {
         /// </summary>
         private void closeThread() {
             // Called once per finished query thread, from that thread. The progress window closes
-            // and search is enabled again when this count reaches flag, the number of threads
+            // and search is enabled again when this count reaches startedThreads, the number of threads
             // started by the search.
-            if (Interlocked.Increment(ref resetCounter) == flag) {
+            if (Interlocked.Increment(ref resetCounter) == startedThreads) {
                 if (proUI == null) return;
                 this.Dispatcher.Invoke(new Action(delegate() {
                     proUI.Close();
@@ -650,23 +650,23 @@ namespace Torravo.Client.Trader.Views.Home {
         /// 是否显示列表
         /// </summary>
         private void cb_Checked(object sender , RoutedEventArgs e) {
-            CheckBox s = sender as CheckBox;
-            if (s == null) return;
+            CheckBox checkBox = sender as CheckBox;
+            if (checkBox == null) return;
             // The checkbox is matched by its caption text, not by its name. Renaming the Content
             // in the XAML without changing the field here will silently break the match.
-            if (s.Content.ToString() == balanceName) {
+            if (checkBox.Content.ToString() == balanceName) {
                 wrpBalance.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == cashFlowName) {
+            else if (checkBox.Content.ToString() == cashFlowName) {
                 wrpCashFlow.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == holdOrderName) {
+            else if (checkBox.Content.ToString() == holdOrderName) {
                 wrpHoldOrder.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == closeOrderName) {
+            else if (checkBox.Content.ToString() == closeOrderName) {
                 wrpCloseOrder.Visibility = System.Windows.Visibility.Visible;
             }
-            else if (s.Content.ToString() == limitOrderName) {
+            else if (checkBox.Content.ToString() == limitOrderName) {
                 wrpLimitOrder.Visibility = System.Windows.Visibility.Visible;
             }
         }
@@ -675,27 +675,27 @@ namespace Torravo.Client.Trader.Views.Home {
         /// 是否隐藏列表
         /// </summary>
         private void cb_Unchecked(object sender , RoutedEventArgs e) {
-            CheckBox s = sender as CheckBox;
-            if (s == null) return;
-            if (s.Content.ToString() == balanceName) {
+            CheckBox checkBox = sender as CheckBox;
+            if (checkBox == null) return;
+            if (checkBox.Content.ToString() == balanceName) {
                 wrpBalance.Visibility = System.Windows.Visibility.Collapsed;
                 // Setting the list to null keeps an unchecked table out of the export. It is not
                 // brought back when the box is checked again; a new search is needed.
                 balanceLists = null;
             }
-            else if (s.Content.ToString() == cashFlowName) {
+            else if (checkBox.Content.ToString() == cashFlowName) {
                 wrpCashFlow.Visibility = System.Windows.Visibility.Collapsed;
                 cashFlowLists = null;
             }
-            else if (s.Content.ToString() == holdOrderName) {
+            else if (checkBox.Content.ToString() == holdOrderName) {
                 wrpHoldOrder.Visibility = System.Windows.Visibility.Collapsed;
                 openPositionLists = null;
             }
-            else if (s.Content.ToString() == closeOrderName) {
+            else if (checkBox.Content.ToString() == closeOrderName) {
                 wrpCloseOrder.Visibility = System.Windows.Visibility.Collapsed;
                 closePositionLists = null;
             }
-            else if (s.Content.ToString() == limitOrderName) {
+            else if (checkBox.Content.ToString() == limitOrderName) {
                 wrpLimitOrder.Visibility = System.Windows.Visibility.Collapsed;
                 limitOrderLists = null;
             }
@@ -790,18 +790,18 @@ namespace Torravo.Client.Trader.Views.Home {
             // only after a successful, non-empty query.
             if (balanceLists == null && cashFlowLists == null && closePositionLists == null && limitOrderLists == null && openPositionLists == null) return;
 
-            SaveFileDialog veriable = new SaveFileDialog();
-            veriable.Filter = "导出文件(*.xlsx)|*.xlsx";
-            veriable.FilterIndex = 0;
-            veriable.FileName = "客户报表.xlsx";
-            veriable.RestoreDirectory = true;
-            veriable.Title = "导出文件保存路径";
-            if (veriable.ShowDialog() == true) {
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = "导出文件(*.xlsx)|*.xlsx";
+            dialog.FilterIndex = 0;
+            dialog.FileName = "客户报表.xlsx";
+            dialog.RestoreDirectory = true;
+            dialog.Title = "导出文件保存路径";
+            if (dialog.ShowDialog() == true) {
                 // The row cursor is reset before each export because saveExcel moves cnt forward
                 // as it writes.
                 cnt = 4;
                 try {
-                    saveExcel(veriable.FileName);
+                    saveExcel(dialog.FileName);
                 }
                 catch (Exception ex) {
                     MessageBox.Show("保存Excel数据失败！" + ex.Message , "提示");

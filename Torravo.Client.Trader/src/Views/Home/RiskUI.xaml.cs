@@ -35,11 +35,11 @@ namespace Torravo.Client.Trader.Views.Home
             // accepted.
             AppInfo.Instance().AppConfig.IsReadRisk = true;
             AppInfo.Instance().AppConfig.Save();
-            LoginUI log = new LoginUI();
-            log.Show();
+            LoginUI login = new LoginUI();
+            login.Show();
             // The login window is shown before this one closes, so the application still has an
             // open window.
-            this.Close();
+            Close();
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Torravo.Client.Trader.Views.Home
             // MouseDown fires for every button, and DragMove only works while the left one is
             // held.
             if (e.LeftButton == MouseButtonState.Pressed)
-                this.DragMove();
+                DragMove();
         }
         #endregion
     }

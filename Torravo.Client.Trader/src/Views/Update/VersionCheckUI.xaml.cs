@@ -37,7 +37,7 @@ namespace Torravo.Client.Trader.Views.Update
         private UpdateConfigObject _updateConfig = null;
 
         private string _parentPage = string.Empty;
-        private bool _isContinueLogin = false;
+        private bool _keepOpenIfCurrent = false;
 
 
         /// <summary>
@@ -49,11 +49,11 @@ namespace Torravo.Client.Trader.Views.Update
             this.Topmost = true;
         }
 
-        public VersionCheckUI(string type, bool flag)
+        public VersionCheckUI(string parentPage, bool keepOpenIfCurrent)
         {
             InitializeComponent();
-            this._parentPage = type;
-            this._isContinueLogin = flag;
+            this._parentPage = parentPage;
+            this._keepOpenIfCurrent = keepOpenIfCurrent;
             this.Topmost = true;
         }
 
@@ -138,9 +138,9 @@ namespace Torravo.Client.Trader.Views.Update
                         {
                             this.labMessage.Text = NotNewVersionTip;
                             // When no update is needed, the window stays open showing the message
-                            // only if the caller passed true for flag; otherwise it closes at
+                            // only if the caller passed true for keepOpenIfCurrent; otherwise it closes at
                             // once.
-                            if (!_isContinueLogin)
+                            if (!_keepOpenIfCurrent)
                             {
                                 Close();
                             }
@@ -163,10 +163,10 @@ namespace Torravo.Client.Trader.Views.Update
         {
             if (_updateConfig == null) return false;
 
-            // The current client version is the literal "1.0.18"; an identical string means no
+            // The current client version is ConstsTrader.Version; an identical string means no
             // update and skips the numeric compare.
-            if ("1.0.18" == _updateConfig.SoftVersion) return false;
-            string[] currentVersion = "1.0.18".Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+            if (ConstsTrader.Version == _updateConfig.SoftVersion) return false;
+            string[] currentVersion = ConstsTrader.Version.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
             // The remote version must have at least three numeric parts; fewer parts or
             // non-numeric text make the lookups or Convert.ToInt32 throw.
@@ -219,10 +219,10 @@ namespace Torravo.Client.Trader.Views.Update
             // argument.
             System.Diagnostics.Process.Start("Updater.exe", _updateConfig.SoftServer);
             // The client shuts itself down right after starting the updater.
-            Environment(); 
+            ExitApplication(); 
         }
 
-        private void Environment()
+        private void ExitApplication()
         {
             // Heartbeat stops before the session is logged out and connections are dropped, then
             // the process exits with code 0.
