@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Timers;
@@ -36,7 +35,6 @@ namespace Torravo.Client.Trader.Views.Home
             log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
         {
             Win32.MINMAXINFO mmi = (Win32.MINMAXINFO)Marshal.PtrToStructure(lParam, typeof(Win32.MINMAXINFO));
@@ -97,7 +95,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 最大化
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MaximizeWindow()
         {
             // 改变大小模式 自定义大小  
@@ -116,7 +113,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 无边窗口
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void NoBorderWindow()
         {
             // 改变大小模式 不许更改大小  
@@ -134,7 +130,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 程序加载完成 检查版本更新
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CheckVersion()
         {
             VersionCheckUI versionCheckUI = new VersionCheckUI("Login", false);
@@ -148,7 +143,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 版本更新
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ShowVersionUpdate()
         {
             VersionCheckUI versionCheckUI = new VersionCheckUI("Menu", true);
@@ -162,7 +156,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 不可交易状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void changeButtonStateOn()
         {
             ellType.Fill = new SolidColorBrush(Color.FromRgb(181, 0, 0));
@@ -172,7 +165,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 不可交易状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void changeButtonStateUndo()
         {
             lablink.Content = "不可交易";
@@ -182,7 +174,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 联网状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void changeButtonStateWrong()
         {
             ellType.Fill = new SolidColorBrush(Colors.Green);
@@ -192,7 +183,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 关闭窗口弹出菜单
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseWindow()
         {
             progressBarDlg.Close();
@@ -205,7 +195,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 清空持仓 防抖
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearPosition()
         {
             // The handler is detached while the rows are cleared so that clearing the rows
@@ -219,7 +208,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 清空持仓明细，随后按最新数据重新绑定
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearComposition()
         {
             Dispatcher.Invoke(new Action(lstHoldDetailGroupObjectVO.Clear));
@@ -234,7 +222,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="alert"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IfContains(AlertResultObjectVO alert)
         {
             // Alerts are matched only on SeqId against the current selectAlert, so two alerts sharing
@@ -245,7 +232,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 预警历史
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WarningHistory()
         {
             dg_yjls.ItemsSource = alertResult;
@@ -258,7 +244,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 开仓页面 如果没有初始化就先初始化
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenReady()
         {
             // Products are loaded only once; this is skipped while the combo box already has
@@ -281,7 +266,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 可开手数上限定义
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetUpTheLimitOfOpenhands()
         {
             float price = 0;
@@ -333,7 +317,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 显示曲线的产品名称
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowProductName()
         {
             ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(Adjust));
@@ -345,7 +328,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="p"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         bool Adjust(ProductObjectVO p)
         {
             return p.StockSymbol == baseProduct;
@@ -354,7 +336,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 报价曲线
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void QuotingCurve()
         {
             List<PriceList.PriceUnit> priceUnitList = new List<PriceList.PriceUnit>();
@@ -394,7 +375,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 初始化曲线表格
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearCurve()
         {
             chart1.ChartAreas.Clear();
