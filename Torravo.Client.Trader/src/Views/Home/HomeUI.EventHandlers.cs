@@ -840,7 +840,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 // WM_GETMINMAXINFO is answered here and marked handled, so default processing for
                 // that message is skipped. All other messages pass through with 0 returned.
-                case 0x0024: // WM_GETMINMAXINFO
+                case System.Win32.NativeMethods.WM_GETMINMAXINFO:
                     WmGetMinMaxInfo(hwnd, lParam);
                     handled = true;
                     break;

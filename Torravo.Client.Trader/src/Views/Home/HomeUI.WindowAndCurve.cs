@@ -41,10 +41,9 @@ namespace Torravo.Client.Trader.Views.Home
             WindowInteropHelper helper = new WindowInteropHelper(this);
             // Get the monitor that your Window is mostly displayed on.
             // 窗口不可见的时候，MONITOR_DEFAULTTONEAREST指返回最近的显示器的句柄；
-            int MONITOR_DEFAULTTONEAREST = 0x00000002;
             // With MONITOR_DEFAULTTONEAREST a monitor handle is returned even when the window is
             // off-screen or not yet visible, so GetMonitorInfo always has a target.
-            IntPtr Monitor = Win32.MonitorFromWindow(helper.Handle, MONITOR_DEFAULTTONEAREST);
+            IntPtr Monitor = Win32.MonitorFromWindow(helper.Handle, Win32.MONITOR_DEFAULTTONEAREST);
             // Get monitor info.
             // 获取显示器信息
             Win32.MONITORINFO monitorInfo = new Win32.MONITORINFO();
