@@ -779,7 +779,7 @@ namespace Torravo.Client.Trader.Views.Home
             // unconditionally, so a second InitChart adds them again to the same table.
             BuildTechnicalMidDataTable();
             FillTechnicalMidData();
-            this.chart1.DataSource = (object)dt;
+            this.chart1.DataSource = dt;
             this.chart1.DataBind();
         }
 

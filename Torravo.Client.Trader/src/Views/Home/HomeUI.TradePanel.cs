@@ -542,8 +542,8 @@ namespace Torravo.Client.Trader.Views.Home
 
             // 3.装载w主窗口以加载窗体
             host.Child = chart1;
-            (chartWindow as Window).Content = host;
-            (chartWindow as Window).Closed += delegate(object sema, EventArgs ema)
+            chartWindow.Content = host;
+            chartWindow.Closed += delegate(object sema, EventArgs ema)
             {
                 // Closing the window stops the timer and clears buy series 1 and 3. Without this
                 // the timer would keep firing against a closed chart.
@@ -745,7 +745,7 @@ namespace Torravo.Client.Trader.Views.Home
                     {
 
 
-                        var curSubPriceResult = (SubPriceResultObject)oPrice;
+                        var curSubPriceResult = oPrice;
                         // Price inputs are only rewritten when the push is for the product
                         // currently loaded in the panel. Pushes for other symbols update the
                         // market labels only.

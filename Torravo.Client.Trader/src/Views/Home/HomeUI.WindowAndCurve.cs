@@ -57,12 +57,12 @@ namespace Torravo.Client.Trader.Views.Home
                 // This runs while handling a window message, so the handle must already have an
                 // HwndSource; an exception here means it is being called too early or after the
                 // window has closed.
-                throw (new Exception("Cannot get HwndSource instance."));
+                throw new Exception("Cannot get HwndSource instance.");
             }
 
             if (source.CompositionTarget == null)
             {
-                throw (new Exception("Cannot get HwndTarget instance."));
+                throw new Exception("Cannot get HwndTarget instance.");
             }
 
             Matrix WPFMatrix = source.CompositionTarget.TransformToDevice;
