@@ -21,8 +21,8 @@ namespace Torravo.Client.Trader.Views.Home
     /// </summary>
     public partial class HomeUI : Window
     {
-        private volatile bool aKHcZNwqAp = true;
-        private volatile bool zaucoaSFwW = true;
+        private volatile bool openPriceTicksEnabled = true;
+        private volatile bool closePriceTicksEnabled = true;
         private string code;
         private string poductCode;
         private string baseProduct;
@@ -425,9 +425,9 @@ namespace Torravo.Client.Trader.Views.Home
 
             // While the flag is false, H_PriceResultChange returns at once, so tick updates cannot
             // overwrite labels during this recompute. The flag is always left true afterwards.
-            aKHcZNwqAp = false;
+            openPriceTicksEnabled = false;
             jc_Products_SelectionChanged(null, null);
-            aKHcZNwqAp = true;
+            openPriceTicksEnabled = true;
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private void H_PriceResultChange()
         {
-            if (!aKHcZNwqAp)
+            if (!openPriceTicksEnabled)
             {
                 return;
             }
@@ -682,9 +682,9 @@ namespace Torravo.Client.Trader.Views.Home
 
             // Same pattern for the closing side. The flag makes Change_BuySellButtonPrice return
             // early while the product handler reruns.
-            zaucoaSFwW = false;
+            closePriceTicksEnabled = false;
             pc_Products_SelectionChanged(null, null);
-            zaucoaSFwW = true;
+            closePriceTicksEnabled = true;
         }
 
         /// <summary>
@@ -692,7 +692,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private void Change_BuySellButtonPrice()
         {
-            if (!zaucoaSFwW)
+            if (!closePriceTicksEnabled)
             {
                 return;
             }

@@ -23,7 +23,7 @@ namespace Torravo.Client.Trader.Views.Home
     /// </summary>
     public partial class HomeUI : Window
     {
-        private bool r8pcBT7j6l;
+        private bool closeOrderHandled;
 
         #region 事件处理函数
         //平仓
@@ -330,9 +330,9 @@ namespace Torravo.Client.Trader.Views.Home
                 #endregion
             }
 
-            // r8pcBT7j6l is set on every path that reaches here, including a cancelled
+            // closeOrderHandled is set on every path that reaches here, including a cancelled
             // confirmation and a category that matches neither branch.
-            r8pcBT7j6l = true;
+            closeOrderHandled = true;
         }
 
         /// <summary>
