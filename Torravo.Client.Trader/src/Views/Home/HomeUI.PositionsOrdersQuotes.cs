@@ -269,14 +269,14 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 委托回报处理
         /// </summary>
-        /// <param name="o"></param>
-        private void OrderInfo_EL(OrderBookObject o)
+        /// <param name="orderBook"></param>
+        private void OrderInfo_EL(OrderBookObject orderBook)
         {
-            if (o == null) return;
+            if (orderBook == null) return;
 
             lock (orderBooksLock)
             {
-                orderBooksQueue.Enqueue(o);
+                orderBooksQueue.Enqueue(orderBook);
                 // Each queued report is handled in arrival order under orderBooksLock; while
                 // isQuerySearchOpenList is true, reports only pile up in orderBooksQueue and are
                 // drained by the history load or a later call that finds it false.
@@ -290,13 +290,13 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 委托回报处理
         /// </summary>
-        /// <param name="o"></param>
-        private void BackOrderInfo(OrderBookObject o)
+        /// <param name="orderBook"></param>
+        private void BackOrderInfo(OrderBookObject orderBook)
         {
             // The order book and the hold details are both updated before the grids are rebound,
             // so the rebinds read the report just received.
-            Common.Util.OrderBooks.Instance().AddOrderBook(o);
-            Common.Util.HoldDetail.Instance().AddOrderBook(o);
+            Common.Util.OrderBooks.Instance().AddOrderBook(orderBook);
+            Common.Util.HoldDetail.Instance().AddOrderBook(orderBook);
             EntrustRefreshBind();
 
             HoldRefreshBind();
@@ -305,7 +305,7 @@ namespace Torravo.Client.Trader.Views.Home
             if (showOrderErrors)
             {
                 string tipDetailInfo;
-                if (!string.IsNullOrEmpty(tipDetailInfo = GetOrderInfoText(o)))
+                if (!string.IsNullOrEmpty(tipDetailInfo = GetOrderInfoText(orderBook)))
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {
@@ -319,20 +319,20 @@ namespace Torravo.Client.Trader.Views.Home
         /// 获取委托信息文本
         /// </summary>
         /// <returns></returns>
-        private string GetOrderInfoText(OrderBookObject o)
+        private string GetOrderInfoText(OrderBookObject orderBook)
         {
-            string productName = o.StockSymbol;
-            float dealPrice = o.LimitedPrice;
-            float entrustPrice = o.Price;
-            int qty = o.Qty;
-            string ordernumber = o.OrderNumber;
-            string transactionNumber = o.TranscationNumber;
-            EBuySell buySell = o.BuySell;
-            EOpenClose openClose = o.OpenClose;
-            string creationTime = o.CreationTime;
-            EDealType dealType = o.DealType;
-            float zsPrice = o.StopGainPrice;
-            float zsPrice2 = o.StopLossPrice;
+            string productName = orderBook.StockSymbol;
+            float dealPrice = orderBook.LimitedPrice;
+            float entrustPrice = orderBook.Price;
+            int qty = orderBook.Qty;
+            string ordernumber = orderBook.OrderNumber;
+            string transactionNumber = orderBook.TranscationNumber;
+            EBuySell buySell = orderBook.BuySell;
+            EOpenClose openClose = orderBook.OpenClose;
+            string creationTime = orderBook.CreationTime;
+            EDealType dealType = orderBook.DealType;
+            float zsPrice = orderBook.StopGainPrice;
+            float zsPrice2 = orderBook.StopLossPrice;
             string buysellString = string.Empty;
             switch (buySell)
             {
@@ -383,34 +383,34 @@ namespace Torravo.Client.Trader.Views.Home
             // Cancel and accept notices fire once per OrderId: the id is recorded in
             // _cancelledOrders or _confirmedOrders on first sight, so repeated reports for the
             // same order yield no text and no popup.
-            if (o.Status == EOrderStatus.CANCELED && !_cancelledOrders.Contains(o.OrderId))
+            if (orderBook.Status == EOrderStatus.CANCELED && !_cancelledOrders.Contains(orderBook.OrderId))
             {
-                _cancelledOrders.Add(o.OrderId);
+                _cancelledOrders.Add(orderBook.OrderId);
                 return string.Format("订单取消：{0} {1}{2}{3}手",
                     productName,
                     closeString,
                     buysellString, qty);
             }
 
-            if (o.Status == EOrderStatus.CONNFIRM)
+            if (orderBook.Status == EOrderStatus.CONNFIRM)
             {
                 //// 出入金类型的处理
-                if (o.StockSymbol == "CNY")
+                if (orderBook.StockSymbol == "CNY")
                 {
                     string tipInfo = null;
-                    if (o.BuySell == EBuySell.SELL)
+                    if (orderBook.BuySell == EBuySell.SELL)
                     {
-                        tipInfo = string.Format("接受委托：入金{0}元", o.LimitedPrice);
+                        tipInfo = string.Format("接受委托：入金{0}元", orderBook.LimitedPrice);
                     }
                     else
                     {
-                        tipInfo = string.Format("接受委托：出金{0}元", o.LimitedPrice);
+                        tipInfo = string.Format("接受委托：出金{0}元", orderBook.LimitedPrice);
                     }
                     return tipInfo;
                 }
-                else if (!_confirmedOrders.Contains(o.OrderId) && o.StatusText != "change")
+                else if (!_confirmedOrders.Contains(orderBook.OrderId) && orderBook.StatusText != "change")
                 {
-                    _confirmedOrders.Add(o.OrderId);
+                    _confirmedOrders.Add(orderBook.OrderId);
                     return string.Format("接受委托：{0}{1}{2}{3}手",
                            productName,
                            closeString,
@@ -420,19 +420,19 @@ namespace Torravo.Client.Trader.Views.Home
 
             // Success notices are not de-duplicated by OrderId, so every SUCCESS report for an
             // order produces its own popup.
-            if (o.Status == EOrderStatus.SUCCESS)
+            if (orderBook.Status == EOrderStatus.SUCCESS)
             {
                 //// 出入金类型的处理
-                if (o.StockSymbol == "CNY")
+                if (orderBook.StockSymbol == "CNY")
                 {
                     string tipInfo = null;
-                    if (o.BuySell == EBuySell.SELL)
+                    if (orderBook.BuySell == EBuySell.SELL)
                     {
-                        tipInfo = string.Format("出入金成功：入金{0}元", o.Price);
+                        tipInfo = string.Format("出入金成功：入金{0}元", orderBook.Price);
                     }
                     else
                     {
-                        tipInfo = string.Format("出入金成功：出金{0}元", o.Price);
+                        tipInfo = string.Format("出入金成功：出金{0}元", orderBook.Price);
                     }
                     return tipInfo;
                 }
@@ -542,14 +542,14 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 盘口绑定
         /// </summary>
-        /// <param name="a"></param>
-        private void PriceList_EL(SubPriceResultObject a)
+        /// <param name="price"></param>
+        private void PriceList_EL(SubPriceResultObject price)
         {
 
-            AlertManage.Instance().AddPrice(a);
+            AlertManage.Instance().AddPrice(price);
             ProductObjectVO pm = new ProductObjectVO();
-            pm.NameCN = a.NameCN;
-            pm.StockSymbol = a.StockSymbol;
+            pm.NameCN = price.NameCN;
+            pm.StockSymbol = price.StockSymbol;
             // Each symbol is added to _placardProducts once, and the product lists are reloaded;
             // later ticks for a known symbol leave the list as is.
             int index1 = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
@@ -560,10 +560,10 @@ namespace Torravo.Client.Trader.Views.Home
             }
             // The stored price object returned by PriceList replaces the incoming one, and the
             // view object is built from that stored value.
-            a = CommonUtil.PriceList.Instance().AddPrice(a);
+            price = CommonUtil.PriceList.Instance().AddPrice(price);
             ClearComposition();
             SubPriceResultObjectVO subPriceResultObjectVO = new SubPriceResultObjectVO();
-            subPriceResultObjectVO = subPriceResultObjectVO.ObjectTransform(a);
+            subPriceResultObjectVO = subPriceResultObjectVO.ObjectTransform(price);
             int index = _listSubPriceResult.ToList().FindIndex(x => x.StockSymbol == subPriceResultObjectVO.StockSymbol);
             if (index >= 0)
             {
@@ -595,7 +595,7 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
         //订阅对应的合约
-        private void SubscribePriceList(SubPriceListResultObject a)
+        private void SubscribePriceList(SubPriceListResultObject priceList)
         {
             // An empty custom list is seeded with the first eight subscribed symbols, or fewer if
             // fewer exist, over the pages of the list. A null list is left as is.
@@ -603,10 +603,10 @@ namespace Torravo.Client.Trader.Views.Home
             _seedCustomPrice = customP != null && (customP.Count == 0 || _seedCustomPrice);
             if (_seedCustomPrice)
             {
-                customP.AddRange(a.Symbols.Take(8 - customP.Count));
-                _seedCustomPrice = !string.IsNullOrEmpty(a.NextGroup);
+                customP.AddRange(priceList.Symbols.Take(8 - customP.Count));
+                _seedCustomPrice = !string.IsNullOrEmpty(priceList.NextGroup);
             }
-            foreach (var item in a.Symbols)
+            foreach (var item in priceList.Symbols)
             {
                 DDSService.Instance().SubPrice(item);
             }

@@ -543,7 +543,7 @@ namespace Torravo.Client.Trader.Views.Home
             // 3.装载w主窗口以加载窗体
             host.Child = chart1;
             chartWindow.Content = host;
-            chartWindow.Closed += delegate(object sema, EventArgs ema)
+            chartWindow.Closed += delegate(object sender, EventArgs e)
             {
                 // Closing the window stops the timer and clears buy series 1 and 3. Without this
                 // the timer would keep firing against a closed chart.
@@ -552,7 +552,7 @@ namespace Torravo.Client.Trader.Views.Home
                 chart1.Series[3].Points.Clear();
             };
 
-            m_Timer.Tick += delegate(object sema, EventArgs ema)
+            m_Timer.Tick += delegate(object sender, EventArgs e)
             {
                 if (intPRT == chart1.Handle)
                 {
@@ -1483,7 +1483,7 @@ namespace Torravo.Client.Trader.Views.Home
         #endregion
        
         #region 交易筛选模板菜单
-        private void filterTempleteMenu_UsedItem(object m, TradeConfigMenuItemArgs args)
+        private void filterTempleteMenu_UsedItem(object sender, TradeConfigMenuItemArgs args)
         {
             this.wtZdModel = args.Model;
             this.EntrustFilterName = wtZdModel;
@@ -1493,7 +1493,7 @@ namespace Torravo.Client.Trader.Views.Home
             end_date.SelectedDate = wtZdModel.EndTime;
         }
 
-        private void filterTempleteMenu_RemoveItem(object m, TradeConfigMenuItemArgs args)
+        private void filterTempleteMenu_RemoveItem(object sender, TradeConfigMenuItemArgs args)
         {
             var model = args.Model as FilterTempleteObject;
             if (model != null)

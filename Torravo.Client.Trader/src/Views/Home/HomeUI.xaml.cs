@@ -175,7 +175,7 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
 
-        private void Window_Loaded(object a, RoutedEventArgs o) {
+        private void Window_Loaded(object sender, RoutedEventArgs e) {
             progressBarDlg = new ProgressBarUI();
             progressBarDlg.Show();
 
@@ -201,7 +201,7 @@ namespace Torravo.Client.Trader.Views.Home {
                     }));
         }
 
-        private void Window_Closed(object a, EventArgs o) {
+        private void Window_Closed(object sender, EventArgs e) {
             DisconnectServices();
             Environment.Exit(0);
             if (progressBarDlg != null) {
@@ -294,16 +294,16 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
 
-        private void OnOrderBookError(OrderBookErrorObject a) {
+        private void OnOrderBookError(OrderBookErrorObject error) {
             if (showOrderErrors) {
-                System.Windows.MessageBox.Show(OrderErrorHelper.GetMessage(a.ErrorCode, a.MinimErrorCode), "交易单信息");
+                System.Windows.MessageBox.Show(OrderErrorHelper.GetMessage(error.ErrorCode, error.MinimErrorCode), "交易单信息");
             }
         }
 
-        private void OnLogoutForce(LogoutForceResultObject a) {
+        private void OnLogoutForce(LogoutForceResultObject logout) {
             // Exits only when ForceLogout matches this session's key. Other force-logout notices
             // are ignored.
-            if (LogoutForceResultObject.ForceLogout(AppInfo.Instance().LoginResult.Session, a)) {
+            if (LogoutForceResultObject.ForceLogout(AppInfo.Instance().LoginResult.Session, logout)) {
                 // Callbacks can arrive off the UI thread, so hiding the window is marshalled
                 // through the Dispatcher before the blocking message box.
                 Dispatcher.Invoke((Action)(() => Hide()));
@@ -313,9 +313,9 @@ namespace Torravo.Client.Trader.Views.Home {
             }
         }
 
-        private void OnSummaryITS(SummaryITSResultObject a) {
-            TradeStatus = a.Tradable ? global::Common.Enums.TradeStatus.Trade : global::Common.Enums.TradeStatus.Closed;
-            if (!a.Tradable)
+        private void OnSummaryITS(SummaryITSResultObject summary) {
+            TradeStatus = summary.Tradable ? global::Common.Enums.TradeStatus.Trade : global::Common.Enums.TradeStatus.Closed;
+            if (!summary.Tradable)
                 Dispatcher.Invoke((Action)(() => changeButtonStateOn()));
             else
                 Dispatcher.Invoke((Action)(() => changeButtonStateWrong()));
@@ -335,45 +335,45 @@ namespace Torravo.Client.Trader.Views.Home {
         }
 
         //失败时回调
-        private void OnITSError(ErrorResultObject a) {
-            System.Windows.MessageBox.Show(ITSErrorHelper.GetMessage(a.ErrorCode));
+        private void OnITSError(ErrorResultObject error) {
+            System.Windows.MessageBox.Show(ITSErrorHelper.GetMessage(error.ErrorCode));
         }
 
-        private void OnSSMError(ErrorResultObject a) {
+        private void OnSSMError(ErrorResultObject error) {
 
         }
 
         #region DDS Events
-        private void OnAccountBasic(AccountBasicResultObject a) {
-            if (a == null) {
+        private void OnAccountBasic(AccountBasicResultObject accountBasic) {
+            if (accountBasic == null) {
                 return;
             }
-            Dispatcher.Invoke((Action)(() => labUsername.Content = "登录账号：" + a.AcctCode));
-            UpdateUIByAccountBasic(a);
+            Dispatcher.Invoke((Action)(() => labUsername.Content = "登录账号：" + accountBasic.AcctCode));
+            UpdateUIByAccountBasic(accountBasic);
             // Synthetic members trade against their company code. All other roles use the broker
             // id as counterparty.
-            if (a.PMERole == "ROLE.SYNTHETICMEM") {
-                AppInfo.Instance().CounterParty = a.CompanyCode;
+            if (accountBasic.PMERole == "ROLE.SYNTHETICMEM") {
+                AppInfo.Instance().CounterParty = accountBasic.CompanyCode;
             } else {
-                AppInfo.Instance().CounterParty = a.BrokerId;
+                AppInfo.Instance().CounterParty = accountBasic.BrokerId;
             }
         }
 
-        private void OnAnnouncement(SubAnnouncementResultObject a) {
+        private void OnAnnouncement(SubAnnouncementResultObject announcement) {
             // Only announcements whose Subscriber equals this marker string are shown in the
             // popup.
-            if (a.Subscriber == "***") {
-                PopupUIHelper.Instance().AddMessage("公告： " + a.Announcement);
+            if (announcement.Subscriber == "***") {
+                PopupUIHelper.Instance().AddMessage("公告： " + announcement.Announcement);
             }
         }
 
-        private void OnAccountCaptial(AccountCaptialResultObject a) {
+        private void OnAccountCaptial(AccountCaptialResultObject capital) {
             // AddAccountCaptial is also called with a null result. Slot 0 is marked whether or not
             // the result is null.
-            AlertManage.Instance().AddAccountCaptial(a);
-            if (a != null) {
-                selectedAccount = a;
-                Dispatcher.Invoke((Action)(() => UpdateUIByAccountCaptial(a)));
+            AlertManage.Instance().AddAccountCaptial(capital);
+            if (capital != null) {
+                selectedAccount = capital;
+                Dispatcher.Invoke((Action)(() => UpdateUIByAccountCaptial(capital)));
             }
             UpdateCurrentStatus(0);
         }
