@@ -69,7 +69,7 @@ namespace Torravo.Client.Trader.Views.Home
                             }
                             else
                             {
-                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => PositionRefreshStop(itemupd, item))));
+                                dg_Position.Dispatcher.Invoke((Delegate)(new Action(() => UpdatePositionRow(itemupd, item))));
                             }
                         }
                     }
@@ -127,7 +127,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 持仓数据更新
         /// </summary>
-        private void PositionRefreshStop(AccountPositionResultObjectVO oldt, AccountPositionResultObjectVO newt)
+        private void UpdatePositionRow(AccountPositionResultObjectVO oldt, AccountPositionResultObjectVO newt)
         {
             // Fields are copied onto the existing bound object instead of replacing it, which
             // keeps the row instance and its grid selection; Items.Refresh then redraws the row.
@@ -211,7 +211,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="vo"></param>
         /// <returns></returns>
-        private bool HoldPopulate(HoldDetailGroupObjectVO vo)
+        private bool IsEmptyHolding(HoldDetailGroupObjectVO vo)
         {
             // An AvgPrice that does not parse as a float leaves avgPrice at 0, which counts as an
             // empty row.
@@ -618,7 +618,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             SubPriceResultObjectVO selectionItem = this.QuotationList.SelectedItem as SubPriceResultObjectVO;
             if (selectionItem == null || string.IsNullOrEmpty(selectionItem.StockSymbol)) return;
-            test_Back(selectionItem.StockSymbol);
+            SelectQuoteProduct(selectionItem.StockSymbol);
 
             this.Dispatcher.Invoke(new Action(() =>
             {
@@ -712,7 +712,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             SubPriceResultObjectVO selection = this.CustomControl.SelectedItem as SubPriceResultObjectVO;
             if (selection == null) return;
-            test_Back(selection.StockSymbol);
+            SelectQuoteProduct(selection.StockSymbol);
             this.Dispatcher.Invoke(new Action(() =>
             {
                 H_SymbolPriceResultChange();
@@ -765,7 +765,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 选中行情：曲线换成该产品，建仓区选中该产品
         /// </summary>
-        private void test_Back(string symbol)
+        private void SelectQuoteProduct(string symbol)
         {
             baseProduct = symbol;
             ClearCurve();

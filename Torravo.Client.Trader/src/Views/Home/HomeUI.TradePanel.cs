@@ -1001,7 +1001,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 else
                 {
-                    placeOrder = getTickPlaceOrder();//获取平仓命令
+                    placeOrder = GetClosePlaceOrder();//获取平仓命令
                 }
                 if (placeOrder == null) return;
                 Thread thread = new Thread(new ThreadStart(() =>
@@ -1097,7 +1097,7 @@ namespace Torravo.Client.Trader.Views.Home
                 sMsg += Str.StockSymbol + order.StockSymbol + ", " + Str.Direction + order.Direction + ", ";
                 sMsg += Str.Quantity + order.Quantity + ", " + Str.Price + order.Price;
                 if (i < lsorder.Count - 1)
-                    sMsg += "\r\n" + lsort;
+                    sMsg += "\r\n" + orderSeparator;
                 i++;
             }
 
@@ -1246,9 +1246,9 @@ namespace Torravo.Client.Trader.Views.Home
                     // reattached in both the success path and the error path.
                     this.dg_EntrustTrading.SelectionChanged -= dg_EntrustTrading_SelectionChanged;
                     dg_EntrustTrading.ContextMenu = new ContextMenu();
-                    var m1 = new MenuItem() { Header = Str.ReCall };
-                    this.dg_EntrustTrading.ContextMenu.Items.Add(m1);
-                    m1.Click += m1_Click;
+                    var catchUpItem = new MenuItem() { Header = Str.ReCall };
+                    this.dg_EntrustTrading.ContextMenu.Items.Add(catchUpItem);
+                    catchUpItem.Click += CatchUpMenuItem_Click;
                     this.dg_EntrustTrading.SelectionChanged += dg_EntrustTrading_SelectionChanged;
                 }
                 catch (Exception ep)
@@ -1552,7 +1552,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 撤单确认中委托单之间的分隔线
         /// </summary>
-        private string lsort = "--------------------------------";
+        private string orderSeparator = "--------------------------------";
 
         /// <summary>
         /// 全部委托单
@@ -1603,7 +1603,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 委托追单：追选中的委托单
         /// </summary>
-        private void m1_Click(object sender, RoutedEventArgs e)
+        private void CatchUpMenuItem_Click(object sender, RoutedEventArgs e)
         {
             RegOrderCatchUp(dg_EntrustTrading.SelectedItems.OfType<OrderBooksResultObjectVO>().ToList());
         }
@@ -1699,7 +1699,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 平仓命令：平仓区的产品、类型（市价单、止盈/止损单）、方向和数量，持仓明细中选中的持仓
         /// </summary>
-        private PlaceOrder getTickPlaceOrder()
+        private PlaceOrder GetClosePlaceOrder()
         {
             PlaceOrder order = NewPlaceOrder(poductCode, pc_BuyRadionBtn.IsChecked == true, EOpenClose.Close, pc_Count.Number);
             if (order == null)

@@ -155,7 +155,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 不可交易状态
         /// </summary>
-        private void changeButtonStateOn()
+        private void ShowTradingClosed()
         {
             ellType.Fill = new SolidColorBrush(Color.FromRgb(181, 0, 0));
             lablink.Content = "不可交易";
@@ -173,7 +173,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 联网状态
         /// </summary>
-        private void changeButtonStateWrong()
+        private void ShowTradingOpen()
         {
             ellType.Fill = new SolidColorBrush(Colors.Green);
             lablink.Content = "可交易";
@@ -221,7 +221,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="alert"></param>
         /// <returns></returns>
-        private bool IfContains(AlertResultObjectVO alert)
+        private bool IsSelectedAlert(AlertResultObjectVO alert)
         {
             // Alerts are matched only on SeqId against the current selectAlert, so two alerts sharing
             // an id count as the same one.
@@ -318,7 +318,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         private void ShowProductName()
         {
-            ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(Adjust));
+            ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(IsBaseProduct));
             tickName.Content = product != null ? product.NameCN : baseProduct;
         }
 
@@ -327,7 +327,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="p"></param>
         /// <returns></returns>
-        bool Adjust(ProductObjectVO p)
+        bool IsBaseProduct(ProductObjectVO p)
         {
             return p.StockSymbol == baseProduct;
         }

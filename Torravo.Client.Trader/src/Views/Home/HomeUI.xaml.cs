@@ -316,9 +316,9 @@ namespace Torravo.Client.Trader.Views.Home {
         private void OnSummaryITS(SummaryITSResultObject summary) {
             TradeStatus = summary.Tradable ? global::Common.Enums.TradeStatus.Trade : global::Common.Enums.TradeStatus.Closed;
             if (!summary.Tradable)
-                Dispatcher.Invoke((Action)(() => changeButtonStateOn()));
+                Dispatcher.Invoke((Action)(() => ShowTradingClosed()));
             else
-                Dispatcher.Invoke((Action)(() => changeButtonStateWrong()));
+                Dispatcher.Invoke((Action)(() => ShowTradingOpen()));
         }
 
 
