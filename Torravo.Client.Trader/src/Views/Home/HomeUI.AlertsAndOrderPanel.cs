@@ -70,10 +70,10 @@ namespace Torravo.Client.Trader.Views.Home
             //实体，防止DistinctWarn错误
             selectAlert = new AlertResultVO().DataProcess(msg);
             List<AlertResultObjectVO> lstModel = new AlertResultObjectVO().DataProcess();
-            int ruleId = lstModel.FindIndex(a => a.RuleId == selectAlert.RuleId);
+            int ruleIndex = lstModel.FindIndex(a => a.RuleId == selectAlert.RuleId);
             // An alert whose rule is no longer in the rule list, as one just deleted, has no row
             // to show and is dropped.
-            if (ruleId < 0)
+            if (ruleIndex < 0)
             {
                 return;
             }
@@ -81,9 +81,9 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 // dictAlertResult is keyed by the rule's RuleId. It is seeded once with
                 // FrequencyTimes, so a rule can raise at most that many alerts.
-                dictAlertResult.Add(selectAlert.RuleId, lstModel[ruleId].FrequencyTimes);
+                dictAlertResult.Add(selectAlert.RuleId, lstModel[ruleIndex].FrequencyTimes);
             }
-            lstModel[ruleId].LastTime = selectAlert.UpdateTime;
+            lstModel[ruleIndex].LastTime = selectAlert.UpdateTime;
             // Once the count for a rule reaches zero, later alerts for it are dropped without
             // comment: no history row, no grid refresh and no popup, sound or message. Other
             // alerts still decrement the count.
@@ -102,7 +102,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }));
 
                 //不同预警显示方式区分
-                string msg1 = "预警 产品：" + lstModel[ruleId].AlertObject + " 当前价：" + selectAlert.Value + " 时间：" + selectAlert.UpdateTime + " 条件：" + selectAlert.Condition;
+                string alertText = "预警 产品：" + lstModel[ruleIndex].AlertObject + " 当前价：" + selectAlert.Value + " 时间：" + selectAlert.UpdateTime + " 条件：" + selectAlert.Condition;
                 // Prompt 1 is a popup, 2 is a sound and 3 is both (AlertResultVO), and 3 also goes
                 // out by mail and/or WeChat where the alert asks for it. Any other value is still
                 // recorded in history and still uses up one of the rule's alerts, but nothing is
@@ -113,7 +113,7 @@ namespace Torravo.Client.Trader.Views.Home
                         {
                             // A WPF window has to be created and shown on the dispatcher thread,
                             // so the popup is built inside Invoke.
-                            CustomPopUp popup = new CustomPopUp(msg1, selectAlert);
+                            CustomPopUp popup = new CustomPopUp(alertText, selectAlert);
                             popup.StartFadeOut();
                             popup.Show();
                             popup.StartWindowTimer();
@@ -444,9 +444,9 @@ namespace Torravo.Client.Trader.Views.Home
                 return;
             }
             // The price is only shown when the symbol is still in the current symbol list.
-            int num = PriceList.Instance().GetSymbolList().IndexOf(code);
+            int symbolIndex = PriceList.Instance().GetSymbolList().IndexOf(code);
             Torravo.Client.Common.Model.SubPriceResultObject curSubPriceResult = PriceList.Instance().GetPrice(code);
-            if (num >= 0)
+            if (symbolIndex >= 0)
             {
                 Thread thr = new Thread(
                     delegate()
@@ -490,23 +490,23 @@ namespace Torravo.Client.Trader.Views.Home
             PriceHelper.PriceCondition condition = PriceHelper.PriceCondition.GreaterThan;
             float marketPrice = 0;
             EBuySell theBuySell;
-            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(code);
+            Torravo.Client.Common.Model.SubPriceResultObject quote = PriceList.Instance().GetPrice(code);
             //买:true,卖:false
             if (buyorsell)
             {
                 theBuySell = EBuySell.Buy;
                 //当前市价
-                marketPrice = aa.Buy;//根据产品名称获取商品数据的价格（买价）--单边报价
+                marketPrice = quote.Buy;//根据产品名称获取商品数据的价格（买价）--单边报价
                 pricePrefix = "≤";
             }
             else
             {
                 theBuySell = EBuySell.Sell;
-                marketPrice = aa.Sell;
+                marketPrice = quote.Sell;
                 pricePrefix = "≥";
             }
             //获取止盈止损最低价的信息
-            PriceHelper.CheckOpenLimitPrice(code, theBuySell, tmpPrice, aa.Buy, aa.Sell, out condition, out restrictPrice);
+            PriceHelper.CheckOpenLimitPrice(code, theBuySell, tmpPrice, quote.Buy, quote.Sell, out condition, out restrictPrice);
             //获取止盈止损信息
             PriceHelper.CheckOpenStopGainPrice(code, theBuySell, tmpPrice, pc_openLimitPrice.Number, out condition, out stopGainPrice);
             if (condition == PriceHelper.PriceCondition.GreaterThan)
@@ -530,9 +530,9 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 jc_tradePrice.Content = pricePrefix + restrictPrice;
                 jc_MarketPrice1.Content = marketPrice;
-                SetCurrentTradPriceColor(buyorsell ? aa.BuyColor : aa.SellColor, jc_MarketPrice1);
+                SetCurrentTradPriceColor(buyorsell ? quote.BuyColor : quote.SellColor, jc_MarketPrice1);
                 jc_MarketPrice2.Content = marketPrice;
-                SetCurrentTradPriceColor(buyorsell ? aa.BuyColor : aa.SellColor, jc_MarketPrice2);
+                SetCurrentTradPriceColor(buyorsell ? quote.BuyColor : quote.SellColor, jc_MarketPrice2);
                 pc_dyOpenPrice.Content = pricePrefix + restrictPrice;
                 pc_dyOpenStopGainPrice.Content = stopGainPrefix + stopGainPrice;
                 pc_dyOpenStopLossPrice.Content = stopLossPrefix + stopLossPrice;
@@ -549,7 +549,7 @@ namespace Torravo.Client.Trader.Views.Home
             float restrictPrice = 0;//限价
             PriceHelper.PriceCondition condition = PriceHelper.PriceCondition.GreaterThan;
             EUpDown upOrDown;
-            Torravo.Client.Common.Model.SubPriceResultObject aa = PriceList.Instance().GetPrice(code);
+            Torravo.Client.Common.Model.SubPriceResultObject quote = PriceList.Instance().GetPrice(code);
             string tracePricePrefix = "";
             //买:true,卖:false
             if (buyorsell)
@@ -563,7 +563,7 @@ namespace Torravo.Client.Trader.Views.Home
                 tracePricePrefix = "≤";
             }
             //获取追涨追跌最高价的信息
-            PriceHelper.CheckTracePrice(code, upOrDown, tmpPrice, aa.Buy, aa.Sell, out condition, out restrictPrice);
+            PriceHelper.CheckTracePrice(code, upOrDown, tmpPrice, quote.Buy, quote.Sell, out condition, out restrictPrice);
             jc_dyTracePrice.Dispatcher.Invoke(new Action(delegate
             {
                 jc_dyTracePrice.Content = tracePricePrefix + restrictPrice;
@@ -707,9 +707,9 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 isBy = pc_BuyRadionBtn.IsChecked.Value;
             }));//，为了及时更新界面产品的买卖状态。
-            int num = PriceList.Instance().GetSymbolList().IndexOf(poductCode);
+            int symbolIndex = PriceList.Instance().GetSymbolList().IndexOf(poductCode);
             Torravo.Client.Common.Model.SubPriceResultObject subprice = PriceList.Instance().GetPrice(poductCode);//根据序号取出相应的列
-            if (num >= 0)
+            if (symbolIndex >= 0)
             {
                 float marletPrice = subprice.Buy;
                 Torravo.Client.Common.Model.SubPriceResultObject.PriceColor priceColor = subprice.BuyColor;

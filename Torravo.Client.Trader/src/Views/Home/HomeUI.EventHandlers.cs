@@ -80,17 +80,17 @@ namespace Torravo.Client.Trader.Views.Home
 
             logger.InfoFormat("Close: {0},{1},Buy:{2},Qty:{3}", strCategory, poductCode, bBuy, pc_Count.Number);
 
-            SubPriceResultObject lstPrice = PriceList.Instance().GetPrice(poductCode);
+            SubPriceResultObject price = PriceList.Instance().GetPrice(poductCode);
 
             int curHoldQty = 0;
             string internalId;
-            string symbolName = (lstPrice != null) ? lstPrice.NameCN : poductCode;
+            string symbolName = (price != null) ? price.NameCN : poductCode;
 
-            SubPriceResultObject lstPrices = PriceList.Instance().GetPrice(poductCode);
+            SubPriceResultObject quote = PriceList.Instance().GetPrice(poductCode);
 
             // Without a current quote there is neither a price nor a MaxQty to check against, so
             // the click ends silently and no order is placed.
-            if (lstPrices == null)
+            if (quote == null)
             {
                 return;
             }
@@ -126,12 +126,12 @@ namespace Torravo.Client.Trader.Views.Home
             sBuyOrSell = "买入";
             // The price follows the chosen side: Buy takes the quote's Buy price and Sell takes
             // its Sell price. This price is also what the confirmation dialog shows.
-            fPrice = lstPrice.Buy;
+            fPrice = price.Buy;
             if (!bBuy)
             {
                 isBuyOrSell = EBuySell.Sell;
                 sBuyOrSell = "卖出";
-                fPrice = lstPrice.Sell;
+                fPrice = price.Sell;
             }
 
             if (String.IsNullOrEmpty(pc_Count.Number))
@@ -144,7 +144,7 @@ namespace Torravo.Client.Trader.Views.Home
             // The upper bound is the smaller of the held quantity and the product's MaxQty. For
             // example, with 30 held and a MaxQty of 20 the limit is 20, so entering 25 is
             // rejected.
-            int iMaxQty = Math.Min(curHoldQty, lstPrices.MaxQty);
+            int iMaxQty = Math.Min(curHoldQty, quote.MaxQty);
             if (iCount > iMaxQty)
             {
                 MessageBox.Show("平仓数超过最大范围！", "平仓提示");
@@ -253,20 +253,20 @@ namespace Torravo.Client.Trader.Views.Home
                     // The check compares the entered price with the current Buy and Sell quotes.
                     // The out condition tells whether the limit lies above or below, and it picks
                     // the wording of the message.
-                    bool checkok = PriceHelper.CheckCloseStopGainPrice(poductCode, isBuyOrSell, stopGain, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
+                    bool checkok = PriceHelper.CheckCloseStopGainPrice(poductCode, isBuyOrSell, stopGain, price.Buy, price.Sell, out condition, out adjustPrice);
                     if (!checkok)
                     {
-                        string ss = string.Empty;
+                        string comparison = string.Empty;
                         if (condition == PriceHelper.PriceCondition.Up)
                         {
-                            ss = "大于或等于";
+                            comparison = "大于或等于";
                         }
                         else
                         {
-                            ss = "小于或等于";
+                            comparison = "小于或等于";
                         }
 
-                        MessageBox.Show("输入的止盈价格应" + ss + "允许价格范围", "平仓提示");
+                        MessageBox.Show("输入的止盈价格应" + comparison + "允许价格范围", "平仓提示");
                         return;
                     }
                 }
@@ -282,20 +282,20 @@ namespace Torravo.Client.Trader.Views.Home
                     // condition and adjustPrice are overwritten by this second check, so a failure
                     // message always reflects the check that failed. adjustPrice is not used
                     // afterwards.
-                    bool checkok = PriceHelper.CheckCloseStopLossPrice(poductCode, isBuyOrSell, stopLoss, lstPrice.Buy, lstPrice.Sell, out condition, out adjustPrice);
+                    bool checkok = PriceHelper.CheckCloseStopLossPrice(poductCode, isBuyOrSell, stopLoss, price.Buy, price.Sell, out condition, out adjustPrice);
                     if (!checkok)
                     {
-                        string ss = string.Empty;
+                        string comparison = string.Empty;
                         if (condition == PriceHelper.PriceCondition.Up)
                         {
-                            ss = "大于或等于";
+                            comparison = "大于或等于";
                         }
                         else
                         {
-                            ss = "小于或等于";
+                            comparison = "小于或等于";
                         }
 
-                        MessageBox.Show("输入的止损价格应" + ss + "允许价格范围", "平仓提示");
+                        MessageBox.Show("输入的止损价格应" + comparison + "允许价格范围", "平仓提示");
                         return;
                     }
                 }

@@ -39,10 +39,10 @@ namespace Torravo.Client.Trader.Views.Home
             if (!_isHoldDetailMode)
             {
                 AccountPositionResultObjectVO vo = new AccountPositionResultObjectVO();
-                List<AccountPositionResultObject> up = CommonUtil.HoldPosition.Instance().GetList();
-                if (up != null)
+                List<AccountPositionResultObject> positions = CommonUtil.HoldPosition.Instance().GetList();
+                if (positions != null)
                 {
-                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(up) ?? new List<AccountPositionResultObjectVO>();
+                    List<AccountPositionResultObjectVO> lstPositions = vo.DataProcess(positions) ?? new List<AccountPositionResultObjectVO>();
                     lock (_positionLock)
                     {
                         var oldResult = lstAccountPositionResultObjectVO.ToList();
@@ -81,11 +81,11 @@ namespace Torravo.Client.Trader.Views.Home
         /// Adds the position to the shared HoldPosition store and then rebinds the whole list, so
         /// the grid is filled from the store and not from the item passed in.
         /// </summary>
-        private void PositionRefresh(AccountPositionResultObject up)
+        private void PositionRefresh(AccountPositionResultObject position)
         {
-            if (up != null)
+            if (position != null)
             {
-                CommonUtil.HoldPosition.Instance().AddPosition(up);
+                CommonUtil.HoldPosition.Instance().AddPosition(position);
                 PositionRefreshBind();
             }
         }
@@ -331,8 +331,8 @@ namespace Torravo.Client.Trader.Views.Home
             EOpenClose openClose = orderBook.OpenClose;
             string creationTime = orderBook.CreationTime;
             EDealType dealType = orderBook.DealType;
-            float zsPrice = orderBook.StopGainPrice;
-            float zsPrice2 = orderBook.StopLossPrice;
+            float stopGainPrice = orderBook.StopGainPrice;
+            float stopLossPrice = orderBook.StopLossPrice;
             string buysellString = string.Empty;
             switch (buySell)
             {
@@ -552,8 +552,8 @@ namespace Torravo.Client.Trader.Views.Home
             pm.StockSymbol = price.StockSymbol;
             // Each symbol is added to _placardProducts once, and the product lists are reloaded;
             // later ticks for a known symbol leave the list as is.
-            int index1 = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
-            if (index1 < 0)
+            int productIndex = _placardProducts.FindIndex(x => x.StockSymbol == pm.StockSymbol);
+            if (productIndex < 0)
             {
                 _placardProducts.Add(pm);
                 LoadProductsData();

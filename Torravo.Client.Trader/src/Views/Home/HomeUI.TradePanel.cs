@@ -518,7 +518,7 @@ namespace Torravo.Client.Trader.Views.Home
             // The chart handle captured at creation time is compared on every tick. Once the
             // handle differs, for example because the control was recreated, the tick stops the
             // timer instead of drawing.
-            IntPtr intPRT = chart1.Handle;//记录加载时的句柄值
+            IntPtr loadedHandle = chart1.Handle;//记录加载时的句柄值
 
             ChartArea chartArea1 = new ChartArea();
             chartArea1.Name = "ChartArea1";
@@ -554,12 +554,12 @@ namespace Torravo.Client.Trader.Views.Home
 
             m_Timer.Tick += delegate(object sender, EventArgs e)
             {
-                if (intPRT == chart1.Handle)
+                if (loadedHandle == chart1.Handle)
                 {
-                    var dpow = chart1.Tag as DialogResult?;
+                    var runFlag = chart1.Tag as DialogResult?;
                     // Ticks only draw while chart1.Tag holds DialogResult.Yes, so the Tag works as
                     // a run flag. A null or different Tag makes every tick a no-op.
-                    if (dpow != null && (DialogResult)dpow == System.Windows.Forms.DialogResult.Yes)
+                    if (runFlag != null && (DialogResult)runFlag == System.Windows.Forms.DialogResult.Yes)
                     {
                         var price = PriceList.Instance().GetPrice(subPriceResultObject.StockSymbol);
                         // An empty buy-one series means nothing has been drawn yet. The first tick
@@ -1140,7 +1140,7 @@ namespace Torravo.Client.Trader.Views.Home
                 // Two commas in a row mean one combo box had no value. The status filter is then
                 // dropped entirely and every order passes.
                 orderStatuscombox = orderStatuscombox.Contains(",,") ? "" : orderStatuscombox;
-                var lod = EntrustTradingHistory.Where((c) =>
+                var statusMatches = EntrustTradingHistory.Where((c) =>
                 {
                     if (string.IsNullOrEmpty(orderStatuscombox))
                         return true;
@@ -1156,7 +1156,7 @@ namespace Torravo.Client.Trader.Views.Home
                     }
                 }).ToList();
 
-                var lod2 = lod.Where((c) =>
+                var dateMatches = statusMatches.Where((c) =>
                 {
                     if (start_date.SelectedDate == null && end_date.SelectedDate == null)
                         return true;
@@ -1169,7 +1169,7 @@ namespace Torravo.Client.Trader.Views.Home
                     }
                 }).ToList();
 
-                this.dg_EntrustTrading.ItemsSource = lod2;
+                this.dg_EntrustTrading.ItemsSource = dateMatches;
                 dg_EntrustTrading.Items.Refresh();
 
             }
@@ -1191,7 +1191,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             try
             {
-                var lod = EntrustTradingHistory.Where((c) =>
+                var dateMatches = EntrustTradingHistory.Where((c) =>
                 {
                     if (start_date.SelectedDate == null && end_date.SelectedDate == null)
                         return true;
@@ -1201,7 +1201,7 @@ namespace Torravo.Client.Trader.Views.Home
                         return (DateTime.Compare(this.StartDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), this.EndDate.AddDays(1)) <= 0);
                     }
                 }).ToList();
-                dg_EntrustTrading.ItemsSource = lod;
+                dg_EntrustTrading.ItemsSource = dateMatches;
                 dg_EntrustTrading.Items.Refresh();
 
             }
@@ -1306,14 +1306,14 @@ namespace Torravo.Client.Trader.Views.Home
             Thread thread = new Thread(new ThreadStart(() =>
             {
                 // A null result from building the chase order is reported and nothing is sent.
-                var pdm = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(lstOrd);
+                var catchUpOrder = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(lstOrd);
                 // 处理追单没有返回的情况
-                if (pdm == null)
+                if (catchUpOrder == null)
                 {
                     LorvanorException.Assert(Str.CandidateTraceErr);
                     return;
                 }
-                var sResult = HomeCommand.Instance().PlaceOrderForCUR(pdm);
+                var sResult = HomeCommand.Instance().PlaceOrderForCUR(catchUpOrder);
                 OrderCatchUpQueryDisplay(sResult);
             }));
             thread.Name = "StartOrderCatchUp";

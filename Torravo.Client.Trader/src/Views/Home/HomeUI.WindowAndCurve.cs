@@ -275,8 +275,8 @@ namespace Torravo.Client.Trader.Views.Home
             }
             // A buy order is priced at the Buy quote and a sell order at the Sell quote, and that
             // price is used to work out how many lots the account can open.
-            bool checkQty = jc_BuyRadionBtn.IsChecked.Value;
-            if (checkQty)
+            bool isBuy = jc_BuyRadionBtn.IsChecked.Value;
+            if (isBuy)
             {
                 price = priceVO.Buy; 
             }
