@@ -276,23 +276,23 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 下单结果返回
         /// </summary>
-        /// <param name="o"></param>
-        private delegate void PlaceOrderSuccDele(object o);
+        /// <param name="response"></param>
+        private delegate void PlaceOrderSuccDele(object response);
 
-        private void PlaceOrderDisplay(object o)
+        private void PlaceOrderDisplay(object response)
         {
             if (this.TradeStatus == TradeStatus.Trade)
             {
                 if (!this.Dispatcher.CheckAccess())
                 {
                     PlaceOrderSuccDele del = new PlaceOrderSuccDele(PlaceOrderDisplay);
-                    this.Dispatcher.BeginInvoke(del, new object[] { o });
+                    this.Dispatcher.BeginInvoke(del, new object[] { response });
                 }
                 else
                 {
                     try
                     {
-                        PlaceOrderObjectResult result = (PlaceOrderObjectResult)o;
+                        PlaceOrderObjectResult result = (PlaceOrderObjectResult)response;
                         if (result.Result == global::Common.Enums.ResultType.Success || result.Result == global::Common.Enums.ResultType.PlacePending)
                         {
                             PopupUIHelper.Instance().AddMessage(result.Result == global::Common.Enums.ResultType.Success ? Str.PlaceOrderObjectResult_Success : Str.PlaceOrderObjectResult_PlacePending);
@@ -318,20 +318,20 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 追单查询结果
         /// </summary>
-        /// <param name="o"></param>
-        private delegate void OrderCatchUpQuerySuccDele(object o);
+        /// <param name="result"></param>
+        private delegate void OrderCatchUpQuerySuccDele(object result);
         /// <summary>
         /// 追单查询结果
         /// </summary>
-        /// <param name="o"></param>
-        private void OrderCatchUpQueryDisplay(object o)
+        /// <param name="result"></param>
+        private void OrderCatchUpQueryDisplay(object result)
         {
             try
             {
-                if (o != null)
+                if (result != null)
                 {
                     OrderCatchUpQuerySuccDele del = new OrderCatchUpQuerySuccDele(PlaceOrderDisplay);
-                    this.Dispatcher.BeginInvoke(del, new object[] { o });
+                    this.Dispatcher.BeginInvoke(del, new object[] { result });
                 }
                 else
                 {
@@ -664,13 +664,13 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
 
-        public void TipMessage(object o)
+        public void TipMessage(object message)
         {
-            if (o != null)
+            if (message != null)
             {
                 #region MyRegion
 
-                string TipDetailInfo = (string)o;
+                string TipDetailInfo = (string)message;
                 if (this.Dispatcher.CheckAccess())
                 {
                     this.Dispatcher.BeginInvoke(new MethodInvoker(delegate()
