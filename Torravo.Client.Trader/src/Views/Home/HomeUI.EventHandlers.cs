@@ -490,7 +490,7 @@ namespace Torravo.Client.Trader.Views.Home
             {
                 // Invoke runs ShowVersionUpdate synchronously on this window's dispatcher before the
                 // handler returns.
-                this.Dispatcher.Invoke(new Action(ShowVersionUpdate));
+                Dispatcher.Invoke(new Action(ShowVersionUpdate));
             }
             //打开用户手册----pdf
             else if(t_Menu.Tag.ToString() == "UserManual")
@@ -505,7 +505,7 @@ namespace Torravo.Client.Trader.Views.Home
                         // The window is minimised only after the viewer starts. Any failure to
                         // start is reported as a missing PDF viewer.
                         Process.Start(filePath);
-                        this.WindowState = System.Windows.WindowState.Minimized;
+                        WindowState = System.Windows.WindowState.Minimized;
                     }
                     catch (Exception ex)
                     {
