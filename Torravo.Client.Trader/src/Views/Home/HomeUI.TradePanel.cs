@@ -276,23 +276,23 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 下单结果返回
         /// </summary>
-        /// <param name="o"></param>
-        private delegate void PlaceOrderSuccDele(object o);
+        /// <param name="response"></param>
+        private delegate void PlaceOrderSuccDele(object response);
 
-        private void PlaceOrderDisplay(object o)
+        private void PlaceOrderDisplay(object response)
         {
             if (this.TradeStatus == TradeStatus.Trade)
             {
                 if (!this.Dispatcher.CheckAccess())
                 {
                     PlaceOrderSuccDele del = new PlaceOrderSuccDele(PlaceOrderDisplay);
-                    this.Dispatcher.BeginInvoke(del, new object[] { o });
+                    this.Dispatcher.BeginInvoke(del, new object[] { response });
                 }
                 else
                 {
                     try
                     {
-                        PlaceOrderObjectResult result = (PlaceOrderObjectResult)o;
+                        PlaceOrderObjectResult result = (PlaceOrderObjectResult)response;
                         if (result.Result == global::Common.Enums.ResultType.Success || result.Result == global::Common.Enums.ResultType.PlacePending)
                         {
                             PopupUIHelper.Instance().AddMessage(result.Result == global::Common.Enums.ResultType.Success ? Str.PlaceOrderObjectResult_Success : Str.PlaceOrderObjectResult_PlacePending);
@@ -318,20 +318,20 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 追单查询结果
         /// </summary>
-        /// <param name="o"></param>
-        private delegate void OrderCatchUpQuerySuccDele(object o);
+        /// <param name="result"></param>
+        private delegate void OrderCatchUpQuerySuccDele(object result);
         /// <summary>
         /// 追单查询结果
         /// </summary>
-        /// <param name="o"></param>
-        private void OrderCatchUpQueryDisplay(object o)
+        /// <param name="result"></param>
+        private void OrderCatchUpQueryDisplay(object result)
         {
             try
             {
-                if (o != null)
+                if (result != null)
                 {
                     OrderCatchUpQuerySuccDele del = new OrderCatchUpQuerySuccDele(PlaceOrderDisplay);
-                    this.Dispatcher.BeginInvoke(del, new object[] { o });
+                    this.Dispatcher.BeginInvoke(del, new object[] { result });
                 }
                 else
                 {
@@ -518,7 +518,7 @@ namespace Torravo.Client.Trader.Views.Home
             // The chart handle captured at creation time is compared on every tick. Once the
             // handle differs, for example because the control was recreated, the tick stops the
             // timer instead of drawing.
-            IntPtr intPRT = chart1.Handle;//记录加载时的句柄值
+            IntPtr loadedHandle = chart1.Handle;//记录加载时的句柄值
 
             ChartArea chartArea1 = new ChartArea();
             chartArea1.Name = "ChartArea1";
@@ -542,8 +542,8 @@ namespace Torravo.Client.Trader.Views.Home
 
             // 3.装载w主窗口以加载窗体
             host.Child = chart1;
-            (chartWindow as Window).Content = host;
-            (chartWindow as Window).Closed += delegate(object sema, EventArgs ema)
+            chartWindow.Content = host;
+            chartWindow.Closed += delegate(object sender, EventArgs e)
             {
                 // Closing the window stops the timer and clears buy series 1 and 3. Without this
                 // the timer would keep firing against a closed chart.
@@ -552,14 +552,14 @@ namespace Torravo.Client.Trader.Views.Home
                 chart1.Series[3].Points.Clear();
             };
 
-            m_Timer.Tick += delegate(object sema, EventArgs ema)
+            m_Timer.Tick += delegate(object sender, EventArgs e)
             {
-                if (intPRT == chart1.Handle)
+                if (loadedHandle == chart1.Handle)
                 {
-                    var dpow = chart1.Tag as DialogResult?;
+                    var runFlag = chart1.Tag as DialogResult?;
                     // Ticks only draw while chart1.Tag holds DialogResult.Yes, so the Tag works as
                     // a run flag. A null or different Tag makes every tick a no-op.
-                    if (dpow != null && (DialogResult)dpow == System.Windows.Forms.DialogResult.Yes)
+                    if (runFlag != null && (DialogResult)runFlag == System.Windows.Forms.DialogResult.Yes)
                     {
                         var price = PriceList.Instance().GetPrice(subPriceResultObject.StockSymbol);
                         // An empty buy-one series means nothing has been drawn yet. The first tick
@@ -664,13 +664,13 @@ namespace Torravo.Client.Trader.Views.Home
         }
 
 
-        public void TipMessage(object o)
+        public void TipMessage(object message)
         {
-            if (o != null)
+            if (message != null)
             {
                 #region MyRegion
 
-                string TipDetailInfo = (string)o;
+                string TipDetailInfo = (string)message;
                 if (this.Dispatcher.CheckAccess())
                 {
                     this.Dispatcher.BeginInvoke(new MethodInvoker(delegate()
@@ -745,7 +745,7 @@ namespace Torravo.Client.Trader.Views.Home
                     {
 
 
-                        var curSubPriceResult = (SubPriceResultObject)oPrice;
+                        var curSubPriceResult = oPrice;
                         // Price inputs are only rewritten when the push is for the product
                         // currently loaded in the panel. Pushes for other symbols update the
                         // market labels only.
@@ -1001,7 +1001,7 @@ namespace Torravo.Client.Trader.Views.Home
                 }
                 else
                 {
-                    placeOrder = getTickPlaceOrder();//获取平仓命令
+                    placeOrder = GetClosePlaceOrder();//获取平仓命令
                 }
                 if (placeOrder == null) return;
                 Thread thread = new Thread(new ThreadStart(() =>
@@ -1097,7 +1097,7 @@ namespace Torravo.Client.Trader.Views.Home
                 sMsg += Str.StockSymbol + order.StockSymbol + ", " + Str.Direction + order.Direction + ", ";
                 sMsg += Str.Quantity + order.Quantity + ", " + Str.Price + order.Price;
                 if (i < lsorder.Count - 1)
-                    sMsg += "\r\n" + lsort;
+                    sMsg += "\r\n" + orderSeparator;
                 i++;
             }
 
@@ -1140,7 +1140,7 @@ namespace Torravo.Client.Trader.Views.Home
                 // Two commas in a row mean one combo box had no value. The status filter is then
                 // dropped entirely and every order passes.
                 orderStatuscombox = orderStatuscombox.Contains(",,") ? "" : orderStatuscombox;
-                var lod = EntrustTradingHistory.Where((c) =>
+                var statusMatches = EntrustTradingHistory.Where((c) =>
                 {
                     if (string.IsNullOrEmpty(orderStatuscombox))
                         return true;
@@ -1156,7 +1156,7 @@ namespace Torravo.Client.Trader.Views.Home
                     }
                 }).ToList();
 
-                var lod2 = lod.Where((c) =>
+                var dateMatches = statusMatches.Where((c) =>
                 {
                     if (start_date.SelectedDate == null && end_date.SelectedDate == null)
                         return true;
@@ -1169,7 +1169,7 @@ namespace Torravo.Client.Trader.Views.Home
                     }
                 }).ToList();
 
-                this.dg_EntrustTrading.ItemsSource = lod2;
+                this.dg_EntrustTrading.ItemsSource = dateMatches;
                 dg_EntrustTrading.Items.Refresh();
 
             }
@@ -1191,7 +1191,7 @@ namespace Torravo.Client.Trader.Views.Home
         {
             try
             {
-                var lod = EntrustTradingHistory.Where((c) =>
+                var dateMatches = EntrustTradingHistory.Where((c) =>
                 {
                     if (start_date.SelectedDate == null && end_date.SelectedDate == null)
                         return true;
@@ -1201,7 +1201,7 @@ namespace Torravo.Client.Trader.Views.Home
                         return (DateTime.Compare(this.StartDate, Convert.ToDateTime(c.QuoteTime)) <= 0 && DateTime.Compare(Convert.ToDateTime(c.QuoteTime), this.EndDate.AddDays(1)) <= 0);
                     }
                 }).ToList();
-                dg_EntrustTrading.ItemsSource = lod;
+                dg_EntrustTrading.ItemsSource = dateMatches;
                 dg_EntrustTrading.Items.Refresh();
 
             }
@@ -1246,9 +1246,9 @@ namespace Torravo.Client.Trader.Views.Home
                     // reattached in both the success path and the error path.
                     this.dg_EntrustTrading.SelectionChanged -= dg_EntrustTrading_SelectionChanged;
                     dg_EntrustTrading.ContextMenu = new ContextMenu();
-                    var m1 = new MenuItem() { Header = Str.ReCall };
-                    this.dg_EntrustTrading.ContextMenu.Items.Add(m1);
-                    m1.Click += m1_Click;
+                    var catchUpItem = new MenuItem() { Header = Str.ReCall };
+                    this.dg_EntrustTrading.ContextMenu.Items.Add(catchUpItem);
+                    catchUpItem.Click += CatchUpMenuItem_Click;
                     this.dg_EntrustTrading.SelectionChanged += dg_EntrustTrading_SelectionChanged;
                 }
                 catch (Exception ep)
@@ -1306,14 +1306,14 @@ namespace Torravo.Client.Trader.Views.Home
             Thread thread = new Thread(new ThreadStart(() =>
             {
                 // A null result from building the chase order is reported and nothing is sent.
-                var pdm = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(lstOrd);
+                var catchUpOrder = TradeInfoBuildAdjunct.Instance().InitOrderCatchUp(lstOrd);
                 // 处理追单没有返回的情况
-                if (pdm == null)
+                if (catchUpOrder == null)
                 {
                     LorvanorException.Assert(Str.CandidateTraceErr);
                     return;
                 }
-                var sResult = HomeCommand.Instance().PlaceOrderForCUR(pdm);
+                var sResult = HomeCommand.Instance().PlaceOrderForCUR(catchUpOrder);
                 OrderCatchUpQueryDisplay(sResult);
             }));
             thread.Name = "StartOrderCatchUp";
@@ -1483,7 +1483,7 @@ namespace Torravo.Client.Trader.Views.Home
         #endregion
        
         #region 交易筛选模板菜单
-        private void filterTempleteMenu_UsedItem(object m, TradeConfigMenuItemArgs args)
+        private void filterTempleteMenu_UsedItem(object sender, TradeConfigMenuItemArgs args)
         {
             this.wtZdModel = args.Model;
             this.EntrustFilterName = wtZdModel;
@@ -1493,7 +1493,7 @@ namespace Torravo.Client.Trader.Views.Home
             end_date.SelectedDate = wtZdModel.EndTime;
         }
 
-        private void filterTempleteMenu_RemoveItem(object m, TradeConfigMenuItemArgs args)
+        private void filterTempleteMenu_RemoveItem(object sender, TradeConfigMenuItemArgs args)
         {
             var model = args.Model as FilterTempleteObject;
             if (model != null)
@@ -1552,7 +1552,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 撤单确认中委托单之间的分隔线
         /// </summary>
-        private string lsort = "--------------------------------";
+        private string orderSeparator = "--------------------------------";
 
         /// <summary>
         /// 全部委托单
@@ -1603,7 +1603,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 委托追单：追选中的委托单
         /// </summary>
-        private void m1_Click(object sender, RoutedEventArgs e)
+        private void CatchUpMenuItem_Click(object sender, RoutedEventArgs e)
         {
             RegOrderCatchUp(dg_EntrustTrading.SelectedItems.OfType<OrderBooksResultObjectVO>().ToList());
         }
@@ -1699,7 +1699,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 平仓命令：平仓区的产品、类型（市价单、止盈/止损单）、方向和数量，持仓明细中选中的持仓
         /// </summary>
-        private PlaceOrder getTickPlaceOrder()
+        private PlaceOrder GetClosePlaceOrder()
         {
             PlaceOrder order = NewPlaceOrder(poductCode, pc_BuyRadionBtn.IsChecked == true, EOpenClose.Close, pc_Count.Number);
             if (order == null)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Timers;
@@ -36,17 +35,15 @@ namespace Torravo.Client.Trader.Views.Home
             log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WmGetMinMaxInfo(IntPtr hwnd, IntPtr lParam)
         {
             Win32.MINMAXINFO mmi = (Win32.MINMAXINFO)Marshal.PtrToStructure(lParam, typeof(Win32.MINMAXINFO));
             WindowInteropHelper helper = new WindowInteropHelper(this);
             // Get the monitor that your Window is mostly displayed on.
             // 窗口不可见的时候，MONITOR_DEFAULTTONEAREST指返回最近的显示器的句柄；
-            int MONITOR_DEFAULTTONEAREST = 0x00000002;
             // With MONITOR_DEFAULTTONEAREST a monitor handle is returned even when the window is
             // off-screen or not yet visible, so GetMonitorInfo always has a target.
-            IntPtr Monitor = Win32.MonitorFromWindow(helper.Handle, MONITOR_DEFAULTTONEAREST);
+            IntPtr Monitor = Win32.MonitorFromWindow(helper.Handle, Win32.MONITOR_DEFAULTTONEAREST);
             // Get monitor info.
             // 获取显示器信息
             Win32.MONITORINFO monitorInfo = new Win32.MONITORINFO();
@@ -60,12 +57,12 @@ namespace Torravo.Client.Trader.Views.Home
                 // This runs while handling a window message, so the handle must already have an
                 // HwndSource; an exception here means it is being called too early or after the
                 // window has closed.
-                throw (new Exception("Cannot get HwndSource instance."));
+                throw new Exception("Cannot get HwndSource instance.");
             }
 
             if (source.CompositionTarget == null)
             {
-                throw (new Exception("Cannot get HwndTarget instance."));
+                throw new Exception("Cannot get HwndTarget instance.");
             }
 
             Matrix WPFMatrix = source.CompositionTarget.TransformToDevice;
@@ -97,7 +94,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 最大化
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void MaximizeWindow()
         {
             // 改变大小模式 自定义大小  
@@ -116,7 +112,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 无边窗口
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void NoBorderWindow()
         {
             // 改变大小模式 不许更改大小  
@@ -134,7 +129,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 程序加载完成 检查版本更新
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CheckVersion()
         {
             VersionCheckUI versionCheckUI = new VersionCheckUI("Login", false);
@@ -148,7 +142,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 版本更新
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ShowVersionUpdate()
         {
             VersionCheckUI versionCheckUI = new VersionCheckUI("Menu", true);
@@ -162,8 +155,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 不可交易状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void changeButtonStateOn()
+        private void ShowTradingClosed()
         {
             ellType.Fill = new SolidColorBrush(Color.FromRgb(181, 0, 0));
             lablink.Content = "不可交易";
@@ -172,7 +164,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 不可交易状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void changeButtonStateUndo()
         {
             lablink.Content = "不可交易";
@@ -182,8 +173,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 联网状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void changeButtonStateWrong()
+        private void ShowTradingOpen()
         {
             ellType.Fill = new SolidColorBrush(Colors.Green);
             lablink.Content = "可交易";
@@ -192,7 +182,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 关闭窗口弹出菜单
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseWindow()
         {
             progressBarDlg.Close();
@@ -205,7 +194,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 清空持仓 防抖
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearPosition()
         {
             // The handler is detached while the rows are cleared so that clearing the rows
@@ -219,7 +207,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 清空持仓明细，随后按最新数据重新绑定
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearComposition()
         {
             Dispatcher.Invoke(new Action(lstHoldDetailGroupObjectVO.Clear));
@@ -234,8 +221,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="alert"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool IfContains(AlertResultObjectVO alert)
+        private bool IsSelectedAlert(AlertResultObjectVO alert)
         {
             // Alerts are matched only on SeqId against the current selectAlert, so two alerts sharing
             // an id count as the same one.
@@ -245,7 +231,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 预警历史
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WarningHistory()
         {
             dg_yjls.ItemsSource = alertResult;
@@ -258,7 +243,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 开仓页面 如果没有初始化就先初始化
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenReady()
         {
             // Products are loaded only once; this is skipped while the combo box already has
@@ -281,7 +265,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 可开手数上限定义
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetUpTheLimitOfOpenhands()
         {
             float price = 0;
@@ -292,8 +275,8 @@ namespace Torravo.Client.Trader.Views.Home
             }
             // A buy order is priced at the Buy quote and a sell order at the Sell quote, and that
             // price is used to work out how many lots the account can open.
-            bool checkQty = jc_BuyRadionBtn.IsChecked.Value;
-            if (checkQty)
+            bool isBuy = jc_BuyRadionBtn.IsChecked.Value;
+            if (isBuy)
             {
                 price = priceVO.Buy; 
             }
@@ -333,10 +316,9 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 显示曲线的产品名称
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowProductName()
         {
-            ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(Adjust));
+            ProductObjectVO product = _placardProducts.Find(new Predicate<ProductObjectVO>(IsBaseProduct));
             tickName.Content = product != null ? product.NameCN : baseProduct;
         }
 
@@ -345,8 +327,7 @@ namespace Torravo.Client.Trader.Views.Home
         /// </summary>
         /// <param name="p"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        bool Adjust(ProductObjectVO p)
+        bool IsBaseProduct(ProductObjectVO p)
         {
             return p.StockSymbol == baseProduct;
         }
@@ -354,7 +335,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 报价曲线
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void QuotingCurve()
         {
             List<PriceList.PriceUnit> priceUnitList = new List<PriceList.PriceUnit>();
@@ -394,7 +374,6 @@ namespace Torravo.Client.Trader.Views.Home
         /// <summary>
         /// 初始化曲线表格
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearCurve()
         {
             chart1.ChartAreas.Clear();
